@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Start and Update are empty, so this component does nothing yet.
+/// </summary>
+public class LobbyTutorialManager : MonoBehaviour 
+{
+
+	// Use this for initialization
+	void Start () 
+	{
+	
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+	
+	}
+}

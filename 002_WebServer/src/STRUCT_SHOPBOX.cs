@@ -1,0 +1,15 @@
+/// <summary>
+/// Every field is an int and defaults to 0.
+/// </summary>
+public struct STRUCT_SHOPBOX
+{
+	public int gold;
+
+	public int goldbonus;
+
+	public int card1;
+
+	public int card2;
+
+	public int card3;
+}
