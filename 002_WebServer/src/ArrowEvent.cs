@@ -408,7 +408,7 @@ public class ArrowEvent : MonoBehaviour {
 	/// Idempotent through m_Life, so the several removal paths in one step give one result and one
 	/// destroy. Vector3.zero as hitpos means no effect or sound.
 	/// </summary>
-	public void DeleteArrow(Vector3 hitpos, bool bhit) {
+	public void DeleteArrow(Vector3 hitpos, bool bhit = true) {
 		if (!this.m_Life) {
 			return;
 		}

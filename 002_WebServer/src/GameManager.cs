@@ -231,7 +231,7 @@ public class GameManager : MonoBehaviour
         GD.m_MyPlayer.UpdateScore();
     }
 
-    STRUCT_MONSTER m_CreateMonsterData = null;
+    STRUCT_MONSTER m_CreateMonsterData;
     public void CreateMonsterHideView()
     {
         if (m_PickCreateMonsterObject != null)
@@ -2561,7 +2561,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-	public void RemoveMob(int mob, bool delete)
+	public void RemoveMob(int mob, bool delete = false)
 	{
         RemoveMonsterAI(mob);
 
@@ -5088,6 +5088,8 @@ public class GameManager : MonoBehaviour
         eRecall = 22,
         eChangeWeapone = 100,
         eChangeSubWeapone = 101,
+        eMUICoinDrop1 = 105, eMUICoinDrop2 = 106, eMUICoinDrop3 = 107,  // mined ore tile types, see UIManager.AddMateral
+        eMUICoinget1 = 108, eMUICoinget2 = 109, eMUICoinget3 = 110,
         AttackTargetTower0_1 = 200,
         AttackTargetTower0_2 = 201,
         AttackTargetTower1_1 = 202,

@@ -141,7 +141,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_PrimiumBoostGetBox()
 	{
-		WebServer.Web_ReqPrimiumBoostGetBox req = default(WebServer.Web_ReqPrimiumBoostGetBox);
+		WebServer.Web_ReqPrimiumBoostGetBox req = new WebServer.Web_ReqPrimiumBoostGetBox();
 		req.type = 158;
 		req.AccountUID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -150,7 +150,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_PrimiumBoostBoxOpen()
 	{
-		WebServer.Web_ReqPrimiumBoostBoxOpen req = default(WebServer.Web_ReqPrimiumBoostBoxOpen);
+		WebServer.Web_ReqPrimiumBoostBoxOpen req = new WebServer.Web_ReqPrimiumBoostBoxOpen();
 		req.type = 160;
 		req.AccountUID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -160,7 +160,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void GetWebItem()
 	{
-		WebServer.WEB_ReqWebMailItem req = default(WebServer.WEB_ReqWebMailItem);
+		WebServer.WEB_ReqWebMailItem req = new WebServer.WEB_ReqWebMailItem();
 		req.type = 148;
 		req.AccountUID = GD.AccountID.I64;
 		req.mailitemidx = this.m_SelectMailItem.idx;
@@ -646,7 +646,7 @@ public class LobbyManager : MonoBehaviour
 
 	private void Web_ReqAttendance(int day, int serialday)
 	{
-		WebServer.Web_ReqAttendance req = default(WebServer.Web_ReqAttendance);
+		WebServer.Web_ReqAttendance req = new WebServer.Web_ReqAttendance();
 		req.type = 144;
 		req.AccountUID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -702,7 +702,7 @@ public class LobbyManager : MonoBehaviour
 		t += t2;
 		if ((t - FN.WebServerTime()).TotalSeconds < 0.0)
 		{
-			WebServer.Web_ReqShopList req = default(WebServer.Web_ReqShopList);
+			WebServer.Web_ReqShopList req = new WebServer.Web_ReqShopList();
 			req.type = 108;
 			req.AccountID = GD.AccountID.I64;
 			req.AccountLogin = GD.AccountLogin;
@@ -739,7 +739,7 @@ public class LobbyManager : MonoBehaviour
 		t += t2;
 		if ((t - FN.WebServerTime()).TotalSeconds < 0.0)
 		{
-			WebServer.Web_ReqShopList req = default(WebServer.Web_ReqShopList);
+			WebServer.Web_ReqShopList req = new WebServer.Web_ReqShopList();
 			req.type = 108;
 			req.AccountID = GD.AccountID.I64;
 			req.AccountLogin = GD.AccountLogin;
@@ -848,32 +848,32 @@ public class LobbyManager : MonoBehaviour
 			GD.AccountData.InventoryItem.Remove(list[i]);
 		}
 		GD.AccountData.InventoryEquip.Clear();
-		WebServer.stItem stItem = default(WebServer.stItem);
+		WebServer.stItem stItem = new WebServer.stItem();
 		stItem.nIndex = 10601;
 		stItem.nLevel = 1;
 		GD.AccountData.InventoryEquip.Add(stItem.nIndex);
 		GD.AccountData.InventoryItem.Add(stItem.nIndex, stItem);
-		stItem = default(WebServer.stItem);
+		stItem = new WebServer.stItem();
 		stItem.nIndex = 10701;
 		stItem.nLevel = 1;
 		GD.AccountData.InventoryEquip.Add(stItem.nIndex);
 		GD.AccountData.InventoryItem.Add(stItem.nIndex, stItem);
-		stItem = default(WebServer.stItem);
+		stItem = new WebServer.stItem();
 		stItem.nIndex = 10801;
 		stItem.nLevel = 1;
 		GD.AccountData.InventoryEquip.Add(stItem.nIndex);
 		GD.AccountData.InventoryItem.Add(stItem.nIndex, stItem);
-		stItem = default(WebServer.stItem);
+		stItem = new WebServer.stItem();
 		stItem.nIndex = 10901;
 		stItem.nLevel = 1;
 		GD.AccountData.InventoryEquip.Add(stItem.nIndex);
 		GD.AccountData.InventoryItem.Add(stItem.nIndex, stItem);
-		stItem = default(WebServer.stItem);
+		stItem = new WebServer.stItem();
 		stItem.nIndex = 10101;
 		stItem.nLevel = 1;
 		GD.AccountData.InventoryEquip.Add(stItem.nIndex);
 		GD.AccountData.InventoryItem.Add(stItem.nIndex, stItem);
-		stItem = default(WebServer.stItem);
+		stItem = new WebServer.stItem();
 		stItem.nIndex = 10401;
 		stItem.nLevel = 1;
 		GD.AccountData.InventoryEquip.Add(stItem.nIndex);
@@ -958,7 +958,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_ReqNickName(string nickName, int UseDiamond)
 	{
-		WebServer.Web_ReqNickName req = default(WebServer.Web_ReqNickName);
+		WebServer.Web_ReqNickName req = new WebServer.Web_ReqNickName();
 		req.type = 104;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -969,7 +969,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_ReqLaunchingEvent(int slot)
 	{
-		WebServer.Web_ReqLaunchingEvent req = default(WebServer.Web_ReqLaunchingEvent);
+		WebServer.Web_ReqLaunchingEvent req = new WebServer.Web_ReqLaunchingEvent();
 		req.type = 156;
 		req.AccountUID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -983,7 +983,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_ReqAdReward(int grade, int gold)
 	{
-		WebServer.Web_ReqAdReward req = default(WebServer.Web_ReqAdReward);
+		WebServer.Web_ReqAdReward req = new WebServer.Web_ReqAdReward();
 		req.type = 150;
 		req.AccountUID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -994,7 +994,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_ReviveGold(int gold)
 	{
-		WebServer.Web_ReqReviveGold req = default(WebServer.Web_ReqReviveGold);
+		WebServer.Web_ReqReviveGold req = new WebServer.Web_ReqReviveGold();
 		req.type = 131;
 		req.AccountUID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -1004,7 +1004,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_FacebookLogin(string account, string apptoken, string AccToken, int LoginType)
 	{
-		WebServer.Web_FacebookLogin req = default(WebServer.Web_FacebookLogin);
+		WebServer.Web_FacebookLogin req = new WebServer.Web_FacebookLogin();
 		req.type = 138;
 		req.FacebookAPPToken = apptoken;
 		req.FacebookAccToken = AccToken;
@@ -1015,7 +1015,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void GoogleLogin(string account, string googleaccount, string token, int logintype)
 	{
-		WebServer.Web_GoogleLogin req = default(WebServer.Web_GoogleLogin);
+		WebServer.Web_GoogleLogin req = new WebServer.Web_GoogleLogin();
 		req.type = 140;
 		req.AccountName = googleaccount;
 		req.GoogleAccToken = token;
@@ -1121,7 +1121,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void BuyGold(int gold)
 	{
-		WebServer.Web_ReqBuyGold req = default(WebServer.Web_ReqBuyGold);
+		WebServer.Web_ReqBuyGold req = new WebServer.Web_ReqBuyGold();
 		req.type = 132;
 		req.AccountUID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -1131,7 +1131,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void BuyDiamond(int diamond, string SKU, string Token, string orderId, long purchaseTime)
 	{
-		WebServer.Web_ReqBuyDiamon req = default(WebServer.Web_ReqBuyDiamon);
+		WebServer.Web_ReqBuyDiamon req = new WebServer.Web_ReqBuyDiamon();
 		req.type = 133;
 		req.AccountUID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -1648,30 +1648,30 @@ public class LobbyManager : MonoBehaviour
 					GD.AccountData.InventoryCard_2.Add(0);
 				}
 			}
-			WebServer.stItem stItem = default(WebServer.stItem);
+			WebServer.stItem stItem = new WebServer.stItem();
 			// An account with no equipment gets the six starter items.
 			if (GD.AccountData.InventoryEquip.Count == 0)
 			{
 				stItem.nIndex = 10601;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
-				stItem = default(WebServer.stItem);
+				stItem = new WebServer.stItem();
 				stItem.nIndex = 10701;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
-				stItem = default(WebServer.stItem);
+				stItem = new WebServer.stItem();
 				stItem.nIndex = 10801;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
-				stItem = default(WebServer.stItem);
+				stItem = new WebServer.stItem();
 				stItem.nIndex = 10901;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
-				stItem = default(WebServer.stItem);
+				stItem = new WebServer.stItem();
 				stItem.nIndex = 10101;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
-				stItem = default(WebServer.stItem);
+				stItem = new WebServer.stItem();
 				stItem.nIndex = 10401;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
@@ -1681,7 +1681,7 @@ public class LobbyManager : MonoBehaviour
 			WebServer.stItem equipSlot = GD.GetEquipSlot(EQUIP_ITEM_TYPE.Helmet);
 			if (equipSlot.nIndex == 0)
 			{
-				stItem = default(WebServer.stItem);
+				stItem = new WebServer.stItem();
 				stItem.nIndex = 10601;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
@@ -1689,7 +1689,7 @@ public class LobbyManager : MonoBehaviour
 			equipSlot = GD.GetEquipSlot(EQUIP_ITEM_TYPE.Armor);
 			if (equipSlot.nIndex == 0)
 			{
-				stItem = default(WebServer.stItem);
+				stItem = new WebServer.stItem();
 				stItem.nIndex = 10701;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
@@ -1697,7 +1697,7 @@ public class LobbyManager : MonoBehaviour
 			equipSlot = GD.GetEquipSlot(EQUIP_ITEM_TYPE.Gloves);
 			if (equipSlot.nIndex == 0)
 			{
-				stItem = default(WebServer.stItem);
+				stItem = new WebServer.stItem();
 				stItem.nIndex = 10801;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
@@ -1705,7 +1705,7 @@ public class LobbyManager : MonoBehaviour
 			equipSlot = GD.GetEquipSlot(EQUIP_ITEM_TYPE.Shoes);
 			if (equipSlot.nIndex == 0)
 			{
-				stItem = default(WebServer.stItem);
+				stItem = new WebServer.stItem();
 				stItem.nIndex = 10901;
 				stItem.nLevel = 1;
 				GD.AccountData.InventoryEquip.Add(stItem.nIndex);
@@ -1934,8 +1934,8 @@ public class LobbyManager : MonoBehaviour
 			}
 			// The first owned item whose level rose is treated as the upgraded card for the
 			// upgrade scene. It is captured before the inventory is replaced.
-			WebServer.stItem stItem2 = default(WebServer.stItem);
-			WebServer.stItem upCardItem = default(WebServer.stItem);
+			WebServer.stItem stItem2 = new WebServer.stItem();
+			WebServer.stItem upCardItem = new WebServer.stItem();
 			foreach (KeyValuePair<int, WebServer.stItem> item7 in web_UpdateInventory.Inventory)
 			{
 				if (GD.AccountData.InventoryItem.ContainsKey(item7.Key))
@@ -2114,7 +2114,7 @@ public class LobbyManager : MonoBehaviour
 		t += t2;
 		if ((t - FN.WebServerTime()).TotalSeconds < 0.0)
 		{
-			WebServer.Web_ReqShopList req = default(WebServer.Web_ReqShopList);
+			WebServer.Web_ReqShopList req = new WebServer.Web_ReqShopList();
 			req.type = 108;
 			req.AccountID = GD.AccountID.I64;
 			req.AccountLogin = GD.AccountLogin;
@@ -2143,7 +2143,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void ShopRefreshDiamond(int diamond)
 	{
-		WebServer.Web_ReqShopList req = default(WebServer.Web_ReqShopList);
+		WebServer.Web_ReqShopList req = new WebServer.Web_ReqShopList();
 		req.type = 108;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2163,7 +2163,7 @@ public class LobbyManager : MonoBehaviour
 		t += t2;
 		if ((t - FN.WebServerTime()).TotalSeconds < 0.0)
 		{
-			WebServer.Web_ReqShopList req = default(WebServer.Web_ReqShopList);
+			WebServer.Web_ReqShopList req = new WebServer.Web_ReqShopList();
 			req.type = 108;
 			req.AccountID = GD.AccountID.I64;
 			req.AccountLogin = GD.AccountLogin;
@@ -2198,7 +2198,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_ReqSetServer(int _server)
 	{
-		WebServer.Web_ReqSetServer req = default(WebServer.Web_ReqSetServer);
+		WebServer.Web_ReqSetServer req = new WebServer.Web_ReqSetServer();
 		req.type = 163;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2208,7 +2208,7 @@ public class LobbyManager : MonoBehaviour
 
 	private void OpenBox(int boxtype)
 	{
-		WebServer.Web_ReqOpenBox req = default(WebServer.Web_ReqOpenBox);
+		WebServer.Web_ReqOpenBox req = new WebServer.Web_ReqOpenBox();
 		req.type = 112;
 		req.AccountID = GD.AccountID.I64;
 		req.BoxType = boxtype;
@@ -2218,7 +2218,7 @@ public class LobbyManager : MonoBehaviour
 
 	private void OpenBoxWarReward(int boxtype)
 	{
-		WebServer.Web_ReqOpenBox req = default(WebServer.Web_ReqOpenBox);
+		WebServer.Web_ReqOpenBox req = new WebServer.Web_ReqOpenBox();
 		req.type = 117;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2228,7 +2228,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void BuyCardItem(int shoptype, int itemidx, int count)
 	{
-		WebServer.Web_ReqBuyItem req = default(WebServer.Web_ReqBuyItem);
+		WebServer.Web_ReqBuyItem req = new WebServer.Web_ReqBuyItem();
 		req.type = 110;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2240,7 +2240,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void BuyBoxItem(int box)
 	{
-		WebServer.Web_ReqBuyItem req = default(WebServer.Web_ReqBuyItem);
+		WebServer.Web_ReqBuyItem req = new WebServer.Web_ReqBuyItem();
 		req.type = 110;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2252,7 +2252,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_CardLevelUp(WebServer.stItem card)
 	{
-		WebServer.Web_CardLevelUp req = default(WebServer.Web_CardLevelUp);
+		WebServer.Web_CardLevelUp req = new WebServer.Web_CardLevelUp();
 		req.type = 114;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2263,7 +2263,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_ReqMonsterKillReward(int monserID)
 	{
-		WebServer.Web_ReqMonsterKillReward req = default(WebServer.Web_ReqMonsterKillReward);
+		WebServer.Web_ReqMonsterKillReward req = new WebServer.Web_ReqMonsterKillReward();
 		req.type = 152;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2273,7 +2273,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_ReqAchievementList(WebServer.stItem card)
 	{
-		WebServer.Web_ReqAchievementList req = default(WebServer.Web_ReqAchievementList);
+		WebServer.Web_ReqAchievementList req = new WebServer.Web_ReqAchievementList();
 		req.type = 120;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2285,7 +2285,7 @@ public class LobbyManager : MonoBehaviour
 		// The incoming value is an item offset, which is turned into a page number: offset 40 with
 		// cnt 20 gives page 2. A cnt of 0 throws DivideByZeroException.
 		page /= cnt;
-		WebServer.Web_ReqRankList req = default(WebServer.Web_ReqRankList);
+		WebServer.Web_ReqRankList req = new WebServer.Web_ReqRankList();
 		req.type = 124;
 		req.Page = page;
 		req.Count = cnt;
@@ -2296,7 +2296,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_UpdateUpdateCardList()
 	{
-		WebServer.Web_UpdateCardList req = default(WebServer.Web_UpdateCardList);
+		WebServer.Web_UpdateCardList req = new WebServer.Web_UpdateCardList();
 		req.type = 115;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2310,7 +2310,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_ReqAchievementReward(int idx, int step)
 	{
-		WebServer.Web_ReqAchievementReward req = default(WebServer.Web_ReqAchievementReward);
+		WebServer.Web_ReqAchievementReward req = new WebServer.Web_ReqAchievementReward();
 		req.type = 122;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2322,7 +2322,7 @@ public class LobbyManager : MonoBehaviour
 	public void Web_ReqAchievementList(bool achievement)
 	{
 		this.m_Achievement = achievement;
-		WebServer.Web_ReqAchievementList req = default(WebServer.Web_ReqAchievementList);
+		WebServer.Web_ReqAchievementList req = new WebServer.Web_ReqAchievementList();
 		req.type = 120;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2338,7 +2338,7 @@ public class LobbyManager : MonoBehaviour
 			return;
 		}
 		this.m_RewordBox = GD.AccountData.RewardBox[slot];
-		WebServer.Web_ReqOpenBoxWarReward req = default(WebServer.Web_ReqOpenBoxWarReward);
+		WebServer.Web_ReqOpenBoxWarReward req = new WebServer.Web_ReqOpenBoxWarReward();
 		req.type = 117;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2349,7 +2349,7 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_OpenCardSlot(int slot)
 	{
-		WebServer.Web_OpenCardSlot req = default(WebServer.Web_OpenCardSlot);
+		WebServer.Web_OpenCardSlot req = new WebServer.Web_OpenCardSlot();
 		req.type = 116;
 		req.AccountID = GD.AccountID.I64;
 		req.AccountLogin = GD.AccountLogin;
@@ -2400,7 +2400,7 @@ public class LobbyManager : MonoBehaviour
 		{
 			return false;
 		}
-		WebServer.Web_REQ req = default(WebServer.Web_REQ);
+		WebServer.Web_REQ req = new WebServer.Web_REQ();
 		req.type = 142;
 		this.Send_Login_WebMessage(req.type, req, false);
 		return true;

@@ -10,6 +10,10 @@ public class Player : MonoBehaviour
 	{
 		eHead = 0, eHelmet, eBody, eHand, eFoot, eWeapone, eSubWeapone, eMax
 	}
+	public enum PROP
+	{
+		eMaxHP = 0, eChargeHP, eMaxMP, eChargeMP, eDamage, eDefense, eAttackAgile, eCritical, eMoveSpeed = 9
+	}
 	public enum ANIMATION
 	{
 		eNone = 0,

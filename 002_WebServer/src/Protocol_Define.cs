@@ -257,7 +257,7 @@ public enum ATTACK_TYPE
 }
 
 /// <summary>
-/// Value 5 is skipped, so WeaponMelee is 6, WeaponRange 7 and MaxType 8. MaxType counts the gap
+/// Value 5 is skipped, so WeaponMelee is 6, WeaponRange 7, WeaponRange_Special 8 and MaxType 9. MaxType counts the gap
 /// too, so it is not the number of named types.
 /// </summary>
 public enum EQUIP_ITEM_TYPE
@@ -269,6 +269,7 @@ public enum EQUIP_ITEM_TYPE
     Shoes,
     WeaponMelee = 6,
     WeaponRange,
+    WeaponRange_Special,
     MaxType,
 }
 
@@ -384,6 +385,7 @@ public enum AI_MODE
     eGetOutMyTarget,
     eAttackMeleeMove,
     eMoveAttackTower,
+    eIdle, eMove, eMoveCancel, eInitMove, eMoveTower, eMeleeJump, eJumpMoveAttack,
 
 }
 

@@ -9,5 +9,6 @@ public enum RARITY_TYPE
 	Rare,
 	Epic,
 	Legend,
-	Mythic
+	Mythic,
+	SR, SSR, UR, LR
 }

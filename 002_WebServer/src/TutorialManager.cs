@@ -90,7 +90,7 @@ public class TutorialManager : MonoBehaviour {
 
         MSG_RoomData roommsg;
         roommsg = new MSG_RoomData();
-        FN.NewStruct<MSG_RoomData>(out roommsg);
+        FN.NewStruct<MSG_RoomData>(ref roommsg);
         roommsg.RoomIdx = 1;
         roommsg.MapID = 7;
         roommsg.RoomUID = 1;
@@ -101,7 +101,7 @@ public class TutorialManager : MonoBehaviour {
         
         STRUCT_USERINFO userInfo;
         userInfo = new STRUCT_USERINFO();
-        FN.NewStruct<STRUCT_USERINFO>(out userInfo);
+        FN.NewStruct<STRUCT_USERINFO>(ref userInfo);
         userInfo.Pos = new Vector3(31f,10f,9f);
         userInfo.Hp = 1000;
         userInfo.Mp = 1;
@@ -147,7 +147,7 @@ public class TutorialManager : MonoBehaviour {
 
         MSG_CreateMob createMobMsg;
         createMobMsg = new MSG_CreateMob();
-        FN.NewStruct<MSG_CreateMob>(out createMobMsg);
+        FN.NewStruct<MSG_CreateMob>(ref createMobMsg);
         createMobMsg.RoomIdx = GD.m_RoomIdx;
         createMobMsg.InfoType = 1;
         createMobMsg.MobId = 20003;
@@ -260,7 +260,7 @@ public class TutorialManager : MonoBehaviour {
             STRUCT_MONSTER data = DataManager.Inst().GetMonsterData(20031, 1);
             MSG_CreateMob createMobMsg;
             createMobMsg = new MSG_CreateMob();
-            FN.NewStruct<MSG_CreateMob>(out createMobMsg);
+            FN.NewStruct<MSG_CreateMob>(ref createMobMsg);
             createMobMsg.RoomIdx = GD.m_RoomIdx;
             createMobMsg.InfoType = 1;
             createMobMsg.MobId = 20031;
@@ -583,7 +583,7 @@ public class TutorialManager : MonoBehaviour {
         {
             MSG_SummonMob summon;
             summon = new MSG_SummonMob();
-            if (PacketToStruct<MSG_SummonMob>.ToStruct(data, size, out summon) == false)
+            if (PacketToStruct<MSG_SummonMob>.ToStruct(data, size, ref summon) == false)
             {
                return; 
             }
@@ -595,7 +595,7 @@ public class TutorialManager : MonoBehaviour {
 
             MSG_CreateMob createMobMsg;
             createMobMsg = new MSG_CreateMob();
-            FN.NewStruct<MSG_CreateMob>(out createMobMsg);
+            FN.NewStruct<MSG_CreateMob>(ref createMobMsg);
             createMobMsg.RoomIdx = GD.m_RoomIdx;
             createMobMsg.InfoType = 1;
             createMobMsg.MobId = summon.MobId;
@@ -643,7 +643,7 @@ public class TutorialManager : MonoBehaviour {
         {
             MSG_SwapWeapon msg;
             msg = new MSG_SwapWeapon();
-            if (PacketToStruct<MSG_SwapWeapon>.ToStruct(data, size, out msg) == false)
+            if (PacketToStruct<MSG_SwapWeapon>.ToStruct(data, size, ref msg) == false)
             {
                return; 
             }
@@ -669,7 +669,7 @@ public class TutorialManager : MonoBehaviour {
         {
             MSG_UpdateBrick msg;
             msg = new MSG_UpdateBrick();
-            if (PacketToStruct<MSG_UpdateBrick>.ToStruct(data, size, out msg) == false)
+            if (PacketToStruct<MSG_UpdateBrick>.ToStruct(data, size, ref msg) == false)
             {
                 return;
             }
@@ -692,7 +692,7 @@ public class TutorialManager : MonoBehaviour {
         {
             MSG_ActionCast msg;
             msg = new MSG_ActionCast();
-            if (PacketToStruct<MSG_ActionCast>.ToStruct(data, size, out msg) == false)
+            if (PacketToStruct<MSG_ActionCast>.ToStruct(data, size, ref msg) == false)
             {
                return; 
             }
@@ -726,7 +726,7 @@ public class TutorialManager : MonoBehaviour {
         {
             MSG_Attack msg;
             msg = new MSG_Attack();
-            if (PacketToStruct<MSG_Attack>.ToStruct(data, size, out msg) == false)
+            if (PacketToStruct<MSG_Attack>.ToStruct(data, size, ref msg) == false)
             {
                return; 
             }

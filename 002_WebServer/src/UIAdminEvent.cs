@@ -252,7 +252,7 @@ public class UIAdminEvent : MonoBehaviour {
 			return;
 
 		WebServer.Web_AdminReqUpdateEvent _req = new WebServer.Web_AdminReqUpdateEvent ();
-		_req.type = (int)WebServer._WebProtocol._Web_AdminReqEvent;
+		_req.type = (int)WebServer._WebProtocol._Web_AdminReqUpdateEvent;
 
 		// Sends all slots, not just the edited one.
 		_req.EventData = m_EventList;

@@ -1,0 +1,7 @@
+/// <summary>
+/// Card slots in one deck.
+/// </summary>
+public enum _CardSlotMax
+{
+	_CardSlot_MyMax = 6,
+}
