@@ -65,7 +65,8 @@ namespace UnityEngine
 			catch (Exception ex)
 			{
 				Exception inner = ex.InnerException ?? ex;
-				Finish(new byte[0], "Cannot connect to destination host: " + inner.Message);
+				// Worded as the engine's HTTP backend words it, naming host and port.
+				Finish(new byte[0], "Failed to connect to " + request.RequestUri.Host + " port " + request.RequestUri.Port + ": " + inner.Message);
 			}
 		}
 
