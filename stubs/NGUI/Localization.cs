@@ -84,7 +84,7 @@ public static class Localization
 		if (mLanguages == null || !mDictionary.TryGetValue(key, out vals)) return key;
 		string s = mLanguageIndex < vals.Length ? vals[mLanguageIndex] : null;
 		if (string.IsNullOrEmpty(s)) s = vals[0];
-		return s ?? string.Empty;
+		return s ?? key;
 	}
 
 	static void SelectLanguage()
