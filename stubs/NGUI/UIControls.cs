@@ -140,6 +140,9 @@ public class UIInput : MonoBehaviour
 
 public class UITextList : MonoBehaviour
 {
+	// The label that shows the lines, wired by the scene as in NGUI.
+	public UILabel textLabel;
+
 	readonly List<string> mLines = new List<string>();
 
 	public void Add(string text)
@@ -154,11 +157,9 @@ public class UITextList : MonoBehaviour
 		Show();
 	}
 
-	// The lines go to the label on the same object, as NGUI's textLabel.
 	void Show()
 	{
-		UILabel lbl = GetComponent<UILabel>();
-		if (lbl != null) lbl.text = string.Join("\n", mLines);
+		if (textLabel != null) textLabel.text = string.Join("\n", mLines);
 	}
 }
 

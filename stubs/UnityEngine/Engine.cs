@@ -620,14 +620,24 @@ namespace UnityEngine
 				&& t != typeof(MonoBehaviour) && !chain.Contains(t);
 		}
 
+		// A child that the description names after the field is the one wired (it may be inactive, or
+		// carry scripts, as the scene file would have it); otherwise a new blank child is made.
 		static object MakeChild(GameObject owner, string name, Type type, List<Component> created)
 		{
-			var child = new GameObject(name);
-			child.m_Transform.SetParent(owner.m_Transform, false);
+			Transform described = owner.m_Transform.Find(name);
+			GameObject child = described != null ? described.gameObject : new GameObject(name);
+			if (described == null)
+				child.m_Transform.SetParent(owner.m_Transform, false);
 			if (type == typeof(GameObject))
 				return child;
 			if (type == typeof(Transform))
 				return child.m_Transform;
+			if (described != null)
+			{
+				Component found = child.GetComponent(type);
+				if ((object)found != null)
+					return found;
+			}
 			Component c = AddComponent(child, type);
 			if ((object)c != null)
 				created.Add(c);

@@ -1,0 +1,26 @@
+// Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
+// What the web server keeps while it runs: accounts, the 10 notice and 10 event slots, and the
+// handlers of each endpoint.
+using WebServer;
+
+namespace Servers
+{
+	public sealed class WebState
+	{
+		public readonly Tables Tables;
+		public readonly AccountStore Accounts = new AccountStore();
+		public readonly stNoticeMessage[] Notices = new stNoticeMessage[10];
+		public readonly stEvent[] Events = new stEvent[10];
+		public readonly WebDispatcher Dispatcher = new WebDispatcher();
+
+		public WebState(Tables tables)
+		{
+			Tables = tables;
+			for (int i = 0; i < Notices.Length; i++)
+				Notices[i] = new stNoticeMessage();
+			for (int i = 0; i < Events.Length; i++)
+				Events[i] = new stEvent();
+			new LoginHandlers(this).Register(Dispatcher);
+		}
+	}
+}

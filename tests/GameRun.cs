@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Servers;
+using UnityEngine;
+using Xunit;
+
+// The game's scripts, the engine stand-in and the servers share static state: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The program as a user starts it (host/: scene descriptions, frames, typed commands), with the
+// stand-in servers started in this process on free ports of this machine and the game's settings
+// pointed at them.
+public sealed class GameRun : IDisposable
+{
+	public const float FrameTime = 1f / 30f;
+
+	public readonly string Data = Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"));
+	public readonly int HttpPort = FreePort(), MatchPort = FreePort(), BattlePort = FreePort();
+
+	public GameRun()
+	{
+		Directory.CreateDirectory(Data);
+		StandInServers.Start(DataFolder, HttpPort, MatchPort, BattlePort);
+		Start();
+	}
+
+	public static string DataFolder
+	{
+		get { return Path.Combine(Path.GetDirectoryName(Program.ResourcesFolder()), "data"); }
+	}
+
+	// The program starts (again, after quitting) on the same data folder: fresh statics, UpdateScene.
+	public void Start()
+	{
+		if (Engine.RootObjects().Any())
+			Engine.Quit();
+		foreach (Type t in typeof(GD).Assembly.GetTypes().Where(t => t.TypeInitializer != null && !t.ContainsGenericParameters))
+			t.TypeInitializer.Invoke(null, null);
+		string host = "http://127.0.0.1:" + HttpPort;
+		GD.WEB_SERVER_LOGIN = host + "/login";
+		GD.WEB_SERVER_GAME = host + "/game";
+		GD.WEB_SERVER_PORT = HttpPort.ToString();
+		GD.UPDATE_WEB = host + "/asset/";
+		GD.WEB_SERVERSTATE_URL = host + "/asset/clientdata.csv";
+		GD.WEB_NOTICE_URL = host + "/asset/notice.csv";
+		GD.GS_SERVER_PORT = MatchPort;
+		GD.BS_SERVER_PORT = BattlePort;
+		Engine.Init(Data, Program.ResourcesFolder());
+		Scenes.Register();
+		Engine.LoadScene("UpdateScene");
+	}
+
+	// Frames of game time; the network answers in real time, so each frame leaves it a moment.
+	public void Run(float seconds)
+	{
+		for (float t = 0f; t < seconds && !Engine.quitRequested; t += FrameTime)
+		{
+			Engine.Frame(FrameTime);
+			Thread.Sleep(1);
+		}
+	}
+
+	// Runs frames until the condition holds; fails after the given game time.
+	public void Until(Func<bool> condition, float seconds = 30f)
+	{
+		for (float t = 0f; !condition(); t += FrameTime)
+		{
+			Assert.True(t < seconds, "not reached in " + seconds + " s of game time:\n" + Show());
+			Engine.Frame(FrameTime);
+			Thread.Sleep(1);
+		}
+	}
+
+	// A typed command, as the host reads it; answers what it printed.
+	public string Do(string line)
+	{
+		StringWriter output = new StringWriter();
+		Run(Commands.Run(line, output));
+		return output.ToString();
+	}
+
+	public string Show()
+	{
+		StringWriter output = new StringWriter();
+		Commands.Run("show", output);
+		return output.ToString();
+	}
+
+	public static T Find<T>() where T : UnityEngine.Object
+	{
+		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+	}
+
+	public bool SceneIs(string name)
+	{
+		return Application.loadedLevelName == name;
+	}
+
+	public void Dispose()
+	{
+		if (!Engine.quitRequested)
+			Engine.Quit();
+		StandInServers.Stop();
+		try { Directory.Delete(Data, true); } catch (IOException) { }
+	}
+
+	static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+}
