@@ -1,6 +1,6 @@
 // Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
 // dotnet run --project stubs/Servers [-- [--data DIR] [--nation kr]]
-// Serves 002_WebServer/data on http://127.0.0.1:18080 until Ctrl+C.
+// Serves 002_WebServer/data on http://127.0.0.1:18080, matching on 18100 and battle on 18101, until Ctrl+C.
 using System;
 using System.IO;
 using System.Threading;
@@ -27,7 +27,7 @@ namespace Servers
 			}
 
 			StandInServers.Start(data);
-			Console.WriteLine("[Servers] http://127.0.0.1:18080 serving " + StandInServers.DataFolder + ", nation " + StandInServers.Nation + ". Ctrl+C stops.");
+			Console.WriteLine("[Servers] http://127.0.0.1:18080, TCP 18100 (matching) and 18101 (battle), serving " + StandInServers.DataFolder + ", nation " + StandInServers.Nation + ". Ctrl+C stops.");
 
 			ManualResetEventSlim stop = new ManualResetEventSlim();
 			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };

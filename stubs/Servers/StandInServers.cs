@@ -20,7 +20,6 @@ namespace Servers
 
 		internal static WebState State { get; private set; }
 
-		// matchPort and battlePort are kept free for the matching and battle servers.
 		public static void Start(string dataFolder, int httpPort = 18080, int matchPort = 18100, int battlePort = 18101)
 		{
 			Stop();
@@ -30,10 +29,12 @@ namespace Servers
 			State = new WebState(new Tables(DataFolder));
 			m_Http = new HttpStandIn(DataFolder, httpPort, State);
 			m_Http.Start();
+			TcpServers.Start(DataFolder, matchPort, battlePort);
 		}
 
 		public static void Stop()
 		{
+			TcpServers.Stop();
 			if (m_Http != null)
 			{
 				m_Http.Stop();
