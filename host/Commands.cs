@@ -50,7 +50,7 @@ public static class Commands
 			Engine.Quit();
 			return 0f;
 		}
-		output.WriteLine("commands: call <ScriptType> <Method> [argument] | input <ScriptType> <field> <text> | show | wait <seconds> | pause | resume | quit");
+		output.WriteLine("commands: call <ScriptType>[@object] <Method> [argument] | input <ScriptType>[@object] <field> <text> | show | wait <seconds> | pause | resume | quit");
 		return 0f;
 	}
 
@@ -116,6 +116,14 @@ public static class Commands
 		{
 			if (type.IsEnum)
 				value = Enum.Parse(type, text, true);
+			else if (type == typeof(Vector2))
+			{
+				// A drag, as NGUI passes it: "x,y" in screen pixels.
+				string[] xy = text.Split(',');
+				if (xy.Length != 2)
+					return false;
+				value = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+			}
 			else
 				value = Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 			return true;
@@ -126,10 +134,12 @@ public static class Commands
 		}
 	}
 
-	// The first enabled script of that type on an active object, searched from the scene's roots.
+	// The first enabled script of that type on an active object, searched from the scene's roots;
+	// "Type@name" picks the one on the object of that name (one card or slot among many).
 	static Component FindScript(string typeName, TextWriter output)
 	{
-		Type type = ScriptType(typeName);
+		string[] part = typeName.Split('@');
+		Type type = ScriptType(part[0]);
 		if (type == null)
 		{
 			output.WriteLine("no script type {0}", typeName);
@@ -138,7 +148,7 @@ public static class Commands
 		MethodInfo getComponent = typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(type);
 		foreach (GameObject root in Engine.RootObjects())
 		{
-			Component found = FindScript(root, getComponent);
+			Component found = FindScript(root, getComponent, part.Length > 1 ? part[1] : null);
 			if (found != null)
 				return found;
 		}
@@ -146,17 +156,17 @@ public static class Commands
 		return null;
 	}
 
-	static Component FindScript(GameObject go, MethodInfo getComponent)
+	static Component FindScript(GameObject go, MethodInfo getComponent, string name)
 	{
 		if (go == null || !go.active)
 			return null;
 		Component script = getComponent.Invoke(go, null) as Component;
 		Behaviour behaviour = script as Behaviour;
-		if (script != null && (behaviour == null || behaviour.enabled))
+		if (script != null && (behaviour == null || behaviour.enabled) && (name == null || go.name == name))
 			return script;
 		for (int i = 0; i < go.transform.childCount; i++)
 		{
-			script = FindScript(go.transform.GetChild(i).gameObject, getComponent);
+			script = FindScript(go.transform.GetChild(i).gameObject, getComponent, name);
 			if (script != null)
 				return script;
 		}

@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 
@@ -78,15 +79,21 @@ public static class Program
 		return 0;
 	}
 
-	// 002_WebServer/Resources of the checkout the host is run in or built from.
+	// 002_WebServer/Resources of the checkout the host is run in or built from (also when its
+	// output goes outside the checkout, as with BUILD_DIR).
 	public static string ResourcesFolder()
 	{
-		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, SourceFolder() })
 		{
 			for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
 				if (File.Exists(Path.Combine(dir.FullName, "Game.sln")))
 					return Path.Combine(dir.FullName, "002_WebServer", "Resources");
 		}
 		return Path.GetFullPath(Path.Combine("002_WebServer", "Resources"));
+	}
+
+	static string SourceFolder([CallerFilePath] string file = "")
+	{
+		return Path.GetDirectoryName(file) ?? ".";
 	}
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
 using Servers;
@@ -40,8 +41,22 @@ public sealed class GameRun : IDisposable
 	{
 		if (Engine.RootObjects().Any())
 			Engine.Quit();
-		foreach (Type t in typeof(GD).Assembly.GetTypes().Where(t => t.TypeInitializer != null && !t.ContainsGenericParameters))
-			t.TypeInitializer.Invoke(null, null);
+		// As a new process: every static of the game's scripts and of the plug-ins (sign-in sessions,
+		// notifications) back to its default, then its initialiser. A type initialiser that has run once
+		// runs again only when called as code, not by reflection.
+		foreach (Type t in typeof(GD).Assembly.GetTypes().Concat(typeof(SPFacebook).Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters))
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly)
+					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer == null)
+				continue;
+			DynamicMethod rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+			ILGenerator il = rerun.GetILGenerator();
+			il.Emit(OpCodes.Call, t.TypeInitializer);
+			il.Emit(OpCodes.Ret);
+			((Action)rerun.CreateDelegate(typeof(Action)))();
+		}
 		string host = "http://127.0.0.1:" + HttpPort;
 		GD.WEB_SERVER_LOGIN = host + "/login";
 		GD.WEB_SERVER_GAME = host + "/game";
@@ -56,13 +71,14 @@ public sealed class GameRun : IDisposable
 		Engine.LoadScene("UpdateScene");
 	}
 
-	// Frames of game time; the network answers in real time, so each frame leaves it a moment.
+	// Frames of game time, about six times faster than real time: the network answers in real time
+	// and the game counts its time-outs in frames.
 	public void Run(float seconds)
 	{
 		for (float t = 0f; t < seconds && !Engine.quitRequested; t += FrameTime)
 		{
 			Engine.Frame(FrameTime);
-			Thread.Sleep(1);
+			Thread.Sleep(5);
 		}
 	}
 
@@ -73,7 +89,7 @@ public sealed class GameRun : IDisposable
 		{
 			Assert.True(t < seconds, "not reached in " + seconds + " s of game time:\n" + Show());
 			Engine.Frame(FrameTime);
-			Thread.Sleep(1);
+			Thread.Sleep(5);
 		}
 	}
 

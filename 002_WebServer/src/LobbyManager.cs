@@ -979,6 +979,11 @@ public class LobbyManager : MonoBehaviour
 
 	public void Web_AdminUpdateAccountData(string accountdata)
 	{
+		WebServer.Web_AdminUpdateAccountData req = new WebServer.Web_AdminUpdateAccountData();
+		req.type = 127;
+		req.AccountUID = GD.AccountID.I64;
+		req.AccountData = accountdata;
+		this.Send_Login_WebMessage(req.type, req, true);
 	}
 
 	public void Web_ReqAdReward(int grade, int gold)

@@ -1,6 +1,8 @@
 // Stand-in for Stan's Assets Android Native plug-in: Google Play Games sign-in, player, token and leaderboards.
-// connect() signs in the local player at once (an id made on this machine); leaderboards are kept in memory.
+// connect() signs in the local player (an id made on this machine) on the next frame, as the plug-in answers
+// after the call returns; leaderboards are kept in memory.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using SA.Common.Models;
 using SA.Common.Pattern;
@@ -27,6 +29,7 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
 	const GPConnectionState DISCONNECTED = (GPConnectionState)1;
 
 	static GPConnectionState mState = DISCONNECTED;
+	bool mConnecting;
 
 	public static event Action<GooglePlayConnectionResult> ActionConnectionResultReceived = delegate { };
 	public static event Action ActionPlayerConnected = delegate { };
@@ -44,7 +47,15 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
 
 	public void connect(string accountName)
 	{
-		if (mState == GPConnectionState.STATE_CONNECTED) return;
+		if (mState == GPConnectionState.STATE_CONNECTED || mConnecting) return;
+		mConnecting = true;
+		StartCoroutine(SignIn(accountName));
+	}
+
+	IEnumerator SignIn(string accountName)
+	{
+		yield return null;
+		mConnecting = false;
 		GooglePlayManager.Instance.SignIn(accountName);
 		mState = GPConnectionState.STATE_CONNECTED;
 		Debug.Log("[GooglePlay] connected as " + GooglePlayManager.Instance.player.playerId);
@@ -214,11 +225,12 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
 
 	public void ShowLeaderBoardById(string leaderboardId)
 	{
+		// The leaderboard is the platform's own screen, shown whatever the game's log setting.
 		GPLeaderBoard board = GetLeaderBoard(leaderboardId);
-		Debug.Log("[GooglePlay] leaderboard " + leaderboardId + (board == null ? ": no scores" : ":"));
+		System.Console.WriteLine("[GooglePlay] leaderboard " + leaderboardId + (board == null ? ": no scores" : ":"));
 		if (board != null)
 			foreach (GPScore s in board.GetScoresList(GPBoardTimeSpan.ALL_TIME, GPCollectionType.PUBLIC))
-				Debug.Log("[GooglePlay]   " + s.Rank + ". " + s.PlayerId + " " + s.LongScore);
+				System.Console.WriteLine("[GooglePlay]   " + s.Rank + ". " + s.PlayerId + " " + s.LongScore);
 	}
 
 	public void ShowRequestsAccepDialog()

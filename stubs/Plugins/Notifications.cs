@@ -39,7 +39,8 @@ public class AndroidNotificationManager : Singleton<AndroidNotificationManager>
 	public int ScheduleLocalNotification(AndroidNotificationBuilder builder)
 	{
 		mScheduled.Add(builder);
-		Debug.Log("[Notification] #" + builder.Id + " in " + builder.Time + " s: " + builder.Title + " / " + builder.Message);
+		// Printed as the device shows it, whether or not the game has turned its own log off.
+		System.Console.WriteLine("[Notification] #" + builder.Id + " in " + builder.Time + " s: " + builder.Title + " / " + builder.Message);
 		return builder.Id;
 	}
 

@@ -85,6 +85,13 @@ namespace Servers
 			}
 		}
 
+		// The rooms (the tests look at the server's state).
+		internal List<BattleRoom> Rooms()
+		{
+			lock (m_Lock)
+				return new List<BattleRoom>(m_Rooms.Values);
+		}
+
 		BattleRoom FindRoom(uint uid)
 		{
 			foreach (BattleRoom room in m_Rooms.Values)

@@ -39,6 +39,9 @@ namespace Servers
 			public readonly Member[] Slots = new Member[RoomSize];
 		}
 
+		// The most users logged in at once; one more is dropped during login (the client's "server full").
+		public int MaxUsers = MaxUserSession;
+
 		readonly BattleServer m_Battle;
 		readonly int m_StoreVersion;
 		readonly Dictionary<ushort, Member> m_Members = new Dictionary<ushort, Member>();
@@ -109,7 +112,7 @@ namespace Servers
 				Leave(old);
 			}
 
-			ushort session = NewSession();
+			ushort session = m_Members.Count < MaxUsers ? NewSession() : (ushort)0;
 			if (session == 0)
 			{
 				peer.Close();	// the client reads a drop during login as "server full"
@@ -342,6 +345,18 @@ namespace Servers
 				return;
 			m_Members.Remove(member.Session);
 			Leave(member);
+		}
+
+		// The session of each logged-in account (the tests look at the server's state).
+		internal Dictionary<long, ushort> Sessions()
+		{
+			lock (m_Lock)
+			{
+				Dictionary<long, ushort> sessions = new Dictionary<long, ushort>();
+				foreach (Member member in m_Members.Values)
+					sessions[member.Account] = member.Session;
+				return sessions;
+			}
 		}
 
 		protected override void OnTimer()

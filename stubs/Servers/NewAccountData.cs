@@ -20,6 +20,7 @@ namespace Servers
 			}
 			d.nLevel = Tables.Int(grade, "Level");
 			d.nBestLevel = d.nLevel;
+			d.BestLevelUpTime = StandInServers.Now();	// the grade is reached now: the limited offers count days from it
 			d.Trophy = Tables.Int(grade, "DemotePoint");
 			d.MaxTrophy = d.Trophy;
 			// The lobby saves level-1 accounts with bot matches on (LobbyManager.Send_AdminWebData).

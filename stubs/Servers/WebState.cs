@@ -1,6 +1,6 @@
 // Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
-// What the web server keeps while it runs: accounts, the 10 notice and 10 event slots, and the
-// handlers of each endpoint.
+// What the web server keeps while it runs: accounts, the 10 notice and 10 event slots, the credited
+// purchases, and the handlers of each endpoint.
 using WebServer;
 
 namespace Servers
@@ -12,6 +12,7 @@ namespace Servers
 		public readonly stNoticeMessage[] Notices = new stNoticeMessage[10];
 		public readonly stEvent[] Events = new stEvent[10];
 		public readonly WebDispatcher Dispatcher = new WebDispatcher();
+		public readonly PurchaseLog Purchases = new PurchaseLog();
 
 		public WebState(Tables tables)
 		{
@@ -21,6 +22,12 @@ namespace Servers
 			for (int i = 0; i < Events.Length; i++)
 				Events[i] = new stEvent();
 			new LoginHandlers(this).Register(Dispatcher);
+			new LobbyHandlers(this).Register(Dispatcher);
+			new ShopHandlers(this).Register(Dispatcher);
+			new AdminHandlers(this).Register(Dispatcher);
+			new LobbyItemHandlers(this).Register(Dispatcher);
+			new BattleCombatHandlers(this).Register(Dispatcher);
+			new BattleWebHandlers(this).Register(Dispatcher);
 		}
 	}
 }

@@ -15,6 +15,8 @@ namespace UnityEngine
 		public Type[] scripts;                        // components added in order
 		public ObjectDescription[] children;          // optional
 		public Dictionary<string, int> arrayLengths;  // optional, key = field name, or "Type.field"
+		public Dictionary<string, string> links;      // optional, field name (or "Type.field") -> path of the object it is wired to, from this one ("..", "../x", "x/y"); null leaves it empty (None in the scene file)
+		public Dictionary<string, object> values;     // optional, field name (or "Type.field") -> a plain value the scene file sets (e.g. a flag)
 		public bool active = true;
 
 		public ObjectDescription(string name, params Type[] scripts)
@@ -33,6 +35,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, ObjectDescription[]> s_Scenes = new Dictionary<string, ObjectDescription[]>();
 		internal static readonly Dictionary<string, ObjectDescription> s_Prefabs = new Dictionary<string, ObjectDescription>();
 		internal static readonly List<GameObject> s_Templates = new List<GameObject>();
+		static readonly HashSet<GameObject> s_Described = new HashSet<GameObject>();
 		static readonly List<AsyncOperation> s_PendingOps = new List<AsyncOperation>();
 		static string s_PendingScene;
 		internal static int s_Suspend;            // > 0 while a hierarchy is built: no lifecycle yet
@@ -52,6 +55,7 @@ namespace UnityEngine
 				MarkDestroyed(go);
 			s_Roots.Clear();
 			s_Templates.Clear();
+			s_Described.Clear();
 			s_Behaviours.Clear();
 			s_StartQueue.Clear();
 			s_DestroyQueue.Clear();
@@ -71,7 +75,6 @@ namespace UnityEngine
 			Application.Reset();
 			Debug.Reset();
 			Random.Reset();
-			LayerMask.Reset();
 			Shader.Reset();
 			Camera.Reset();
 			Settings.Reset();
@@ -544,6 +547,7 @@ namespace UnityEngine
 		static GameObject Build(ObjectDescription d, Transform parent)
 		{
 			var go = new GameObject(d.name);
+			s_Described.Add(go);
 			if (parent != null)
 				go.m_Transform.SetParent(parent, false);
 			go.m_ActiveSelf = d.active;
@@ -560,15 +564,27 @@ namespace UnityEngine
 					if (child != null)
 						Build(child, go.m_Transform);
 			foreach (Component c in added)
-				FillFields(c, d.arrayLengths, new List<Type>());
+			{
+				if (d.values != null)
+					foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+					{
+						object value;
+						if (d.values.TryGetValue(c.GetType().Name + "." + f.Name, out value) || d.values.TryGetValue(f.Name, out value))
+							f.SetValue(c, value);
+					}
+				FillFields(c, d.arrayLengths, new List<Type>(), d.links);
+			}
 			return go;
 		}
 
 		// Wires what the scene file would have: each null serialized field (public) of a script whose
 		// type is GameObject or a component gets a new blank child named after the field, carrying that
 		// component; arrays and lists of such types get the length the description gives, each element
-		// filled the same way (children field_0, field_1, ...).
-		static void FillFields(Component c, Dictionary<string, int> lengths, List<Type> chain)
+		// filled the same way (children field_0, field_1, ...); a described script's links wire a field to
+		// another object of the scene, as the scene file does (e.g. a popup's field to the screen above
+		// it); arrays of plain serializable classes with a given length get new elements whose fields
+		// are filled the same way (children field_0_member).
+		static void FillFields(Component c, Dictionary<string, int> lengths, List<Type> chain, Dictionary<string, string> links = null)
 		{
 			if (!(c is MonoBehaviour) || chain.Count >= 8)
 				return;
@@ -580,6 +596,14 @@ namespace UnityEngine
 				if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
 					continue;
 				Type ft = f.FieldType;
+				string path;
+				if (links != null && (links.TryGetValue(type.Name + "." + f.Name, out path) || links.TryGetValue(f.Name, out path)))
+				{
+					Transform target = path != null ? Follow(c.m_GameObject.m_Transform, path) : null;
+					if (target != null && f.GetValue(c) == null)
+						f.SetValue(c, ft == typeof(GameObject) ? target.m_GameObject : ft == typeof(Transform) ? target : (object)target.m_GameObject.GetComponent(ft));
+					continue;
+				}
 				if (Fillable(ft, chain))
 				{
 					if (f.GetValue(c) == null)
@@ -588,11 +612,26 @@ namespace UnityEngine
 				}
 				Type elem = ft.IsArray ? ft.GetElementType()
 					: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+				int length = 0;
+				bool given = lengths != null && (lengths.TryGetValue(type.Name + "." + f.Name, out length) || lengths.TryGetValue(f.Name, out length));
+				if (given && ft.IsArray && elem.IsClass && elem.IsSerializable && !typeof(Object).IsAssignableFrom(elem) && elem.GetConstructor(Type.EmptyTypes) != null)
+				{
+					Array items = Array.CreateInstance(elem, length);
+					for (int i = 0; i < length; i++)
+					{
+						object item = Activator.CreateInstance(elem);
+						foreach (FieldInfo m in elem.GetFields(BindingFlags.Instance | BindingFlags.Public))
+							if (Fillable(m.FieldType, chain) && m.GetValue(item) == null)
+								m.SetValue(item, MakeChild(c.m_GameObject, f.Name + "_" + i + "_" + m.Name, m.FieldType, created));
+						items.SetValue(item, i);
+					}
+					f.SetValue(c, items);
+					continue;
+				}
 				if (elem == null || !Fillable(elem, chain))
 					continue;
 				IList old = (IList)f.GetValue(c);
-				int length;
-				if (lengths == null || !(lengths.TryGetValue(type.Name + "." + f.Name, out length) || lengths.TryGetValue(f.Name, out length)))
+				if (!given)
 					length = old != null ? old.Count : 0;
 				IList list = ft.IsArray ? Array.CreateInstance(elem, length) : (IList)Activator.CreateInstance(ft);
 				for (int i = 0; i < length; i++)
@@ -620,11 +659,12 @@ namespace UnityEngine
 				&& t != typeof(MonoBehaviour) && !chain.Contains(t);
 		}
 
-		// A child that the description names after the field is the one wired (it may be inactive, or
-		// carry scripts, as the scene file would have it); otherwise a new blank child is made.
+		// An object that the description names after the field, a child or deeper (as a scene file
+		// wires any object below the script, e.g. a popup's label inside the popup), is the one
+		// wired (it may be inactive, or carry scripts); otherwise a new blank child is made.
 		static object MakeChild(GameObject owner, string name, Type type, List<Component> created)
 		{
-			Transform described = owner.m_Transform.Find(name);
+			Transform described = owner.m_Transform.Find(name) ?? FindDescribed(owner.m_Transform, name);
 			GameObject child = described != null ? described.gameObject : new GameObject(name);
 			if (described == null)
 				child.m_Transform.SetParent(owner.m_Transform, false);
@@ -642,6 +682,33 @@ namespace UnityEngine
 			if ((object)c != null)
 				created.Add(c);
 			return c;
+		}
+
+		// The object a link's path leads to from t: ".." is the parent, any other part a child by name.
+		static Transform Follow(Transform t, string path)
+		{
+			foreach (string part in path.Split('/'))
+			{
+				if (t == null)
+					break;
+				t = part == ".." ? t.m_Parent : t.Find(part);
+			}
+			return t;
+		}
+
+		// The first object below t, nearest first, that a description made with that name.
+		static Transform FindDescribed(Transform t, string name)
+		{
+			var queue = new Queue<Transform>(t.m_Children);
+			while (queue.Count > 0)
+			{
+				Transform next = queue.Dequeue();
+				if (next.m_GameObject.name == name && s_Described.Contains(next.m_GameObject))
+					return next;
+				foreach (Transform c in next.m_Children)
+					queue.Enqueue(c);
+			}
+			return null;
 		}
 	}
 

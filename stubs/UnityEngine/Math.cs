@@ -470,10 +470,9 @@ namespace UnityEngine
 		};
 		static readonly Dictionary<string, int> s_User = new Dictionary<string, int>();
 
-		internal static void Reset() { s_User.Clear(); }
-
 		// The project's own layers (its settings are not here) take the user layers 8..31 in the order
-		// they are first asked for; -1 when none is left, as for an undefined name.
+		// they are first asked for; -1 when none is left, as for an undefined name. Like the project's
+		// settings they stay the same for the whole process, so numbers the game keeps stay valid.
 		public static int NameToLayer(string layerName)
 		{
 			int layer;
