@@ -18,7 +18,11 @@ public static partial class Scenes
 			Hidden("m_SystemNoticeObj", Named("m_SystemNotice")),
 			Hidden("m_LimitBtn", Named("m_LinitTimeLobbyLabel")),
 			Hidden("m_PrimiumBoostIcon", Named("m_PrimiumBoostTimeLabel")),
-			Hidden("popupRank"), Hidden("popupProfile"), Hidden("popupRanking"),
+			Hidden("popupRank"),
+			Hidden("popupProfile", Children("m_ProfilePage", Named("m_NickName", "m_GradeIcon", "m_Trophy", "m_MaxTrophy", "m_MaxWin",
+				"m_MaxKill", "m_MaxMVP"), Localized("m_GradeName")), Children("m_AchievementPage", Named("m_AccomplishRoot"))),
+			Hidden("popupRanking", Children("m_RankPage", Named("m_RankRoot", "m_MyRank")), Children("m_GradePage", Named("m_GradeRoot",
+				"m_RewardPoint", "m_RewardAdmission", "m_RewardADCoin"), Localized("m_RewardName"))),
 			Hidden("popupFreeCoin", Named("m_CoinLabel")),
 			Hidden("tooltipTrophy"), Hidden("m_FreeBoxBG"), Hidden("m_FreeBoxBGOpen"), Hidden("m_MisssionStep1"), Hidden("m_MisssionStep2", Named("m_MisssionTime")));
 		// The four war-box slots: a slot's box parts show with its box.
@@ -169,11 +173,11 @@ public static partial class Scenes
 		Add(lobby, escape);
 		Engine.RegisterScene("LobbyScene", lobby);
 
-		// The lobby character's skeleton plays its animations (LobbyModelView); the box models
-		// (FN.BOX_Obj_NAME) play theirs; the reward scene shows each card
-		// it reveals with these two items.
-		// Its hand bone holds the weapon (the Unit/ weapon prefabs are in SceneGamePlayScene.cs).
+		// The lobby character's skeleton plays its animations (LobbyModelView); its hand bone holds the
+		// weapon (the Unit/ weapon prefabs are in SceneGamePlayScene.cs).
 		Engine.RegisterPrefab("Unit/Base/lobby_base", new ObjectDescription("lobby_base", typeof(Animator)) { children = new[] { new ObjectDescription("Bip001 R Hand") } });
+		// The box models (FN.BOX_Obj_NAME) play their animations; the reward scene shows each card it
+		// reveals with these two items.
 		foreach (string box in new[] { "UI/box_old", "UI/box_free", "UI/box_iron", "UI/box_silver", "UI/box_gold", "UI/box_magic" })
 			Engine.RegisterPrefab(box, new ObjectDescription(box.Substring(3), typeof(Animator)));
 		Engine.RegisterPrefab("UI/lobby/ui_equip_box_item", new ObjectDescription("ui_equip_box_item", typeof(UIEquipBoxItem)));

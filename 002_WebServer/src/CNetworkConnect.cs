@@ -87,10 +87,10 @@ public class CNetworkConnect
 	
 	public void Connect(string ip, int port)
 	{
-		if (worker == null)
+		if (worker == null || worker.isStopping)
 		{
-			// Connect is a no-op while a worker exists; call OnShutdown first to reconnect to a
-			// different address.
+			// Connect is a no-op while a live worker exists (a dropped one is replaced); call
+			// OnShutdown first to reconnect to a different address.
 			worker = new Worker(ip, port, sendQueue, recvQueue, new Worker.delegateDisconneted(this.OnDisconned), new Worker.delegateLog(this.OnLog));
 		}
 	}

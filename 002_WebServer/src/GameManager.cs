@@ -3516,7 +3516,7 @@ public class GameManager : MonoBehaviour
                     {
                         if (GD.m_UserSession[i] == rdata.UserSession)
                         {
-                            GD.m_UserNetState[i] = (byte)rdata.NetState;
+                            GD.m_UserNetState[i] = rdata.NetState;
                         }
                     }
                     UpdateReportUser();

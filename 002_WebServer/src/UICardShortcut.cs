@@ -38,6 +38,34 @@ public class UICardShortcut : MonoBehaviour
 		image.shader = ShaderRender;
 	}
 
+	/// <summary>
+	/// NGUI: while the card is dragged onto the field the summon ghost follows the view. Its cell is
+	/// the empty one before the first block the screen centre meets within FN.SUMMON_DIST, dropped
+	/// to the ground; meeting no block leaves no place (Vector3.zero).
+	/// </summary>
+	void OnDrag(Vector2 delta)
+	{
+		Transform cam = Camera.main.transform;
+		WorldGeneraterManager world = WorldGeneraterManager.Inst();
+		Vector3 free = Vector3.zero;
+		Vector3 point = Vector3.zero;
+		for (float dist = 0f; dist <= FN.SUMMON_DIST; dist += 0.25f)
+		{
+			Vector3 p = cam.position + cam.forward * dist;
+			Vector3 cell = new Vector3((int)(p.x + 0.5f), (int)(p.y + 0.5f), (int)(p.z + 0.5f));
+			if (world.CheckTileData((int)cell.x, (int)cell.y, (int)cell.z) == 0)
+			{
+				free = cell;
+				continue;
+			}
+			point = free;
+			while (point.y > 1 && world.CheckTileData((int)point.x, (int)point.y - 1, (int)point.z) == 0)
+				point.y -= 1;
+			break;
+		}
+		GameManager.Inst().UpdatePickCreateMonsterPos(point);
+	}
+
 	public void SetGray(bool gray)
 	{
 		if (grayMode == gray)

@@ -21,6 +21,9 @@ namespace Servers
 		readonly string m_MapFolder;
 		readonly int m_BaseMaxHp;
 
+		// The in-battle gold a unit starts with (UIManager.Awake).
+		public readonly int BaseGold;
+
 		// MaterialData_N file numbers that exist (GenGroup values), the AI profiles (VisualInfo
 		// values), and the first melee and ranged weapon a bot carries.
 		public readonly List<short> MaterialGroups = new List<short>();
@@ -51,6 +54,7 @@ namespace Servers
 			foreach (Dictionary<string, string> row in tables.Read("LevelUpExp"))
 				m_LevelExp[Tables.Int(row, "Level")] = Tables.Int(row, "Exp");
 			m_BaseMaxHp = Tables.Int(tables.Read("BaseScore")[0], "MAXHP");
+			BaseGold = Tables.Int(tables.Read("BaseScore")[0], "BASEGOLD");
 			HashSet<int> visuals = new HashSet<int>();
 			foreach (Dictionary<string, string> row in tables.Read("AIItem"))
 				visuals.Add(Tables.Int(row, "Visual"));
@@ -145,6 +149,11 @@ namespace Servers
 		public bool HasMonster(int id, int level)
 		{
 			return m_Monsters.ContainsKey(Key(id, level));
+		}
+
+		public int CostMat(int id, int level)
+		{
+			return Tables.Int(m_Monsters[Key(id, level)], "CostMat");
 		}
 
 		public int LifeTime(int id, int level)

@@ -20,6 +20,8 @@ namespace Servers
 		public STRUCT_MOBNAME Name;
 		public int MaxHp;
 		public int Trophy;
+		// In-battle gold: the base amount, plus ore mined, less summons' cost.
+		public int Materials;
 		public bool Dead;
 		public uint InvincibleUntil;
 		public STRUCT_KILLSCORE Score;

@@ -2,7 +2,7 @@
 // the battle server (the client's BS), JOBS-battle-tcp.md §3.2-3.3. The matching server opens a
 // room here (OpenRoom) when it starts; clients join or rejoin it by account (session per user,
 // slot from the match, team = slot parity), get the room, its towers and monsters, mined ore and
-// destroyed blocks, and then their messages are relayed by the rules of §3.3 with the HP this
+// destroyed blocks (rejoining, also the in-battle gold they had: ore mined less summons), and then their messages are relayed by the rules of §3.3 with the HP this
 // server keeps, summons and bots get new sessions, kills are counted once, experience raises the
 // battle level, imprints take towers, and the war ends with _MSG_WarResult at time-out, when a
 // base tower falls (Mode 3) or after one team held all three towers 30 s (Mode 2).
@@ -83,6 +83,25 @@ namespace Servers
 				m_Rooms[room.Idx] = room;
 				return true;
 			}
+		}
+
+		// Cuts an account's connection, as a failing network does (the tests cut a line with it).
+		internal void Drop(long account)
+		{
+			TcpPeer peer = null;
+			lock (m_Lock)
+			{
+				foreach (BattleRoom room in m_Rooms.Values)
+				{
+					foreach (BattleUnit unit in room.Units)
+					{
+						if (unit != null && unit.Account == account && unit.Peer != null)
+							peer = unit.Peer;
+					}
+				}
+			}
+			if (peer != null)
+				peer.Close();
 		}
 
 		// The rooms (the tests look at the server's state).
@@ -350,6 +369,12 @@ namespace Servers
 				return;
 			unit.Trophy = msg.UserTrophy;
 			Welcome(room, unit);
+			// The client starts a battle scene with the base gold: it gets back what it had here
+			// (it reads only Materials).
+			MSG_UpdateUserMaterial materials = new MSG_UpdateUserMaterial();
+			materials.HP = unit.Info.Hp;
+			materials.Materials = unit.Materials;
+			SendTo(unit, Pack(MESSAGETYPE._MSG_UpdateUserMaterial, unit.Session, materials));
 		}
 
 		static void Fail(TcpPeer peer, int result)
@@ -411,6 +436,7 @@ namespace Servers
 			unit.Info.BattleExp = exp;
 			unit.MaxHp = m_Data.UserMaxHp(unit.Info.Equip, unit.Info.BattleLevel);
 			unit.Info.Hp = (short)unit.MaxHp;
+			unit.Materials = m_Data.BaseGold;
 			return unit;
 		}
 
@@ -569,7 +595,10 @@ namespace Servers
 			if (msg.Type <= 0)
 			{
 				if (msg.ResourceCount > 0)
+				{
 					room.Mined(msg.ResourceIDX);
+					sender.Materials += msg.ResourceCount;
+				}
 				else if (msg.PosY > 1)
 					room.Destroyed(msg.PosX, msg.PosY, msg.PosZ);
 			}
@@ -589,9 +618,11 @@ namespace Servers
 			if (tower.ImprintMob != 0 && tower.ImprintMob != msg.MobIndex)
 				return;
 			tower.ImprintMob = msg.ImprintPoint == (ushort)ImprintingType.START ? msg.MobIndex : (ushort)0;
-			SendAll(room, Relay(data, sender.Session));
+			// The tower changes hands before the end is passed on: the clients word the capture by
+			// the tower's team as they then see it.
 			if (msg.ImprintPoint == (ushort)ImprintingType.END && tower.Versus != imprinter.Team)
 				TakeTower(room, tower, imprinter.Team);
+			SendAll(room, Relay(data, sender.Session));
 		}
 
 		void TakeTower(BattleRoom room, BattleMob tower, int team)
@@ -657,6 +688,8 @@ namespace Servers
 			mob.Pos = msg.Pos;
 			mob.CreateTime = Tick;
 			room.Mobs[session] = mob;
+			if (owner != null)
+				owner.Materials -= m_Data.CostMat(mob.MobId, level);
 			SendAll(room, Pack(MESSAGETYPE._MSG_CreateMob, session, room.CreateMob(mob)));
 		}
 

@@ -449,18 +449,23 @@ namespace UnityEngine
 		}
 	}
 
-#pragma warning disable 0649   // no hit is ever made: Physics finds nothing
 	public struct RaycastHit
 	{
 		Collider m_Collider;
 		float m_Distance;
 		Vector3 m_Point;
 
+		internal RaycastHit(Collider collider, float distance, Vector3 point)
+		{
+			m_Collider = collider;
+			m_Distance = distance;
+			m_Point = point;
+		}
+
 		public Collider collider { get { return m_Collider; } }
 		public float distance { get { return m_Distance; } }
 		public Vector3 point { get { return m_Point; } }
 	}
-#pragma warning restore 0649
 
 	public struct LayerMask
 	{

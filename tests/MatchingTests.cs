@@ -1,0 +1,326 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using CNetworkTCPDLL;
+using Servers;
+using UnityEngine;
+using Xunit;
+
+// Matching into a room (JOBS-battle-tcp.md J1-J6, JOBS-lobby.md J50-J52): from the lobby, against the
+// stand-in matching server; a second player is a bare client of that server (RawClient below).
+public class MatchingTests
+{
+	// A new guest account in the lobby: the first start joins and goes to the tutorial, whose end
+	// marks the tutorials done; `setup` changes the account on the server as earlier play would have,
+	// and the next start logs in and enters the lobby.
+	static GameRun InLobby(Action<Account> setup = null)
+	{
+		GameRun game = new GameRun();
+		game.Until(() => GameRun.Find<LoginManager>() != null && GameRun.Find<LoginManager>().m_NewAccount.active);
+		game.Do("call LoginManager OnJoin");
+		game.Until(() => game.SceneIs("TutorialScene"));
+		for (int i = 1; i <= 10; i++)
+			PlayerPrefs.SetInt("tutorial_" + i, 1);
+		PlayerPrefs.Save();
+		Account account = StandInServers.State.Accounts.All.Values.Single();
+		account.Data.AttendanceContinuityData = 1;
+		account.Data.AttendanceContinuityTime = StandInServers.Now();
+		if (setup != null)
+			setup(account);
+		game.Start();
+		game.Until(() => game.SceneIs("LobbyScene"));
+		game.Run(1f);
+		return game;
+	}
+
+	// The battle button, then the mode-3 button: the matching screen connects and logs in.
+	static void StartMatching(GameRun game)
+	{
+		game.Do("call SceneLobby OnStartBattle");
+		game.Do("call SceneMatching OpenMode1");
+	}
+
+	static GameRun InRoom()
+	{
+		GameRun game = InLobby();
+		StartMatching(game);
+		game.Until(() => GD.m_RoomIdx != 0);
+		return game;
+	}
+
+	static SceneMatching Matching
+	{
+		get { return GameRun.Find<LobbyManager>().m_MachingScene; }
+	}
+
+	static bool Shown(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		return go != null && go.active;
+	}
+
+	static Dictionary<long, ushort> Sessions()
+	{
+		return TcpServers.Match.Sessions();
+	}
+
+	// J1: the mode button picks the open mode-3 zone (map 1; map 7 is locked) and connects.
+	[Fact]
+	public void J1_ModeButtonPicksAnOpenZoneAndConnects()
+	{
+		using (GameRun game = InLobby())
+		{
+			StartMatching(game);
+			Assert.Equal(1, GD.m_MapID);
+			Assert.False(Matching.m_ButtonMode1.isEnabled);
+			Assert.Equal("BattleRoomConnect", Matching.connectStateMessage.key);
+			game.Until(() => Sessions().ContainsKey(GD.AccountID.I64));
+		}
+	}
+
+	// J1: too few coins for the level's entry fee (10), or the maintenance time has come (AssetUpdate
+	// reads it from clientdata.csv): nothing connects.
+	[Theory]
+	[InlineData("coins")]
+	[InlineData("maintenance")]
+	public void J1_ModeButtonRefuses(string why)
+	{
+		using (GameRun game = InLobby(a => a.Data.nCoin = why == "coins" ? 9 : a.Data.nCoin))
+		{
+			if (why == "maintenance")
+				GD.SERVER_CHECK_TIME = FN.WebServerTime().AddMinutes(-1);
+			StartMatching(game);
+			game.Run(2f);
+			Assert.Equal(why == "maintenance", Shown("m_VerstionPopup"));
+			Assert.False(Shown("m_FreeCoin"));	// no ad is ever ready
+			Assert.True(Matching.m_ButtonMode1.isEnabled);
+			Assert.False(CNetworkManager.GetInstance().IsConnected());
+			Assert.Empty(Sessions());
+		}
+	}
+
+	// J2: the client logs in with its account and takes the session the server gives.
+	[Fact]
+	public void J2_LogsInWithTheSessionTheServerGives()
+	{
+		using (GameRun game = InLobby())
+		{
+			StartMatching(game);
+			game.Until(() => GD.m_MyMob != 0);
+			Assert.Equal(GD.m_MyMob, Sessions()[GD.AccountID.I64]);
+			Assert.True(Shown("m_MatchingCancel"));
+		}
+	}
+
+	// J3: alone the player waits in a new room; a second player of the same map and level joins it,
+	// on the other team, and both see both.
+	[Fact]
+	public void J3_MatchesIntoARoomAloneThenWithASecondPlayer()
+	{
+		using (GameRun game = InRoom())
+		{
+			Assert.True(Shown("battleRoom"));
+			Assert.Equal(1, GD.m_MatchingUser);
+			Assert.Equal(GD.m_MyMob, GD.m_UserSession[0]);
+			game.Run(1f);
+			Assert.Matches(@"^Looking for players\.\.\. \d+s \(room " + GD.m_RoomIdx + @"\)$", Matching.debugMessage.text);
+
+			using (RawClient second = new RawClient(game.MatchPort))
+			{
+				second.Login(424242, "Second");
+				second.ReqRoomMatch(GD.m_MapID, 1, 1);
+				MSG_MatchRoomData room = second.Receive<MSG_MatchRoomData>(MESSAGETYPE._MSG_MatchRoomData);
+				Assert.Equal(GD.m_RoomIdx, room.RoomIdx);
+				Assert.Equal(new ushort[] { GD.m_MyMob, second.Session }, room.UserSession.Take(2));
+				Assert.Equal(GD.AccountInfo.AccountNickName, RawClient.Name(room.UserInfo[0].UserName));
+
+				game.Until(() => GD.m_MatchingUser == 2);
+				Assert.Equal(second.Session, GD.m_UserSession[1]);
+				Assert.Equal("Second", RawClient.Name(GD.m_UserInfo[1].UserName));
+			}
+		}
+	}
+
+	// J4: the room's start timer runs out; the server starts the room, the client leaves the
+	// matching server and loads the game scene.
+	[Fact]
+	public void J4_TheRoomStartsAndTheGameSceneLoads()
+	{
+		using (GameRun game = InRoom())
+		{
+			byte map = GD.m_MapID;
+			game.Until(() => game.SceneIs("GamePlayScene"), 25f);
+			Assert.Equal(map, GD.m_MapID);
+			game.Until(() => Sessions().Count == 0);
+		}
+	}
+
+	// J5: the cancel button, or a room the battle server cannot open (a map it does not have), takes
+	// the player back to the lobby and off the matching server.
+	[Theory]
+	[InlineData("cancel")]
+	[InlineData("room error")]
+	public void J5_CancelOrARoomErrorGoesBackToTheLobby(string how)
+	{
+		using (GameRun game = InLobby())
+		{
+			game.Do("call SceneLobby OnStartBattle");
+			game.Do(how == "cancel" ? "call SceneMatching OpenMode1" : "call SceneMatching GameStart 99");
+			game.Until(() => GD.m_RoomIdx != 0);
+			if (how == "cancel")
+				game.Do("call SceneMatching MatchingCancel");
+			game.Until(() => Shown("m_RootScene"), 25f);
+			Assert.False(Shown("m_MachingScene"));
+			game.Until(() => Sessions().Count == 0);
+		}
+	}
+
+	// J5: an older client than the servers' store version, a full server and a second login of the
+	// same account each show their popup.
+	[Theory]
+	[InlineData("version", "m_VerstionPopup")]
+	[InlineData("full", "m_PopUpServerFull")]
+	[InlineData("same account", "m_PopupCloseUser")]
+	public void J5_ErrorsShowTheirPopup(string error, string popup)
+	{
+		using (GameRun game = InLobby())
+		using (RawClient other = error == "full" ? new RawClient(game.MatchPort) : null)
+		{
+			if (error == "version")
+				TcpServers.Start(DataWithStoreVersion(game, GD.STORE_VERSION + 1), game.MatchPort, game.BattlePort);
+			if (error == "full")
+			{
+				TcpServers.Match.MaxUsers = 1;
+				other.Login(424242, "Other");
+			}
+			StartMatching(game);
+			if (error == "same account")
+			{
+				game.Until(() => GD.m_MyMob != 0);
+				using (RawClient again = new RawClient(game.MatchPort))
+					again.Login(GD.AccountID.I64, "Again");
+			}
+			game.Until(() => Shown(popup));
+			Assert.Equal(0, GD.m_RoomIdx);
+			game.Until(() => !CNetworkManager.GetInstance().IsConnected());
+		}
+	}
+
+	// J6 (lobby J50): the server list hides the player's own group; picking another group saves it on
+	// the server, and the list then hides that one.
+	[Fact]
+	public void J6_ChangingTheServerGroupSavesIt()
+	{
+		using (GameRun game = InLobby())
+		{
+			game.Do("call SceneLobby OnStartBattle");
+			game.Do("call SceneMatching ShowChagneServerList");
+			Assert.Equal(new[] { false, true, true }, ServerList());
+
+			game.Do("call SceneMatching SelectServer2");
+			game.Until(() => GD.AccountData.nServerGroup == 1);
+			Assert.Equal(1, StandInServers.State.Accounts.All.Values.Single().Data.nServerGroup);
+			Assert.False(Shown("m_ChagneServerList"));
+			game.Do("call SceneMatching ShowChagneServerList");
+			Assert.Equal(new[] { true, false, true }, ServerList());
+		}
+	}
+
+	static bool[] ServerList()
+	{
+		return Matching.m_ChagneServerListTrans.Select(t => t.gameObject.active).ToArray();
+	}
+
+	// A copy of the data folder whose clientdata.csv names a newer store version.
+	static string DataWithStoreVersion(GameRun game, int version)
+	{
+		string copy = Path.Combine(game.Data, "served");
+		foreach (string file in Directory.EnumerateFiles(GameRun.DataFolder, "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(copy, Path.GetRelativePath(GameRun.DataFolder, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		string clientData = Path.Combine(copy, "clientdata.csv");
+		File.WriteAllLines(clientData, File.ReadAllLines(clientData).Select(l => l.StartsWith("store_version,") ? "store_version," + version : l));
+		return copy;
+	}
+
+	// A second player: a bare client of the matching server on the project's TCP worker, sending the
+	// game's MSG_ structs as NetMSGManager does.
+	sealed class RawClient : IDisposable
+	{
+		readonly MessageQueue<byte[]> m_Send = new MessageQueue<byte[]>();
+		readonly MessageQueue<byte[]> m_Recv = new MessageQueue<byte[]>();
+		readonly Worker m_Worker;
+		public ushort Session;
+
+		public RawClient(int port)
+		{
+			m_Worker = new Worker("127.0.0.1", port, m_Send, m_Recv, code => { }, log => { });
+			Wait(() => m_Worker.isConnected);
+		}
+
+		public void Login(long account, string name)
+		{
+			MSG_Login msg = new MSG_Login();
+			FN.NewStruct<MSG_Login>(ref msg);
+			msg.AccountID.I64 = account;
+			msg.Version = (ushort)GD.STORE_VERSION;
+			FN.CopyStringByteData(ref msg.UserName.name, name);
+			Send(MESSAGETYPE._MSG_Login, msg);
+			Session = Receive<MSG_LoginData>(MESSAGETYPE._MSG_LoginData).Session;
+		}
+
+		// As SceneMatching's first request in bot mode (map type 1).
+		public void ReqRoomMatch(byte map, byte mapType, short level)
+		{
+			MSG_ReqRoomMatch msg = new MSG_ReqRoomMatch();
+			msg.MapID = map;
+			msg.MapType = mapType;
+			msg.AreneLevel = msg.AreneMinLevel = msg.AreneMaxnLevel = level;
+			Send(MESSAGETYPE._MSG_ReqRoomMatch, msg);
+		}
+
+		void Send<T>(MESSAGETYPE type, T msg)
+		{
+			m_Send.enqueue(new PacketStruct<T>((short)type, Session, 0, msg).ToSend());
+			m_Worker.Update();
+		}
+
+		// The next packet of that type; others are passed over.
+		public T Receive<T>(MESSAGETYPE type)
+		{
+			T msg = default(T);
+			Wait(() =>
+			{
+				byte[] data = m_Recv.dequeue();
+				return data != null && BitConverter.ToInt16(data, 4) == (short)type && PacketToStruct<T>.ToStruct(data, data.Length, ref msg);
+			});
+			return msg;
+		}
+
+		public static string Name(STRUCT_MOBNAME name)
+		{
+			return Encoding.UTF8.GetString(name.name).TrimEnd('\0');
+		}
+
+		static void Wait(Func<bool> condition)
+		{
+			DateTime end = DateTime.Now.AddSeconds(5);
+			while (!condition())
+			{
+				Assert.True(DateTime.Now < end, "no answer from the matching server");
+				Thread.Sleep(5);
+			}
+		}
+
+		public void Dispose()
+		{
+			m_Worker.Shutdown();
+		}
+	}
+}
