@@ -91,13 +91,13 @@ public static partial class Scenes
 		player.links = new Dictionary<string, string> { { "m_AIProc", null } };
 		Engine.RegisterPrefab("BasePlayer", player);
 		Engine.RegisterPrefab("Unit/Base/warrior_base", Script("warrior_base", typeof(Animator), typeof(AnimationEvent),
-			Children("Bip001", Children("Bip001 Spine", Named("Dummy_weaponequip", "Bip001 R Hand")))));
+			Bone("Bip001", 0f, 0.9f, 0f, Bone("Bip001 Spine", 0f, 0.1f, 0f, Bone("Dummy_weaponequip", 0f, 0.3f, -0.2f), Bone("Bip001 R Hand", 0.3f, 0.2f, 0.3f)))));
 		// A weapon is a mesh under the hand bone it is held by; a ranged one shoots from its fire point.
 		foreach (string weapon in new[] { "sword_01", "axe_01", "bow_01", "gun_01" })
 		{
 			ObjectDescription mesh = new ObjectDescription(weapon, typeof(MeshFilter), typeof(MeshRenderer));
 			if (weapon == "bow_01" || weapon == "gun_01")
-				mesh.children = Named("fire");
+				mesh.children = new[] { Bone("fire", 0f, 0f, 0.3f) };
 			Engine.RegisterPrefab("Unit/" + weapon, Children(weapon, Children("Bip001 R Hand", mesh)));
 		}
 
@@ -157,6 +157,14 @@ public static partial class Scenes
 			}
 			ObjectDescription d = Children(name, children.ToArray());
 			d.scripts = scripts.ToArray();
+			return d;
+		}
+
+		// A bone of a skeleton at its place in its parent.
+		static ObjectDescription Bone(string name, float x, float y, float z, params object[] children)
+		{
+			ObjectDescription d = Children(name, children);
+			d.position = new Vector3(x, y, z);
 			return d;
 		}
 

@@ -8,10 +8,13 @@ public static partial class Scenes
 {
 	static partial void RegisterTutorialScene()
 	{
-		// The camera comes first, so that it is the main camera; TutorialManager and GameManager turn
-		// its parent.
-		ObjectDescription camera = new ObjectDescription("CameraRig");
-		camera.children = new[] { new ObjectDescription("Main Camera", typeof(Camera)) };
+		// GameManager and TutorialManager turn and place the main camera's parent (Camera.main is the
+		// first enabled camera, made before the clear camera); the point blocks are picked from looks
+		// with the camera.
+		ObjectDescription camera = new ObjectDescription("Main Camera", typeof(Camera));
+		camera.children = new[] { new ObjectDescription("m_TransCamPickTile"), new ObjectDescription("m_ClearCamer", typeof(Camera)) };
+		ObjectDescription manager = new ObjectDescription("GameManager", typeof(GameManager));
+		manager.children = new[] { new ObjectDescription("CameraRig") { children = new[] { camera } } };
 
 		// The battle UI, set for the tutorial (m_bTutorial): no server, and its game page stays hidden,
 		// the tutorial showing its own HUD parts instead (the camera drag area, the move stick, ...). Awake looks up the MP and material labels
@@ -61,8 +64,7 @@ public static partial class Scenes
 			Hidden("m_CursorEvent4"), Hidden("m_CursorEvent5"), Hidden("m_BoxSfx"),
 		};
 
-		Engine.RegisterScene("TutorialScene", camera,
-			new ObjectDescription("GameManager", typeof(GameManager)),
+		Engine.RegisterScene("TutorialScene", manager,
 			new ObjectDescription("WorldGeneraterManager", typeof(WorldGeneraterManager)),
 			uiManager, tutorial);
 

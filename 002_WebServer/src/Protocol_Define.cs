@@ -385,7 +385,8 @@ public enum AI_MODE
     eGetOutMyTarget,
     eAttackMeleeMove,
     eMoveAttackTower,
-    eIdle, eMove, eMoveCancel, eInitMove, eMoveTower, eMeleeJump, eJumpMoveAttack,
+    // The bot states AIUserProc sends by these names are the ones its MSG_AI handles by the older ones.
+    eIdle, eMove = eMovePos, eMoveCancel = eTowerMoveing, eInitMove = eMoveUpCancel, eMoveTower = eSetMoveTower, eMeleeJump = eAttackMelee, eJumpMoveAttack = eAttackMeleeMove,
 
 }
 

@@ -18,6 +18,7 @@ namespace UnityEngine
 		public Dictionary<string, string> links;      // optional, field name (or "Type.field") -> path of the object it is wired to, from this one ("..", "../x", "x/y"); null leaves it empty (None in the scene file)
 		public Dictionary<string, object> values;     // optional, field name (or "Type.field") -> a plain value the scene file sets (e.g. a flag)
 		public bool active = true;
+		public Vector3 position;                      // optional, the local position (a bone's place in its skeleton)
 
 		public ObjectDescription(string name, params Type[] scripts)
 		{
@@ -551,6 +552,7 @@ namespace UnityEngine
 			if (parent != null)
 				go.m_Transform.SetParent(parent, false);
 			go.m_ActiveSelf = d.active;
+			go.m_Transform.localPosition = d.position;
 			var added = new List<Component>();
 			foreach (Type type in d.scripts ?? new Type[0])
 				if (type != null && type != typeof(Transform))
