@@ -174,8 +174,8 @@ public static partial class Scenes
 		Engine.RegisterScene("LobbyScene", lobby);
 
 		// The lobby character's skeleton plays its animations (LobbyModelView); its hand bone holds the
-		// weapon (the Unit/ weapon prefabs are in SceneGamePlayScene.cs).
-		Engine.RegisterPrefab("Unit/Base/lobby_base", new ObjectDescription("lobby_base", typeof(Animator)) { children = new[] { new ObjectDescription("Bip001 R Hand") } });
+		// weapon in use, the holster the other (the Unit/ weapon prefabs are in SceneGamePlayScene.cs).
+		Engine.RegisterPrefab("Unit/Base/lobby_base", new ObjectDescription("lobby_base", typeof(Animator)) { children = new[] { new ObjectDescription("Bip001 R Hand"), new ObjectDescription("Dummy_weaponequip") } });
 		// The box models (FN.BOX_Obj_NAME) play their animations; the reward scene shows each card it
 		// reveals with these two items.
 		foreach (string box in new[] { "UI/box_old", "UI/box_free", "UI/box_iron", "UI/box_silver", "UI/box_gold", "UI/box_magic" })
