@@ -117,49 +117,6 @@ public static partial class Scenes
 		foreach (string corner in new[] { "CubeCornerLeft", "CubeCornerRight", "CubeCornerBack", "CubeCornerFront" })
 			Engine.RegisterPrefab("Cube/" + corner, new ObjectDescription(corner, typeof(MeshFilter), typeof(MeshRenderer)));
 
-		static ObjectDescription Children(string name, params object[] children)
-		{
-			ObjectDescription d = new ObjectDescription(name);
-			List<ObjectDescription> list = new List<ObjectDescription>();
-			foreach (object child in children)
-			{
-				if (child is ObjectDescription one)
-					list.Add(one);
-				else
-					list.AddRange((ObjectDescription[])child);
-			}
-			d.children = list.ToArray();
-			return d;
-		}
-
-		static ObjectDescription Hidden(string name, params object[] children)
-		{
-			return Hide(Children(name, children));
-		}
-
-		static ObjectDescription Hide(ObjectDescription d)
-		{
-			d.active = false;
-			return d;
-		}
-
-		// An object with scripts (Type arguments) and children.
-		static ObjectDescription Script(string name, params object[] parts)
-		{
-			List<Type> scripts = new List<Type>();
-			List<object> children = new List<object>();
-			foreach (object part in parts)
-			{
-				if (part is Type t)
-					scripts.Add(t);
-				else
-					children.Add(part);
-			}
-			ObjectDescription d = Children(name, children.ToArray());
-			d.scripts = scripts.ToArray();
-			return d;
-		}
-
 		// A bone of a skeleton at its place in its parent.
 		static ObjectDescription Bone(string name, float x, float y, float z, params object[] children)
 		{
@@ -172,25 +129,6 @@ public static partial class Scenes
 		static ObjectDescription Crisis(string name)
 		{
 			return new ObjectDescription(name, typeof(UISprite), typeof(UITowerCrisisEvent));
-		}
-
-		static ObjectDescription Localized(string name)
-		{
-			return new ObjectDescription(name, typeof(UILabel), typeof(UILocalize));
-		}
-
-		static ObjectDescription[] Named(params string[] names)
-		{
-			return Array.ConvertAll(names, n => new ObjectDescription(n));
-		}
-
-		// The elements of a serialized array, as the engine names them (field_0, field_1, ...).
-		static ObjectDescription[] Numbered(string field, int count)
-		{
-			ObjectDescription[] items = new ObjectDescription[count];
-			for (int i = 0; i < count; i++)
-				items[i] = new ObjectDescription(field + "_" + i);
-			return items;
 		}
 	}
 }

@@ -194,28 +194,6 @@ public static partial class Scenes
 		Engine.RegisterPrefab("UI/lobby/ui_grade_list_item", Script("ui_grade_list_item", typeof(UIUserGradeItem),
 			Hide(Script("m_CardObj", typeof(UIUserRankCardItem))), Hide(Script("m_EquipObj", typeof(UIUserRankEquipItem)))));
 
-		// An object wired to the field of that name, with its children.
-		static ObjectDescription Children(string name, params object[] children)
-		{
-			ObjectDescription d = new ObjectDescription(name);
-			List<ObjectDescription> list = new List<ObjectDescription>();
-			foreach (object child in children)
-			{
-				if (child is ObjectDescription one)
-					list.Add(one);
-				else
-					list.AddRange((ObjectDescription[])child);
-			}
-			d.children = list.ToArray();
-			return d;
-		}
-
-		// The same, hidden at the start, as the scene keeps its popups.
-		static ObjectDescription Hidden(string name, params object[] children)
-		{
-			return Hide(Children(name, children));
-		}
-
 		static void Add(ObjectDescription d, ObjectDescription child)
 		{
 			List<ObjectDescription> list = new List<ObjectDescription>(d.children);
@@ -223,44 +201,10 @@ public static partial class Scenes
 			d.children = list.ToArray();
 		}
 
-		static ObjectDescription Hide(ObjectDescription d)
-		{
-			d.active = false;
-			return d;
-		}
-
-		static ObjectDescription Script(string name, Type script, params object[] children)
-		{
-			ObjectDescription d = Children(name, children);
-			d.scripts = new[] { script };
-			return d;
-		}
-
 		// A list panel that scrolls (the screens scroll to the first item that can be levelled up).
 		static ObjectDescription ScrollView(string name)
 		{
 			return new ObjectDescription(name, typeof(UIPanel), typeof(UIScrollView));
-		}
-
-		// A label that shows the text of its key.
-		static ObjectDescription Localized(string name)
-		{
-			return new ObjectDescription(name, typeof(UILabel), typeof(UILocalize));
-		}
-
-		// Objects the fields of those names are wired to (the engine adds each field's component).
-		static ObjectDescription[] Named(params string[] names)
-		{
-			return Array.ConvertAll(names, n => new ObjectDescription(n));
-		}
-
-		// The elements of an array field.
-		static ObjectDescription[] Numbered(string field, int count)
-		{
-			ObjectDescription[] elements = new ObjectDescription[count];
-			for (int i = 0; i < count; i++)
-				elements[i] = new ObjectDescription(field + "_" + i);
-			return elements;
 		}
 	}
 }

@@ -8,6 +8,9 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+	// The project's layers (its settings): every name the code asks for but "Invincibility".
+	public static readonly string[] Layers = { "Unit", "Unit_item", "TileData", "TileWall", "Versus1", "Versus2", "Versus3", "Versus1Over", "Versus2Over" };
+
 	public static void Register()
 	{
 		RegisterUpdateScene();
@@ -50,33 +53,73 @@ public static partial class Scenes
 
 		// The start and the login load no prefab by name: their Resources.Load calls are the two terms
 		// texts (TextAssets from 002_WebServer/Resources).
+	}
 
-		static ObjectDescription Children(string name, params object[] children)
-		{
-			ObjectDescription d = new ObjectDescription(name);
-			List<ObjectDescription> list = new List<ObjectDescription>();
-			foreach (object child in children)
-			{
-				if (child is ObjectDescription one)
-					list.Add(one);
-				else
-					list.AddRange((ObjectDescription[])child);
-			}
-			d.children = list.ToArray();
-			return d;
-		}
+	// The helpers the scene descriptions are written with.
 
-		static ObjectDescription Hidden(string name, params object[] children)
+	// An object wired to the field of that name, with its children (descriptions, or arrays of them).
+	static ObjectDescription Children(string name, params object[] children)
+	{
+		ObjectDescription d = new ObjectDescription(name);
+		List<ObjectDescription> list = new List<ObjectDescription>();
+		foreach (object child in children)
 		{
-			ObjectDescription d = Children(name, children);
-			d.active = false;
-			return d;
+			if (child is ObjectDescription one)
+				list.Add(one);
+			else
+				list.AddRange((ObjectDescription[])child);
 		}
+		d.children = list.ToArray();
+		return d;
+	}
 
-		// Objects the fields of those names are wired to (the engine adds each field's component).
-		static ObjectDescription[] Named(params string[] names)
+	// The same, hidden at the start, as the scene keeps its popups.
+	static ObjectDescription Hidden(string name, params object[] children)
+	{
+		return Hide(Children(name, children));
+	}
+
+	static ObjectDescription Hide(ObjectDescription d)
+	{
+		d.active = false;
+		return d;
+	}
+
+	// An object with scripts (Type arguments) and children.
+	static ObjectDescription Script(string name, params object[] parts)
+	{
+		List<Type> scripts = new List<Type>();
+		List<object> children = new List<object>();
+		foreach (object part in parts)
 		{
-			return Array.ConvertAll(names, n => new ObjectDescription(n));
+			if (part is Type t)
+				scripts.Add(t);
+			else
+				children.Add(part);
 		}
+		ObjectDescription d = Children(name, children.ToArray());
+		d.scripts = scripts.ToArray();
+		return d;
+	}
+
+	// A label that shows the text of its key.
+	static ObjectDescription Localized(string name)
+	{
+		return new ObjectDescription(name, typeof(UILabel), typeof(UILocalize));
+	}
+
+	// Objects the fields of those names are wired to (the engine adds each field's component).
+	static ObjectDescription[] Named(params string[] names)
+	{
+		return Array.ConvertAll(names, n => new ObjectDescription(n));
+	}
+
+	// The elements of a serialized array, as the engine names them (field_0, field_1, ...).
+	static ObjectDescription[] Numbered(string field, int count)
+	{
+		ObjectDescription[] items = new ObjectDescription[count];
+		for (int i = 0; i < count; i++)
+			items[i] = new ObjectDescription(field + "_" + i);
+		return items;
 	}
 }
