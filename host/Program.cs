@@ -29,6 +29,7 @@ public static class Program
 		data = Path.GetFullPath(data);
 		Directory.CreateDirectory(data);
 
+		Engine.RegisterLayers(Scenes.Layers);
 		Engine.Init(data, ResourcesFolder());
 		Scenes.Register();
 		Engine.LoadScene("UpdateScene");

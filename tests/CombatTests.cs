@@ -139,6 +139,8 @@ public class CombatTests
 		ping.NetState = rivalPing;
 		rival.Send(MESSAGETYPE._MSG_UpdateHomeState, ping);
 		game.Until(() => GD.m_MyPlayer != null && GameManager.Inst().FindMob(rival.Session) != null, 60f);
+		// The rival's unit regains no HP: a hit this client applies at once is still there when the rival has it.
+		GameManager.Inst().FindMob(rival.Session).m_ScoreChargeHP = 0;
 		game.Run(1f);
 		return game;
 	}
@@ -413,6 +415,7 @@ public class CombatTests
 
 	static void Cards(Account a, params int[] cards)
 	{
+		a.Data.InventoryCard_1.Clear();
 		foreach (int card in cards)
 		{
 			a.Data.InventoryItem[card] = new WebServer.stItem(card, 1, 1);
@@ -500,14 +503,16 @@ public class CombatTests
 			// A hit during the two seconds breaks the recall.
 			game.Do("call UIManager Recall");
 			Assert.True(ui.m_RecallBar.gameObject.active);
-			game.Until(() => Cast(rival, GameManager.ACTIONTYPE.eRecallStart));
 			MSG_Attack hit = new MSG_Attack();
 			hit.MobSession = rival.Session;
 			hit.Target = GD.m_MyMob;
 			hit.Damage = 10;
 			hit.AttackWeapon = 10101;
 			rival.Send(MESSAGETYPE._MSG_Attack, hit);
+			// No frame runs while the hit travels, so it lands within the recall's game time.
+			System.Threading.Thread.Sleep(500);
 			game.Until(() => Cast(rival, GameManager.ACTIONTYPE.eRecallCancel));
+			Assert.True(Cast(rival, GameManager.ACTIONTYPE.eRecallStart));
 			Vector3 away = Me.GetTransFormLocalPos();
 			game.Run(3f);
 			Assert.False(ui.m_RecallBar.gameObject.active);
@@ -569,6 +574,8 @@ public class CombatTests
 			UIManager ui = GameRun.Find<UIManager>();
 			Player tower = GD.m_TowerPlayer[1];
 			Assert.Equal(2, tower.m_Team);
+			// The rival team's tower stays quiet: from some start points the capture is within its range.
+			GD.m_TowerPlayer.Single(t => t != null && t.m_Team != 2 && t.m_Team != Me.m_Team).m_AIProc.enabled = false;
 
 			// The rival got there first.
 			Teleport(game, rival, tower.GetTransFormLocalPos() + new Vector3(-2f, 0f, 0f));
@@ -581,7 +588,7 @@ public class CombatTests
 
 			// It gives up; a step offers the capture.
 			Imprint(rival, tower.m_Mob, 0);
-			game.Run(0.5f);
+			game.Until(() => tower.m_ImprintMob == 0);
 			game.Do("call UIManager UnitMove DOWN");
 			game.Until(() => ui.m_ImprintBtn.active);
 			game.Do("call UIManager UnitMoveStop DOWN");

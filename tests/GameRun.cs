@@ -28,6 +28,7 @@ public sealed class GameRun : IDisposable
 	{
 		Directory.CreateDirectory(Data);
 		StandInServers.Start(DataFolder, HttpPort, MatchPort, BattlePort);
+		Engine.RegisterLayers(Scenes.Layers);
 		Start();
 	}
 

@@ -194,7 +194,7 @@ public class LobbyItemTests
 	[Fact]
 	public void CardListShowsTheCardsAndTheOpenDeckSlots()
 	{
-		using (GameRun game = InLobby(a => Give(a, 20031, 1)))
+		using (GameRun game = InLobby(a => { Give(a, 20031, 1); a.Data.InventoryCard_1.Clear(); }))
 		{
 			Do(game, "call LobbyManager GoCard");
 			string screen = game.Show();
@@ -211,7 +211,7 @@ public class LobbyItemTests
 	[Fact]
 	public void ACardShowsItsDetailsAndOnlyAnOwnedCardCanGoInTheDeck()
 	{
-		using (GameRun game = InLobby(a => Give(a, 20031, 0)))
+		using (GameRun game = InLobby(a => { Give(a, 20031, 0); a.Data.InventoryCard_1.Clear(); }))
 		{
 			Do(game, "call LobbyManager GoCard", "call LobbyManager UpgradeCard 20031");
 			PopupSelectCard details = GameRun.Find<PopupSelectCard>();
@@ -247,7 +247,7 @@ public class LobbyItemTests
 			Do(game, "call LobbyManager UpgradeCard 20032");
 			Assert.True(Active(GameRun.Find<PopupSelectCard>().m_RemoveBtn));
 			Do(game, "call PopupSelectCard OnRemoveItem", "call LobbyManager GoLoby");
-			game.Until(() => Me().Data.InventoryCard_1.Count > 0);
+			game.Until(() => Me().Data.InventoryCard_1[0] != 20031);
 			Assert.Equal(new[] { 0, 20031, 0, 0, 0, 0 }, Me().Data.InventoryCard_1);
 		}
 	}

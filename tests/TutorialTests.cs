@@ -186,6 +186,16 @@ public class TutorialTests
 		}
 	}
 
+	// At the tower, on to the mining lesson with the melee weapon in hand.
+	static void AtTheMineral(GameRun game)
+	{
+		NearTheTower(game);
+		Tap(game, 2);
+		game.Do("call UIManager WeaponAttackTypeChange");
+		game.Run(0.3f);
+		Tap(game, 2);
+	}
+
 	// J32 mining: the camera is turned to the mineral, and breaking it brings the summon lesson;
 	// swings at nothing (turned away, looking up) are counted, the third bringing the hint back.
 	[Theory]
@@ -195,11 +205,7 @@ public class TutorialTests
 	{
 		using (GameRun game = InTutorial())
 		{
-			NearTheTower(game);
-			Tap(game, 2);
-			game.Do("call UIManager WeaponAttackTypeChange");
-			game.Run(0.3f);
-			Tap(game, 2);
+			AtTheMineral(game);
 			if (!facing)
 				Look(game, "640,500");
 			for (int i = 0; i < 3; i++)
@@ -212,6 +218,35 @@ public class TutorialTests
 			}
 			Assert.Equal(message, Message());
 			Assert.Equal(facing ? 0 : 102, WorldGeneraterManager.Inst().CheckTileData(32, 7, 31));
+		}
+	}
+
+	// J32 end: the starter card dragged onto the field summons the goblin; with it the player
+	// brings the tower down, and the tutorial ends in the lobby, done for good.
+	[Fact]
+	public void SummoningAndBringingTheTowerDownEndsTheTutorial()
+	{
+		using (GameRun game = InTutorial())
+		{
+			AtTheMineral(game);
+			while (Message() == null)
+				Shoot(game);
+			Tap(game, 2);
+			game.Do("call UIManager ShortcutSelect 0");
+			game.Do("call UICardShortcut OnDrag 0,100");
+			game.Do("call UIManager ShortcutUse 0");
+			game.Until(() => Message() != null);
+			Assert.Equal(20031, GameManager.Inst().FindMob((ushort)(FN.MAX_USER + 3)).m_MonsterID);
+
+			Tap(game);
+			Player tower = GameManager.Inst().FindMob((ushort)(FN.MAX_USER + 1));
+			Walk(game, "-40,100", () => Vector3.Distance(GD.MyPlayer.transform.position, tower.transform.position) < 2.5f);
+			for (int i = 0; i < 60 && Message() == null; i++)
+				Shoot(game);
+			Assert.Equal(0, tower.m_HP);
+			Tap(game);
+			game.Until(() => game.SceneIs("LobbyScene"));
+			Assert.Equal(1, PlayerPrefs.GetInt("tutorial_1"));
 		}
 	}
 
@@ -293,7 +328,7 @@ public class TutorialTests
 	[Fact]
 	public void PuttingACardInTheDeckEndsTheCardTutorial()
 	{
-		using (GameRun game = InLobby(a => a.Data.InventoryItem[20031] = new stItem(20031, 1, 0)))
+		using (GameRun game = InLobby(a => a.Data.InventoryCard_1.Clear()))
 		{
 			game.Do("call LobbyManager GoCard");
 			game.Run(0.2f);

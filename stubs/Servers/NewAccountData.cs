@@ -36,8 +36,7 @@ namespace Servers
 			}
 
 			// One piece of equipment for each slot: the first group of that ItemType open at
-			// this grade, at level 1, worn. No cards: the card inventory starts empty, as the
-			// lobby's own "default cards" reset leaves it.
+			// this grade, at level 1, worn.
 			Dictionary<int, int> bySlot = new Dictionary<int, int>();
 			foreach (Dictionary<string, string> row in tables.Read("EquipItem"))
 			{
@@ -54,6 +53,19 @@ namespace Servers
 				d.InventoryItem[group] = new stItem(group, 1, 0);
 				d.InventoryEquip.Add(group);
 			}
+			// The starter card, the cheapest monster (Type 1) open at this grade, owned and in deck 1's
+			// first slot: the tutorial's summon lesson summons it from the card bar.
+			Dictionary<string, string> card = null;
+			foreach (Dictionary<string, string> row in tables.Read("Monster"))
+			{
+				if (Tables.Int(row, "Type") != 1 || Tables.Int(row, "Level") != 1 || Tables.Int(row, "OpenGrade") > d.nLevel)
+					continue;
+				if (card == null || Tables.Int(row, "CostMP") < Tables.Int(card, "CostMP"))
+					card = row;
+			}
+			int id = Tables.Int(card, "Group");
+			d.InventoryItem[id] = new stItem(id, 1, 0);
+			d.InventoryCard_1.Add(id);
 			return d;
 		}
 

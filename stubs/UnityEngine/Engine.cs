@@ -83,6 +83,9 @@ namespace UnityEngine
 			PlayerPrefs.Load();
 		}
 
+		// The layer names of the project's settings (which are not here): user layers 8.. in order.
+		public static void RegisterLayers(params string[] names) { LayerMask.Register(names); }
+
 		public static void RegisterScene(string sceneName, params ObjectDescription[] roots) { s_Scenes[sceneName] = roots ?? new ObjectDescription[0]; }
 
 		public static void RegisterPrefab(string resourcePath, ObjectDescription root) { s_Prefabs[resourcePath] = root; }

@@ -475,21 +475,24 @@ namespace UnityEngine
 		};
 		static readonly Dictionary<string, int> s_User = new Dictionary<string, int>();
 
-		// The project's own layers (its settings are not here) take the user layers 8..31 in the order
-		// they are first asked for; -1 when none is left, as for an undefined name. Like the project's
-		// settings they stay the same for the whole process, so numbers the game keeps stay valid.
+		// The project's own layers, as its settings list them (Engine.RegisterLayers), take the user
+		// layers 8.. in that order; any other name is undefined: -1.
+		internal static void Register(string[] names)
+		{
+			s_User.Clear();
+			foreach (string name in names)
+			{
+				if (s_User.Count < 24 && !s_Builtin.ContainsKey(name) && !s_User.ContainsKey(name))
+					s_User[name] = 8 + s_User.Count;
+			}
+		}
+
 		public static int NameToLayer(string layerName)
 		{
 			int layer;
-			if (layerName == null)
-				return -1;
-			if (s_Builtin.TryGetValue(layerName, out layer) || s_User.TryGetValue(layerName, out layer))
+			if (layerName != null && (s_Builtin.TryGetValue(layerName, out layer) || s_User.TryGetValue(layerName, out layer)))
 				return layer;
-			if (layerName.Length == 0 || s_User.Count >= 24)
-				return -1;
-			layer = 8 + s_User.Count;
-			s_User[layerName] = layer;
-			return layer;
+			return -1;
 		}
 	}
 }
