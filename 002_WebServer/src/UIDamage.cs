@@ -15,7 +15,12 @@ public class UIDamage : MonoBehaviour
 
 	public void SetDamage(int damage)
 	{
-		m_Label.text = string.Format("-{0}", damage);
+		Play(string.Format("-{0}", damage));
+	}
+
+	protected void Play(string text)
+	{
+		m_Label.text = text;
 		m_Label.alpha = 1.0f;
 		m_Label.transform.localPosition = Vector3.zero;
 		m_StartTime = Time.time;

@@ -1,41 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Exp gained by my unit, shown on the HUD. The label rises and fades for m_LifeTime seconds,
-/// then goes back to the object pool.
+/// Exp gained by my unit, shown on the HUD as UIDamage shows damage taken.
 /// </summary>
-public class UIGetExp : MonoBehaviour
+public class UIGetExp : UIDamage
 {
-	public UILabel m_Label;
-	public float m_LifeTime = 1.0f;
-	public float m_RiseSpeed = 100.0f;
-
-	float m_StartTime = 0;
-	bool m_Play = false;
-
 	public void AddExp(int exp)
 	{
-		m_Label.text = string.Format("+{0}", exp);
-		m_Label.alpha = 1.0f;
-		m_Label.transform.localPosition = Vector3.zero;
-		m_StartTime = Time.time;
-		m_Play = true;
-	}
-
-	void Update()
-	{
-		if (!m_Play)
-			return;
-
-		float t = (Time.time - m_StartTime) / m_LifeTime;
-		if (t >= 1.0f)
-		{
-			m_Play = false;
-			FN.DestroyObject(gameObject);
-			return;
-		}
-
-		m_Label.transform.localPosition = Vector3.up * (t * m_LifeTime * m_RiseSpeed);
-		m_Label.alpha = 1.0f - t;
+		Play(string.Format("+{0}", exp));
 	}
 }
