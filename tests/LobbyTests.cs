@@ -118,7 +118,7 @@ public class LobbyTests
 		{
 			Attended(a);
 			DateTime now = StandInServers.Now();
-			StandInServers.State.Notices[0] = new stNoticeMessage { Message = "Maintenance at noon", StartTime = now.AddMinutes(-1), EndTime = now.AddHours(1), Delay = 600 };
+			StandInServers.State.Notices[0] = new stNoticeMessage { Message = "Maintenance at noon", StartTime = now.AddMinutes(-30), EndTime = now.AddHours(1), Delay = 600 };
 			StandInServers.State.Notices[1] = new stNoticeMessage { Message = "Old news", StartTime = now.AddHours(-3), EndTime = now.AddHours(-2), Delay = 600 };
 		}))
 		{
