@@ -4,7 +4,6 @@
 // the monster kill counts, mission points and, for a win, a box in a free reward slot.
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json;
 using WebServer;
 
 namespace Servers
@@ -24,45 +23,25 @@ namespace Servers
 
 		public void Register(WebDispatcher dispatcher)
 		{
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqAdmission, Admission);
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqWarReward, WarReward);
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqAdmission, m_Rules.InSession<Web_ReqAdmission>(Admission));
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqWarReward, m_Rules.InSession<Web_UpdateWarReward>(WarReward));
 		}
 
 		// 126: the grade's entry fee; the answer is the coins left (135, as the client reads them).
-		object Admission(string data)
+		object Admission(Web_ReqAdmission req, Account account)
 		{
-			Web_ReqAdmission req = JsonConvert.DeserializeObject<Web_ReqAdmission>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			Dictionary<string, string> grade = m_Rules.Row("UserGrade", "Level", d.nLevel);
 			if (grade == null || req.Coin != Tables.Int(grade, "Admission"))
 				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Invalid_ParamData, "the entry fee of grade " + d.nLevel + " is not " + req.Coin);
-			if (d.nCoin < req.Coin)
-				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_NotEnough_Gold, "needs " + req.Coin + " gold");
-			d.nCoin -= req.Coin;
-			if (StandInServers.Now() < LobbyRules.LaunchEventEnd)
-				d.LaunchingEvent_180400_UseCoin += req.Coin;
-			Web_ResReviveGold res = new Web_ResReviveGold();
-			res.type = (int)_WebProtocol._Web_ResReviveGold;
-			res.AccountUID = account.AccountUID;
-			res.TotalGold = d.nCoin;
-			res.LaunchingEvent_180400_UseCoin = d.LaunchingEvent_180400_UseCoin;
-			return res;
+			return LobbyRules.Spend(d, req.Coin, StandInServers.Now()) ?? (object)LobbyRules.Coins(account);
 		}
 
 		// 106 -> 107. The client sends what the battle earned (UIManager.WarResult): gold, trophies,
 		// the grade it reached (one step at most), its kills and whether it won, was the MVP and
 		// died (Dead 1 = no death), and its monster kill totals.
-		object WarReward(string data)
+		object WarReward(Web_UpdateWarReward req, Account account)
 		{
-			Web_UpdateWarReward req = JsonConvert.DeserializeObject<Web_UpdateWarReward>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			if (req.addCoin < 0 || req.KillUser < 0 || req.KillMob < 0 || req.KillTower < 0 || req.Mission < 0 || req.Mission > MaxMission
 				|| !Flag(req.Win) || !Flag(req.Mvp) || !Flag(req.Dead) || Math.Abs(req.Level - d.nLevel) > 1 || m_Rules.Row("UserGrade", "Level", req.Level) == null)
@@ -120,12 +99,7 @@ namespace Servers
 			res.LaunchingEvent_180400_Win = d.LaunchingEvent_180400_Win;
 			res.LaunchingEvent_180400_UseCoin = d.LaunchingEvent_180400_UseCoin;
 			res.nBotMode = d.nBotMode;
-			res.MinLevel = int.MaxValue;
-			foreach (Dictionary<string, string> row in m_Rules.Tables.Read("UserGrade"))
-			{
-				res.MinLevel = Math.Min(res.MinLevel, Tables.Int(row, "Level"));
-				res.MaxLevel = Math.Max(res.MaxLevel, Tables.Int(row, "Level"));
-			}
+			LobbyRules.GradeRange(m_Rules.Tables, out res.MinLevel, out res.MaxLevel);
 			res.RewardBox = (int[])d.RewardBox.Clone();
 			res.RewardLevel = (int[])d.RewardBoxLevel.Clone();
 			res.msg = m_State.Notices;

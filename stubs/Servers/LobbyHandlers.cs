@@ -22,26 +22,21 @@ namespace Servers
 
 		public void Register(WebDispatcher dispatcher)
 		{
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqAttendance, Attendance);
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqPrimiumBoostGetBox, BoostGetBox);
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqPrimiumBoostBoxOpen, BoostBoxOpen);
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqAttendance, m_Rules.InSession<Web_ReqAttendance>(Attendance));
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqPrimiumBoostGetBox, m_Rules.InSession<Web_ReqPrimiumBoostGetBox>(BoostGetBox));
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqPrimiumBoostBoxOpen, m_Rules.InSession<Web_ReqPrimiumBoostBoxOpen>(BoostBoxOpen));
 			dispatcher.Add(Endpoint, _WebProtocol._WEB_ReqWebMailItem, MailItem);
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqLaunchingEvent, LaunchingEvent);
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqAdReward, AdReward);
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqOpenBox, OpenBox);
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqLaunchingEvent, m_Rules.InSession<Web_ReqLaunchingEvent>(LaunchingEvent));
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqAdReward, m_Rules.InSession<Web_ReqAdReward>(AdReward));
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqOpenBox, m_Rules.InSession<Web_ReqOpenBox>(OpenBox));
 			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqOpenBoxWarReward, OpenWarBox);
 		}
 
 		// 144 -> 145. Once a day, for ten days: the Attendance row of the day, and the rows 100 at
 		// the fifth and 101 at the tenth. The date is today's in every answer, so the client stops
 		// asking.
-		object Attendance(string data)
+		object Attendance(Web_ReqAttendance req, Account account)
 		{
-			Web_ReqAttendance req = JsonConvert.DeserializeObject<Web_ReqAttendance>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountUID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			DateTime now = StandInServers.Now();
 			Web_ResAttendance res = new Web_ResAttendance();
@@ -83,13 +78,8 @@ namespace Servers
 
 		// 158 -> 159. While the boost runs, one box a day: its type drawn among the ShopBox boxes
 		// but the free one, kept until it is opened.
-		object BoostGetBox(string data)
+		object BoostGetBox(Web_ReqPrimiumBoostGetBox req, Account account)
 		{
-			Web_ReqPrimiumBoostGetBox req = JsonConvert.DeserializeObject<Web_ReqPrimiumBoostGetBox>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountUID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			DateTime now = StandInServers.Now();
 			if (!LobbyRules.IsBoost(d, now))
@@ -115,13 +105,8 @@ namespace Servers
 		}
 
 		// 160 -> 161: the chosen box, at the player's grade.
-		object BoostBoxOpen(string data)
+		object BoostBoxOpen(Web_ReqPrimiumBoostBoxOpen req, Account account)
 		{
-			Web_ReqPrimiumBoostBoxOpen req = JsonConvert.DeserializeObject<Web_ReqPrimiumBoostBoxOpen>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountUID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			if (d.PrimiumBoostSelectBox == 0)
 				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "no box chosen");
@@ -178,13 +163,8 @@ namespace Servers
 		// 156 -> 157: until the event's end, goal `slot` (as PopUpLaunchingEvent checks it) met and
 		// not yet claimed: its bit is set and the System row LAUNCH_EVENT_REWARD_<slot+1> paid (p1
 		// gold, p2 diamonds).
-		object LaunchingEvent(string data)
+		object LaunchingEvent(Web_ReqLaunchingEvent req, Account account)
 		{
-			Web_ReqLaunchingEvent req = JsonConvert.DeserializeObject<Web_ReqLaunchingEvent>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountUID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			if (StandInServers.Now() >= LobbyRules.LaunchEventEnd)
 				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "the launch event is over");
@@ -234,13 +214,8 @@ namespace Servers
 
 		// 150 -> 151: after the cool-down, the gold of the player's grade (UserGrade ADCoin, not the
 		// client's figure); the next ad after AD_REWARD_COOLTIME minutes.
-		object AdReward(string data)
+		object AdReward(Web_ReqAdReward req, Account account)
 		{
-			Web_ReqAdReward req = JsonConvert.DeserializeObject<Web_ReqAdReward>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountUID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			DateTime now = StandInServers.Now();
 			if (d.ADTime > now)
@@ -260,13 +235,8 @@ namespace Servers
 
 		// 112: BoxType 1 the free box, every FN.OPEN_TIME_FREE_BOX (the next one sooner by the
 		// box-time event) -> 113; BoxType 2 the crown box at 20 mission points, every 12 hours -> 118.
-		object OpenBox(string data)
+		object OpenBox(Web_ReqOpenBox req, Account account)
 		{
-			Web_ReqOpenBox req = JsonConvert.DeserializeObject<Web_ReqOpenBox>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			DateTime now = StandInServers.Now();
 			if (req.BoxType == 1)

@@ -17,34 +17,31 @@ namespace Servers
 		const int DefaultCardSlots = 4;
 
 		readonly WebState m_State;
+		readonly LobbyRules m_Rules;
 
 		public LobbyItemHandlers(WebState state)
 		{
 			m_State = state;
+			m_Rules = new LobbyRules(state);
 		}
 
 		public void Register(WebDispatcher dispatcher)
 		{
-			dispatcher.Add("login", _WebProtocol._Web_ReqNickName, NickName);
-			dispatcher.Add("game", _WebProtocol._Web_CardLevelUp, CardLevelUp);
-			dispatcher.Add("game", _WebProtocol._Web_UpdateCardList, UpdateCardList);
-			dispatcher.Add("game", _WebProtocol._Web_OpenCardSlot, OpenCardSlot);
-			dispatcher.Add("game", _WebProtocol._Web_ReqAchievementList, AchievementList);
-			dispatcher.Add("game", _WebProtocol._Web_ReqAchievementReward, AchievementReward);
+			dispatcher.Add("login", _WebProtocol._Web_ReqNickName, m_Rules.InSession<Web_ReqNickName>(NickName));
+			dispatcher.Add("game", _WebProtocol._Web_CardLevelUp, m_Rules.InSession<Web_CardLevelUp>(CardLevelUp));
+			dispatcher.Add("game", _WebProtocol._Web_UpdateCardList, m_Rules.InSession<Web_UpdateCardList>(UpdateCardList));
+			dispatcher.Add("game", _WebProtocol._Web_OpenCardSlot, m_Rules.InSession<Web_OpenCardSlot>(OpenCardSlot));
+			dispatcher.Add("game", _WebProtocol._Web_ReqAchievementList, m_Rules.InSession<Web_ReqAchievementList>(AchievementList));
+			dispatcher.Add("game", _WebProtocol._Web_ReqAchievementReward, m_Rules.InSession<Web_ReqAchievementReward>(AchievementReward));
 			dispatcher.Add("game", _WebProtocol._Web_ReqRankList, RankList);
-			dispatcher.Add("game", _WebProtocol._Web_ReqMonsterKillReward, MonsterKillReward);
-			dispatcher.Add("game", _WebProtocol._Web_ReqSetServer, SetServer);
+			dispatcher.Add("game", _WebProtocol._Web_ReqMonsterKillReward, m_Rules.InSession<Web_ReqMonsterKillReward>(MonsterKillReward));
+			dispatcher.Add("game", _WebProtocol._Web_ReqSetServer, m_Rules.InSession<Web_ReqSetServer>(SetServer));
 		}
 
 		// 104 -> 105. The rules the client checks before sending (at most 22 bytes and 19 letters,
 		// letters and digits only, no banned word), and a name no other player has.
-		object NickName(string data)
+		object NickName(Web_ReqNickName req, Account account)
 		{
-			Web_ReqNickName req = JsonConvert.DeserializeObject<Web_ReqNickName>(data);
-			Web_Error error;
-			Account account = Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			string name = req.NickName ?? string.Empty;
 			if (name.Length == 0 || name.Length >= 20 || Encoding.UTF8.GetByteCount(name) > 22 || !FN.IsVaildString(name) || HasBadWord(name))
 				return Refuse(_Web_Error_Code._Web_Error_NotAvailableName, "name not allowed");
@@ -75,13 +72,8 @@ namespace Servers
 
 		// 114 -> 113. The owned item at the level the client saw; the CardLevelUp row of its rarity and
 		// level gives the copies used up and the gold paid.
-		object CardLevelUp(string data)
+		object CardLevelUp(Web_CardLevelUp req, Account account)
 		{
-			Web_CardLevelUp req = JsonConvert.DeserializeObject<Web_CardLevelUp>(data);
-			Web_Error error;
-			Account account = Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			stItem item;
 			if (!d.InventoryItem.TryGetValue(req.CardIndex, out item) || item.nLevel != req.LevelUp)
@@ -102,18 +94,13 @@ namespace Servers
 			item.nLevel++;
 			// Achievements 8 (equipment grown) and 9 (cards grown).
 			account.Achievement.AchievementList[equipment ? (int)ACHIEVEMENT_LIST.GROW_EQUIPMENTS : 9].Count++;
-			return Inventory(account);
+			return m_Rules.Inventory(account);
 		}
 
 		// 115 -> 113. Worn equipment: owned, one a slot. Decks: owned cards, none twice, none in a slot
 		// not yet opened.
-		object UpdateCardList(string data)
+		object UpdateCardList(Web_UpdateCardList req, Account account)
 		{
-			Web_UpdateCardList req = JsonConvert.DeserializeObject<Web_UpdateCardList>(data);
-			Web_Error error;
-			Account account = Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			List<int> slots = new List<int>();
 			foreach (int index in req.InventoryEquip ?? new List<int>())
@@ -132,7 +119,7 @@ namespace Servers
 			d.InventoryCard_1 = req.InventoryCard_1;
 			d.InventoryCard_2 = req.InventoryCard_2;
 			d.nUseCardInventory = req.nUseCardInventory;
-			return Inventory(account);
+			return m_Rules.Inventory(account);
 		}
 
 		static bool DeckAllowed(CAccountData d, List<int> deck)
@@ -151,13 +138,8 @@ namespace Servers
 		}
 
 		// 116 -> 113. The next closed slot only, at the client's prices (FN.CostCardSlot5 and 6).
-		object OpenCardSlot(string data)
+		object OpenCardSlot(Web_OpenCardSlot req, Account account)
 		{
-			Web_OpenCardSlot req = JsonConvert.DeserializeObject<Web_OpenCardSlot>(data);
-			Web_Error error;
-			Account account = Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			if ((req.CardSlot != 1 && req.CardSlot != 2) || d.nInventoryCardMaxSlot != req.CardSlot - 1)
 				return Refuse(_Web_Error_Code._Web_Error_Contents, "slot " + req.CardSlot + " is not the next one");
@@ -166,17 +148,12 @@ namespace Servers
 				return Refuse(_Web_Error_Code._Web_Error_NotEnough_Diamond, "not enough diamonds");
 			d.nDiamond -= price;
 			d.nInventoryCardMaxSlot++;
-			return Inventory(account);
+			return m_Rules.Inventory(account);
 		}
 
 		// 120 -> 121
-		object AchievementList(string data)
+		object AchievementList(Web_ReqAchievementList req, Account account)
 		{
-			Web_ReqAchievementList req = JsonConvert.DeserializeObject<Web_ReqAchievementList>(data);
-			Web_Error error;
-			Account account = Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			Web_ResAchievementList res = new Web_ResAchievementList();
 			res.type = (int)_WebProtocol._Web_ResAchievementList;
 			res.AccountID = account.AccountUID;
@@ -186,13 +163,8 @@ namespace Servers
 
 		// 122 -> 123. The next step only, once its condition is met; gold for reward type 1,
 		// diamonds otherwise.
-		object AchievementReward(string data)
+		object AchievementReward(Web_ReqAchievementReward req, Account account)
 		{
-			Web_ReqAchievementReward req = JsonConvert.DeserializeObject<Web_ReqAchievementReward>(data);
-			Web_Error error;
-			Account account = Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			stAchievemnt[] list = account.Achievement.AchievementList;
 			Dictionary<string, string> row = m_State.Tables.Read("Achievement").Find(r =>
 				Tables.Int(r, "ID") == req.AchievementID && Tables.Int(r, "Step") == req.Step);
@@ -219,9 +191,10 @@ namespace Servers
 		object RankList(string data)
 		{
 			Web_ReqRankList req = JsonConvert.DeserializeObject<Web_ReqRankList>(data);
-			Account me;
-			if (!m_State.Accounts.All.TryGetValue(req.AccountID, out me))
-				return Refuse(_Web_Error_Code._Web_Error_NoAccount, "no account " + req.AccountID);
+			Web_Error error;
+			Account me = m_Rules.ById(req.AccountID, out error);
+			if (me == null)
+				return error;
 			if (req.Count <= 0 || req.Page < 0)
 				return Refuse(_Web_Error_Code._Web_Error_Invalid_ParamData, "bad page");
 			List<Account> players = new List<Account>();
@@ -253,13 +226,8 @@ namespace Servers
 		// 152 -> 153. monsterID is a kill counter of MobKillList (a monster's Achievement id, as the
 		// battle counts them): once it reaches step 1 of that achievement (GD.IsMonsterKill), one
 		// copy of that monster's card, and the counter starts over from what is left.
-		object MonsterKillReward(string data)
+		object MonsterKillReward(Web_ReqMonsterKillReward req, Account account)
 		{
-			Web_ReqMonsterKillReward req = JsonConvert.DeserializeObject<Web_ReqMonsterKillReward>(data);
-			Web_Error error;
-			Account account = Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			stMobKill kills;
 			Dictionary<string, string> goal = m_State.Tables.Read("Achievement").Find(r => Tables.Int(r, "ID") == req.monsterID && Tables.Int(r, "Step") == 1);
@@ -269,12 +237,7 @@ namespace Servers
 			if (!d.MobKillList.TryGetValue(req.monsterID, out kills) || kills.nKillCount < Tables.Int(goal, "Condition1"))
 				return Refuse(_Web_Error_Code._Web_Error_Contents, "not enough kills");
 			kills.nKillCount -= Tables.Int(goal, "Condition1");
-			int card = Tables.Int(monster, "Group");
-			stItem owned;
-			if (d.InventoryItem.TryGetValue(card, out owned))
-				owned.nCount++;
-			else
-				d.InventoryItem[card] = new stItem(card, 1, 1);
+			LobbyRules.AddItem(d, Tables.Int(monster, "Group"), 1);
 			Web_ResMonsterKillReward res = new Web_ResMonsterKillReward();
 			res.type = (int)_WebProtocol._Web_ResMonsterKillReward;
 			res.AccountID = account.AccountUID;
@@ -284,13 +247,8 @@ namespace Servers
 		}
 
 		// 163 -> 164. A server group the server list has (its matching server at (group+1)*100).
-		object SetServer(string data)
+		object SetServer(Web_ReqSetServer req, Account account)
 		{
-			Web_ReqSetServer req = JsonConvert.DeserializeObject<Web_ReqSetServer>(data);
-			Web_Error error;
-			Account account = Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			if (req.Server < 0 || m_State.Tables.Read("ServerList").Find(r => Tables.Int(r, "Channel") == (req.Server + 1) * 100) == null)
 				return Refuse(_Web_Error_Code._Web_Error_Contents, "no server group " + req.Server);
 			account.Data.nServerGroup = req.Server;
@@ -300,34 +258,10 @@ namespace Servers
 			return res;
 		}
 
-		// The account of a request; error 7 when its session is not the account's latest login.
-		Account Session(long uid, int login, out Web_Error error)
-		{
-			Account account;
-			error = null;
-			if (!m_State.Accounts.All.TryGetValue(uid, out account))
-				error = Refuse(_Web_Error_Code._Web_Error_NoAccount, "no account " + uid);
-			else if (account.AccountLogin != login)
-				error = Refuse(_Web_Error_Code._Web_Error_Overlap_Logouted, "logged in elsewhere");
-			return error == null ? account : null;
-		}
-
 		// The row of an item table (EquipItem or Monster) for that item and level, or null.
 		Dictionary<string, string> Row(string table, int index, int level)
 		{
 			return m_State.Tables.Read(table).Find(r => Tables.Int(r, "Group") == index && Tables.Int(r, "Level") == level);
-		}
-
-		static Web_UpdateInventory Inventory(Account account)
-		{
-			Web_UpdateInventory res = new Web_UpdateInventory();
-			res.type = (int)_WebProtocol._Web_UpdateInventory;
-			res.AccountID = account.AccountUID;
-			res.Inventory = account.Data.InventoryItem;
-			res.nDiamond = account.Data.nDiamond;
-			res.nCoin = account.Data.nCoin;
-			res.LaunchingEvent_180400_UseCoin = account.Data.LaunchingEvent_180400_UseCoin;
-			return res;
 		}
 
 		static Web_Error Refuse(_Web_Error_Code code, string text)

@@ -1,9 +1,11 @@
 // Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
-// What the lobby's requests share: the session check, the running events, the premium boost, and
-// opening a box (gold and cards from the ShopBox table, the cards among the items the box's grade
-// has unlocked).
+// What the lobby's requests share: the session check, the running events, the premium boost, gold
+// spent, and opening a box (gold and cards from the ShopBox table, the cards among the items the
+// box's grade has unlocked).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using Newtonsoft.Json;
 using WebServer;
 
 namespace Servers
@@ -38,6 +40,21 @@ namespace Servers
 			return error == null ? account : null;
 		}
 
+		// A handler of requests made in a session (AccountUID or AccountID, AccountLogin): it gets the
+		// request and its account, or the request gets Session's error.
+		public WebHandler InSession<T>(Func<T, Account, object> handler)
+		{
+			FieldInfo uid = typeof(T).GetField("AccountUID") ?? typeof(T).GetField("AccountID");
+			FieldInfo login = typeof(T).GetField("AccountLogin");
+			return data =>
+			{
+				T req = JsonConvert.DeserializeObject<T>(data);
+				Web_Error error;
+				Account account = Session((long)uid.GetValue(req), (int)login.GetValue(req), out error);
+				return account == null ? error : handler(req, account);
+			};
+		}
+
 		public Account ById(long uid, out Web_Error error)
 		{
 			Account account;
@@ -49,6 +66,40 @@ namespace Servers
 		public static Web_Error Refuse(_Web_Error_Code code, string text)
 		{
 			return WebDispatcher.Error(code, text);
+		}
+
+		// Gold spent, counted for the launch event until its end; null, or the error when it is short.
+		public static Web_Error Spend(CAccountData d, int gold, DateTime now)
+		{
+			if (d.nCoin < gold)
+				return Refuse(_Web_Error_Code._Web_Error_NotEnough_Gold, "needs " + gold + " gold");
+			d.nCoin -= gold;
+			if (now < LaunchEventEnd)
+				d.LaunchingEvent_180400_UseCoin += gold;
+			return null;
+		}
+
+		// 135: the coins left after a battle's payment or refund.
+		public static Web_ResReviveGold Coins(Account account)
+		{
+			Web_ResReviveGold res = new Web_ResReviveGold();
+			res.type = (int)_WebProtocol._Web_ResReviveGold;
+			res.AccountUID = account.AccountUID;
+			res.TotalGold = account.Data.nCoin;
+			res.LaunchingEvent_180400_UseCoin = account.Data.LaunchingEvent_180400_UseCoin;
+			return res;
+		}
+
+		// The grade range of the UserGrade table, sent as the matching level range.
+		public static void GradeRange(Tables tables, out int min, out int max)
+		{
+			min = int.MaxValue;
+			max = 0;
+			foreach (Dictionary<string, string> row in tables.Read("UserGrade"))
+			{
+				min = Math.Min(min, Tables.Int(row, "Level"));
+				max = Math.Max(max, Tables.Int(row, "Level"));
+			}
 		}
 
 		public static bool IsBoost(CAccountData d, DateTime now)

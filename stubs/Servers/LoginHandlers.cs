@@ -2,7 +2,6 @@
 // The requests LoginManager (and the lobby's link and notice refresh) post to /login: nation
 // check, new account, device login, Google / Facebook sign-in and link, server state.
 using System;
-using System.Collections.Generic;
 using Newtonsoft.Json;
 using WebServer;
 
@@ -206,12 +205,7 @@ namespace Servers
 			res.MailItem = account.Mail.FindAll(m => m.ItemexpireTime > now);
 			res.NoticeMessage = m_State.Notices;
 			res.EventData = m_State.Events;
-			res.MinLevel = int.MaxValue;
-			foreach (Dictionary<string, string> row in m_State.Tables.Read("UserGrade"))
-			{
-				res.MinLevel = Math.Min(res.MinLevel, Tables.Int(row, "Level"));
-				res.MaxLevel = Math.Max(res.MaxLevel, Tables.Int(row, "Level"));
-			}
+			LobbyRules.GradeRange(m_State.Tables, out res.MinLevel, out res.MaxLevel);
 			return res;
 		}
 	}

@@ -4,7 +4,6 @@
 // offers) once the store's receipt has come.
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json;
 using WebServer;
 
 namespace Servers
@@ -31,22 +30,17 @@ namespace Servers
 
 		public void Register(WebDispatcher dispatcher)
 		{
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqShopList, ShopList);
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqBuyItem, BuyItem);
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqBuyGold, BuyGold);
-			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqBuyDiamon, BuyDiamond);
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqShopList, m_Rules.InSession<Web_ReqShopList>(ShopList));
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqBuyItem, m_Rules.InSession<Web_ReqBuyItem>(BuyItem));
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqBuyGold, m_Rules.InSession<Web_ReqBuyGold>(BuyGold));
+			dispatcher.Add(Endpoint, _WebProtocol._Web_ReqBuyDiamon, m_Rules.InSession<Web_ReqBuyDiamon>(BuyDiamond));
 		}
 
 		// 108 -> 109. The day's four offers (two pieces of equipment, two monster cards, open at the
 		// player's grade), new each day; a paid refresh (Diamond = 20 + (int)((r+2)^2 * 0.4) * 10,
 		// r the refreshes so far today) draws new ones. nCount of an offer is the copies bought.
-		object ShopList(string data)
+		object ShopList(Web_ReqShopList req, Account account)
 		{
-			Web_ReqShopList req = JsonConvert.DeserializeObject<Web_ReqShopList>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			DateTime now = StandInServers.Now();
 			if (req.Diamond > 0)
@@ -101,13 +95,8 @@ namespace Servers
 		// stock (FN.SHOP_MAX_CARD_RARITY_COUNT) a day, each copy dearer (DataManager.CardPrice's
 		// rule); the gold counts for the launch event until its end. Shoptype 1: box 4, 5 or 6 for
 		// the diamonds of ShopBoxPrice card1, card2 or card3 at the player's grade.
-		object BuyItem(string data)
+		object BuyItem(Web_ReqBuyItem req, Account account)
 		{
-			Web_ReqBuyItem req = JsonConvert.DeserializeObject<Web_ReqBuyItem>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			DateTime now = StandInServers.Now();
 			if (req.Shoptype == 1)
@@ -130,24 +119,17 @@ namespace Servers
 			int gold = 0;
 			for (int i = offer.nCount; i < offer.nCount + req.BuyCount; i++)
 				gold += FN.SHOP_MAX_CARD_RARITY_BASEPRICE[rarity] + FN.SHOP_MAX_CARD_RARITY_PRICE[rarity] * i;
-			if (d.nCoin < gold)
-				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_NotEnough_Gold, "needs " + gold + " gold");
-			d.nCoin -= gold;
+			Web_Error error = LobbyRules.Spend(d, gold, now);
+			if (error != null)
+				return error;
 			offer.nCount += req.BuyCount;
 			LobbyRules.AddItem(d, offer.nIndex, req.BuyCount);
-			if (now < LobbyRules.LaunchEventEnd)
-				d.LaunchingEvent_180400_UseCoin += gold;
 			return m_Rules.Inventory(account);
 		}
 
 		// 132 -> 136: a CoinPrice row, found by its gold or by the button's place, for its diamonds.
-		object BuyGold(string data)
+		object BuyGold(Web_ReqBuyGold req, Account account)
 		{
-			Web_ReqBuyGold req = JsonConvert.DeserializeObject<Web_ReqBuyGold>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountUID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			CAccountData d = account.Data;
 			Dictionary<string, string> row = m_Rules.Row("CoinPrice", "coin", req.BuyGold) ?? m_Rules.Row("CoinPrice", "Index", Array.IndexOf(GoldButtons, req.BuyGold) + 1);
 			if (row == null)
@@ -168,13 +150,8 @@ namespace Servers
 		// 133: a store purchase, credited once per order with the server's own amounts: a diamond
 		// pack -> 137; premium boost, 15 or 30 days more -> 162; a LimitedGoods offer (the 1xx ones
 		// once, the 2xx ones again after 14 days): its gold, diamonds and box -> 134.
-		object BuyDiamond(string data)
+		object BuyDiamond(Web_ReqBuyDiamon req, Account account)
 		{
-			Web_ReqBuyDiamon req = JsonConvert.DeserializeObject<Web_ReqBuyDiamon>(data);
-			Web_Error error;
-			Account account = m_Rules.Session(req.AccountUID, req.AccountLogin, out error);
-			if (account == null)
-				return error;
 			if (string.IsNullOrEmpty(req.SKU) || string.IsNullOrEmpty(req.Token) || string.IsNullOrEmpty(req.orderId))
 				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_GoogleInApp1, "no receipt");
 			CAccountData d = account.Data;
