@@ -40,15 +40,8 @@ public class AdminTests
 	// A new account in the lobby; seed changes its server data before it logs in there.
 	static GameRun InLobby(Action<CAccountData> seed)
 	{
-		GameRun game = Started();
-		game.Do("call LoginManager OnJoin");
-		game.Until(() => game.SceneIs("TutorialScene"));
-		PlayerPrefs.SetInt("tutorial_1", 1);
-		PlayerPrefs.Save();
-		seed(Account().Data);
-		game.Start();
-		game.Until(() => game.SceneIs("LobbyScene"));
-		game.Run(2f);
+		GameRun game = LobbyTests.InLobby(a => seed(a.Data));
+		game.Run(1f);
 		game.Do("call LobbyManager OnAdmin");
 		return game;
 	}

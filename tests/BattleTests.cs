@@ -1,37 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
-using CNetworkTCPDLL;
 using Servers;
 using UnityEngine;
 using Xunit;
 
 // The battle (JOBS-battle-tcp.md J7-J12, J16, J26-J31): from the lobby's matching into the
 // GamePlayScene, against the stand-in matching and battle servers; a second player is a bare client
-// of those servers (Peer below).
+// of those servers (BattlePeer).
 public class BattleTests
 {
-	// A new guest account in the lobby: the first start joins and goes to the tutorial, whose end
-	// marks the tutorials done (as TutorialManager does); the next start logs in and enters the lobby.
-	static GameRun InLobby()
-	{
-		GameRun game = new GameRun();
-		game.Until(() => GameRun.Find<LoginManager>() != null && GameRun.Find<LoginManager>().m_NewAccount.active);
-		game.Do("call LoginManager OnJoin");
-		game.Until(() => game.SceneIs("TutorialScene"));
-		for (int i = 1; i <= 10; i++)
-			PlayerPrefs.SetInt("tutorial_" + i, 1);
-		PlayerPrefs.Save();
-		Account account = Me();
-		account.Data.AttendanceContinuityData = 1;
-		account.Data.AttendanceContinuityTime = StandInServers.Now();
-		game.Start();
-		game.Until(() => game.SceneIs("LobbyScene"));
-		game.Run(1f);
-		return game;
-	}
-
 	static Account Me()
 	{
 		return StandInServers.State.Accounts.All.Values.Single();
@@ -42,9 +20,9 @@ public class BattleTests
 	// is in the matching room first and starts it; `beforeMe` runs once the battle scene is loaded,
 	// before my client joins (which takes it a second of frames); unless told otherwise the peer then
 	// joins after me.
-	static GameRun InBattle(Peer peer = null, int war = 420, int wait = -1, Action<GameRun> beforeMe = null, bool peerJoins = true)
+	static GameRun InBattle(BattlePeer peer = null, int war = 420, int wait = -1, Action<GameRun> beforeMe = null, bool peerJoins = true)
 	{
-		GameRun game = InLobby();
+		GameRun game = LobbyTests.InLobbyForBattle();
 		ToBattle(game, peer, war, wait, beforeMe);
 		Entered(game);
 		if (peer != null && peerJoins)
@@ -55,12 +33,15 @@ public class BattleTests
 		return game;
 	}
 
-	static void ToBattle(GameRun game, Peer peer, int war = 420, int wait = -1, Action<GameRun> beforeMe = null)
+	static void ToBattle(GameRun game, BattlePeer peer, int war = 420, int wait = -1, Action<GameRun> beforeMe = null)
 	{
 		TcpServers.Battle.WarSeconds = war;
 		TcpServers.Battle.WaitSeconds = wait;
 		if (peer != null)
-			peer.Match(game);
+		{
+			peer.Login(game.MatchPort, game);
+			peer.Match(1, game);
+		}
 		game.Do("call SceneLobby OnStartBattle");
 		game.Do("call SceneMatching OpenMode1");
 		if (peer != null)
@@ -151,8 +132,8 @@ public class BattleTests
 	[Fact]
 	public void J08_JoiningTheRoomBuildsThePlayersAndChargesTheFee()
 	{
-		using (Peer peer = new Peer())
-		using (GameRun game = InLobby())
+		using (BattlePeer peer = new BattlePeer("Peer"))
+		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
 			int coins = Me().Data.nCoin;
 			ToBattle(game, peer);
@@ -178,8 +159,8 @@ public class BattleTests
 	[Fact]
 	public void J08_ARoomWhoseBattleEndedTurnsTheJoinAwayAndRefundsTheFee()
 	{
-		using (Peer peer = new Peer())
-		using (GameRun game = InLobby())
+		using (BattlePeer peer = new BattlePeer("Peer"))
+		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
 			int coins = Me().Data.nCoin;
 			ToBattle(game, peer, beforeMe: g =>
@@ -201,7 +182,7 @@ public class BattleTests
 	[Fact]
 	public void J09_BrokenBlocksAndMinedOreReachMeWithTheRoomAndLater()
 	{
-		using (Peer peer = new Peer())
+		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer, beforeMe: g =>
 		{
 			peer.Join(g, false);
@@ -227,7 +208,7 @@ public class BattleTests
 	[Fact]
 	public void J10_TowersAndMonstersAppearAndALeaverIsRemovedWithItsMonsters()
 	{
-		using (Peer peer = new Peer())
+		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
 		{
 			Assert.Equal(2, GD.m_TowerSession.Count(s => s != 0));
@@ -254,7 +235,7 @@ public class BattleTests
 			FN.NewStruct(ref leave);
 			leave.OutType = 1;
 			leave.RoomIdx = GD.m_RoomIdx;
-			leave.UserUID.I64 = Peer.Account;
+			leave.UserUID.I64 = BattlePeer.Account;
 			peer.Send(MESSAGETYPE._MSG_OutRoom, leave);
 			game.Until(() => GameManager.Inst().FindMob(peer.Session) == null && GameManager.Inst().FindMob(goblin) == null);
 			Assert.DoesNotContain(peer.Session, GD.m_UserSession);
@@ -266,7 +247,7 @@ public class BattleTests
 	[Fact]
 	public void J11_APlayerWhoJoinsIsAnnouncedAndItsLevelUpShows()
 	{
-		using (Peer peer = new Peer())
+		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer, war: 300))
 		{
 			Assert.Contains("Peer joined the battle.", UI.m_ChattMessage.m_TextList.textLabel.text);
@@ -288,7 +269,7 @@ public class BattleTests
 	[Fact]
 	public void J12_TheMoveButtonWalksMyUnitAndItStopsAtTheWall()
 	{
-		using (Peer peer = new Peer())
+		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
 		{
 			Vector3 start = GD.m_MyPlayer.GetTransFormLocalPos();
@@ -354,7 +335,7 @@ public class BattleTests
 	[Fact]
 	public void J27_AtTimeOutTheDrawIsSavedAndTheBoardShowsTheTeams()
 	{
-		using (GameRun game = InLobby())
+		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
 			int coins = Me().Data.nCoin;
 			ToBattle(game, null, war: 3);
@@ -380,7 +361,7 @@ public class BattleTests
 	[Fact]
 	public void J27_AWonWarGivesAWarBox()
 	{
-		using (Peer peer = new Peer())
+		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
 		{
 			Player tower = GD.m_TowerPlayer.Single(t => t.m_Team == GameManager.Inst().FindMob(peer.Session).m_Team);
@@ -401,7 +382,7 @@ public class BattleTests
 	[Fact]
 	public void J28_LeavingTheRoomGoesBackToTheLobby()
 	{
-		using (Peer peer = new Peer())
+		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
 		{
 			ushort me = GD.m_MyMob;
@@ -419,7 +400,7 @@ public class BattleTests
 	[Fact]
 	public void J29_ADroppedConnectionIsRejoined()
 	{
-		using (Peer peer = new Peer())
+		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
 		{
 			ushort me = GD.m_MyMob;
@@ -457,7 +438,7 @@ public class BattleTests
 	[Fact]
 	public void J31_LoggingInElsewhereClosesTheBattle()
 	{
-		using (Peer other = new Peer())
+		using (BattlePeer other = new BattlePeer("Peer"))
 		using (GameRun game = InBattle())
 		{
 			other.RoomIdx = GD.m_RoomIdx;
@@ -480,155 +461,5 @@ public class BattleTests
 			game.Until(() => Shown("m_PopupCloseUser"), 60f);
 			Assert.False(Shown("m_WarResult"));
 		}
-	}
-}
-
-// A second player: a bare client of the matching and battle servers on the project's Worker,
-// speaking with the game's MSG_ structs as the client library frames them.
-sealed class Peer : IDisposable
-{
-	public const long Account = 880000001;
-	readonly MessageQueue<byte[]> m_Send = new MessageQueue<byte[]>(), m_Recv = new MessageQueue<byte[]>();
-	readonly List<byte[]> m_Got = new List<byte[]>();
-	Worker m_Worker;
-	public ushort Session;
-	public ushort RoomIdx;
-
-	void Connect(int port)
-	{
-		if (m_Worker != null)
-			m_Worker.Shutdown();
-		m_Got.Clear();
-		Session = 0;
-		m_Worker = new Worker("127.0.0.1", port, m_Send, m_Recv, code => { }, log => { });
-		RealTime(() => m_Worker.isRunning);
-	}
-
-	// Logs into the matching server and asks for a mode-3 room of a level-1 player in bot mode.
-	public void Match(GameRun game)
-	{
-		Connect(game.MatchPort);
-		MSG_Login login = new MSG_Login();
-		FN.NewStruct(ref login);
-		login.AccountID.I64 = Account;
-		login.Version = (ushort)GD.STORE_VERSION;
-		FN.CopyStringByteData(ref login.UserName.name, "Peer");
-		Send(MESSAGETYPE._MSG_Login, login);
-		Session = Wait<MSG_LoginData>(game, MESSAGETYPE._MSG_LoginData).Session;
-		MSG_ReqRoomMatch match = new MSG_ReqRoomMatch();
-		match.MapID = 1;
-		match.MapType = 1;
-		match.AreneLevel = match.AreneMinLevel = match.AreneMaxnLevel = 1;
-		Send(MESSAGETYPE._MSG_ReqRoomMatch, match);
-		RoomIdx = Wait<MSG_MatchRoomData>(game, MESSAGETYPE._MSG_MatchRoomData).RoomIdx;
-	}
-
-	// Once I am in its room, the peer starts it.
-	public void StartRoom(GameRun game)
-	{
-		Wait<MSG_MatchRoomData>(game, MESSAGETYPE._MSG_MatchRoomData, m => m.UserSession.Count(s => s != 0) == 2);
-		MSG_ReqRoomState start = new MSG_ReqRoomState();
-		start.RoomIdx = RoomIdx;
-		start.MapID = 1;
-		start.MapType = 1;
-		start.RoomState = 2;
-		Send(MESSAGETYPE._MSG_ReqRoomState, start);
-		Wait<MSG_UpdateRoomState>(game, MESSAGETYPE._MSG_UpdateRoomState);
-	}
-
-	// Joins the battle room with a sword and a bow; the room comes back with its session (the game
-	// runs meanwhile, or stands still).
-	public void Join(GameRun game, bool run = true, long account = Account)
-	{
-		Connect(game.BattlePort);
-		MSG_JoinRoom join = new MSG_JoinRoom();
-		FN.NewStruct(ref join);
-		join.RoomIdx = RoomIdx;
-		join.UserUID.I64 = account;
-		FN.CopyStringByteData(ref join.UserInfoDB.UserName.name, "Peer");
-		join.UserInfoDB.Equip[(int)Player.EQUIP.eWeapone].CardIndex = 10101;
-		join.UserInfoDB.Equip[(int)Player.EQUIP.eSubWeapone].CardIndex = 10401;
-		join.UserInfoDB.Equip[(int)Player.EQUIP.eWeapone].CardLevel = join.UserInfoDB.Equip[(int)Player.EQUIP.eSubWeapone].CardLevel = 1;
-		Send(MESSAGETYPE._MSG_JoinRoom, join);
-		Session = (run ? Wait<MSG_RoomData>(game, MESSAGETYPE._MSG_RoomData) : Wait<MSG_RoomData>(MESSAGETYPE._MSG_RoomData)).head.ID;
-	}
-
-	// Breaks a block, as a digger's client reports it; ore also names its mineral and amount.
-	public void Dig(byte x, byte y, byte z, int mineral = 0, byte ore = 0)
-	{
-		MSG_UpdateBrick brick = new MSG_UpdateBrick();
-		brick.RoomIdx = RoomIdx;
-		brick.Type = 0;
-		brick.ResourceIDX = mineral;
-		brick.PosX = x;
-		brick.PosY = y;
-		brick.PosZ = z;
-		brick.ResourceCount = ore;
-		Send(MESSAGETYPE._MSG_UpdateBrick, brick);
-		Wait<MSG_UpdateBrick>(MESSAGETYPE._MSG_UpdateBrick, m => m.PosX == x && m.PosY == y && m.PosZ == z);
-	}
-
-	// Reports a unit killed by this peer (every client that sees a death reports it).
-	public void KillMob(ushort session, uint createTime)
-	{
-		MSG_UpdateMobKill kill = new MSG_UpdateMobKill();
-		kill.RoomIdx = RoomIdx;
-		kill.MobId = Session;
-		kill.MobSession = session;
-		kill.CreateTime = createTime;
-		Send(MESSAGETYPE._MSG_UpdateMobKill, kill);
-	}
-
-	public void Send<T>(MESSAGETYPE type, T msg)
-	{
-		m_Send.enqueue(new PacketStruct<T>((short)type, Session, 0, msg).ToSend());
-		m_Worker.Update();
-	}
-
-	// Every message of that type received so far.
-	public List<T> All<T>(MESSAGETYPE type) where T : new()
-	{
-		for (byte[] data = m_Recv.dequeue(); data != null; data = m_Recv.dequeue())
-			m_Got.Add(data);
-		List<T> list = new List<T>();
-		foreach (byte[] data in m_Got)
-		{
-			T msg = new T();
-			if (BitConverter.ToInt16(data, 4) == (short)type && PacketToStruct<T>.ToStruct(data, data.Length, ref msg))
-				list.Add(msg);
-		}
-		return list;
-	}
-
-	// The last such message once one has come, running the game meanwhile.
-	public T Wait<T>(GameRun game, MESSAGETYPE type, Func<T, bool> match = null) where T : new()
-	{
-		List<T> found = null;
-		game.Until(() => (found = All<T>(type).Where(m => match == null || match(m)).ToList()).Count > 0, 60f);
-		return found.Last();
-	}
-
-	// The same while the game stands still.
-	public T Wait<T>(MESSAGETYPE type, Func<T, bool> match = null) where T : new()
-	{
-		List<T> found = null;
-		RealTime(() => (found = All<T>(type).Where(m => match == null || match(m)).ToList()).Count > 0);
-		return found.Last();
-	}
-
-	static void RealTime(Func<bool> condition)
-	{
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (!condition())
-		{
-			Assert.True(DateTime.Now < end, "no answer from the server");
-			Thread.Sleep(5);
-		}
-	}
-
-	public void Dispose()
-	{
-		if (m_Worker != null)
-			m_Worker.Shutdown();
 	}
 }

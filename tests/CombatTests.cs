@@ -1,140 +1,31 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CNetworkTCPDLL;
 using Servers;
 using UnityEngine;
 using Xunit;
 
-// A second player in the battle: a bare TCP client on the project's Worker, speaking with the
-// game's MSG_ structs, as the client library frames them.
-sealed class Rival : IDisposable
-{
-	public const long Account = 990000001;
-	readonly MessageQueue<byte[]> m_Send = new MessageQueue<byte[]>(), m_Recv = new MessageQueue<byte[]>();
-	readonly List<byte[]> m_Got = new List<byte[]>();
-	Worker m_Worker;
-	public ushort Session;
-	public MSG_RoomData Room;
-
-	public void Connect(GameRun game, int port)
-	{
-		if (m_Worker != null)
-			m_Worker.Shutdown();
-		m_Got.Clear();
-		Session = 0;
-		m_Worker = new Worker("127.0.0.1", port, m_Send, m_Recv, code => { }, log => { });
-		game.Until(() => m_Worker.isRunning);
-	}
-
-	public void Send<T>(MESSAGETYPE type, T msg)
-	{
-		m_Send.enqueue(new PacketStruct<T>((short)type, Session, 0, msg).ToSend());
-		m_Worker.Update();
-	}
-
-	// Every message of that type received so far.
-	public List<T> All<T>(MESSAGETYPE type) where T : new()
-	{
-		for (byte[] data = m_Recv.dequeue(); data != null; data = m_Recv.dequeue())
-			m_Got.Add(data);
-		List<T> list = new List<T>();
-		foreach (byte[] data in m_Got)
-		{
-			T msg = new T();
-			if (BitConverter.ToInt16(data, 4) == (short)type && PacketToStruct<T>.ToStruct(data, data.Length, ref msg))
-				list.Add(msg);
-		}
-		return list;
-	}
-
-	public T Wait<T>(GameRun game, MESSAGETYPE type, Func<T, bool> match = null) where T : new()
-	{
-		List<T> found = null;
-		game.Until(() => (found = All<T>(type).Where(m => match == null || match(m)).ToList()).Count > 0, 20f);
-		return found.Last();
-	}
-
-	public void Dispose()
-	{
-		if (m_Worker != null)
-			m_Worker.Shutdown();
-	}
-}
-
 public class CombatTests
 {
-	static GameRun InLobby(Action<Account> setup = null)
-	{
-		GameRun game = new GameRun();
-		game.Until(() => GameRun.Find<LoginManager>() != null && GameRun.Find<LoginManager>().m_NewAccount.active);
-		game.Do("call LoginManager OnJoin");
-		game.Until(() => game.SceneIs("TutorialScene"));
-		for (int i = 1; i <= 10; i++)
-			PlayerPrefs.SetInt("tutorial_" + i, 1);
-		Account account = StandInServers.State.Accounts.All.Values.Single();
-		// Today's attendance is taken: the lobby gives nothing at the start.
-		account.Data.AttendanceContinuityData = 1;
-		account.Data.AttendanceContinuityTime = StandInServers.Now();
-		if (setup != null)
-			setup(account);
-		PlayerPrefs.Save();
-		game.Start();
-		game.Until(() => game.SceneIs("LobbyScene"));
-		game.Run(1f);
-		return game;
-	}
-
 	// The player starts a Mode 2 match (three towers to capture, none near the bases, so none
 	// shoots into the fights here) or a Mode 3 one (a tower at each base) from the lobby; the
 	// rival is already waiting in that room and starts it, then both join the battle (at once, no
 	// waiting time). The rival tells its ping: at 100 ms (the least a client reports) it holds
 	// the first slot's claim to run the AI, so no bots join.
-	static GameRun InBattle(Rival rival, Action<Account> setup = null, ushort rivalPing = 100, int mode = 2)
+	static GameRun InBattle(BattlePeer rival, Action<Account> setup = null, ushort rivalPing = 100, int mode = 2)
 	{
-		GameRun game = InLobby(setup);
+		GameRun game = LobbyTests.InLobbyForBattle(setup);
 		TcpServers.Battle.WaitSeconds = -1;
-		rival.Connect(game, game.MatchPort);
-		MSG_Login login = new MSG_Login();
-		FN.NewStruct(ref login);
-		login.AccountID.I64 = Rival.Account;
-		login.Version = ushort.MaxValue;
-		FN.CopyStringByteData(ref login.UserName.name, "Rival");
-		rival.Send(MESSAGETYPE._MSG_Login, login);
-		rival.Session = rival.Wait<MSG_LoginData>(game, MESSAGETYPE._MSG_LoginData).Session;
-		MSG_ReqRoomMatch match = new MSG_ReqRoomMatch();
-		match.MapID = (byte)(mode == 2 ? 2 : 1);
-		match.MapType = 1;
-		match.AreneLevel = match.AreneMinLevel = match.AreneMaxnLevel = 1;
-		rival.Send(MESSAGETYPE._MSG_ReqRoomMatch, match);
-		rival.Wait<MSG_MatchRoomData>(game, MESSAGETYPE._MSG_MatchRoomData);
+		rival.Login(game.MatchPort, game);
+		rival.Match((byte)(mode == 2 ? 2 : 1), game);
 
 		game.Do("call SceneLobby OnStartBattle");
 		game.Run(1f);
 		game.Do(mode == 2 ? "call SceneMatching OpenMode2" : "call SceneMatching OpenMode1");
-		MSG_MatchRoomData room = rival.Wait<MSG_MatchRoomData>(game, MESSAGETYPE._MSG_MatchRoomData, m => m.UserSession.Count(s => s != 0) == 2);
-		MSG_ReqRoomState start = new MSG_ReqRoomState();
-		start.RoomIdx = room.RoomIdx;
-		start.MapID = room.MapID;
-		start.MapType = room.MapType;
-		start.RoomState = 2;
-		rival.Send(MESSAGETYPE._MSG_ReqRoomState, start);
-		rival.Wait<MSG_UpdateRoomState>(game, MESSAGETYPE._MSG_UpdateRoomState);
-
-		rival.Connect(game, game.BattlePort);
-		MSG_JoinRoom join = new MSG_JoinRoom();
-		FN.NewStruct(ref join);
-		join.RoomIdx = room.RoomIdx;
-		join.UserUID.I64 = Rival.Account;
-		FN.CopyStringByteData(ref join.UserInfoDB.UserName.name, "Rival");
-		join.UserInfoDB.Equip[(int)Player.EQUIP.eWeapone].CardIndex = 10101;
-		join.UserInfoDB.Equip[(int)Player.EQUIP.eSubWeapone].CardIndex = 10401;
-		join.UserInfoDB.Equip[(int)Player.EQUIP.eWeapone].CardLevel = join.UserInfoDB.Equip[(int)Player.EQUIP.eSubWeapone].CardLevel = 1;
-		rival.Send(MESSAGETYPE._MSG_JoinRoom, join);
-		rival.Room = rival.Wait<MSG_RoomData>(game, MESSAGETYPE._MSG_RoomData);
-		rival.Session = rival.Room.head.ID;
+		rival.StartRoom(game);
+		rival.Join(game);
 		MSG_UpdateHomeState ping = new MSG_UpdateHomeState();
-		ping.RoomIdx = room.RoomIdx;
+		ping.RoomIdx = rival.RoomIdx;
 		ping.UserSession = rival.Session;
 		ping.NetState = rivalPing;
 		rival.Send(MESSAGETYPE._MSG_UpdateHomeState, ping);
@@ -151,7 +42,7 @@ public class CombatTests
 	}
 
 	// The rival's client puts its unit at a point (as its unstick teleport does).
-	static void Teleport(GameRun game, Rival rival, Vector3 pos)
+	static void Teleport(GameRun game, BattlePeer rival, Vector3 pos)
 	{
 		MSG_ActionCast msg = new MSG_ActionCast();
 		msg.MobSession = rival.Session;
@@ -194,7 +85,7 @@ public class CombatTests
 	[Fact]
 	public void J13_MeleeHitsTheEnemyInFrontAndSwingsAtNothingOtherwise()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
 		{
 			Teleport(game, rival, Ahead(1.5f));
@@ -218,7 +109,7 @@ public class CombatTests
 	[Fact]
 	public void J14_AnArrowLetGoAfterAimingHitsTheEnemyAndAnEarlyReleaseShootsNone()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
 		{
 			game.Do("call UIManager WeaponAttackTypeChange");
@@ -265,7 +156,7 @@ public class CombatTests
 	[Fact]
 	public void J15_SwappingWeaponsShowsTheOtherWeaponHereAndToTheOthers()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
 		{
 			UISprite button = GameRun.Find<UIManager>().m_WeaponAttackTypeSprite;
@@ -308,7 +199,7 @@ public class CombatTests
 	[Fact]
 	public void J17_AKillIsReportedOnceAndGivesExperienceALevelAndTheDeadTheRevivePage()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
 		{
 			Player other = GameManager.Inst().FindMob(rival.Session);
@@ -351,35 +242,35 @@ public class CombatTests
 			revive.Pos = Ahead(1.5f);
 			rival.Send(MESSAGETYPE._MSG_ReqRevive, revive);
 			game.Until(() => other.m_HP > 0);
-			MSG_Attack strike = new MSG_Attack();
-			strike.MobSession = rival.Session;
-			strike.Target = GD.m_MyMob;
-			strike.Damage = 60000;
-			strike.AttackWeapon = 10101;
-			strike.Pos = other.GetTransFormLocalPos();
-			rival.Send(MESSAGETYPE._MSG_Attack, strike);
-			game.Until(() => Me.m_HP == 0 && GameObject.Find("m_ReviveUI") != null);
+			StrikeMeDown(game, rival, other.GetTransFormLocalPos());
 			Assert.Contains("Rival[-] > [3fb9ff]" + Me.m_strName, Label("textLabel").text);
 			rival.Wait<MSG_UpdateMobKill>(game, MESSAGETYPE._MSG_UpdateMobKill, m => m.MobSession == GD.m_MyMob && m.MobId == rival.Session);
 		}
 	}
 
-	// The rival's blow that no unit survives.
-	static void StrikeMeDown(GameRun game, Rival rival)
+	// The rival's sword strikes my unit (from where it stands, if given).
+	static void Strike(BattlePeer rival, ushort damage, Vector3 from = default(Vector3))
 	{
 		MSG_Attack strike = new MSG_Attack();
 		strike.MobSession = rival.Session;
 		strike.Target = GD.m_MyMob;
-		strike.Damage = 60000;
+		strike.Damage = damage;
 		strike.AttackWeapon = 10101;
+		strike.Pos = from;
 		rival.Send(MESSAGETYPE._MSG_Attack, strike);
+	}
+
+	// The rival's blow that no unit survives.
+	static void StrikeMeDown(GameRun game, BattlePeer rival, Vector3 from = default(Vector3))
+	{
+		Strike(rival, 60000, from);
 		game.Until(() => Me.m_HP == 0 && GameObject.Find("m_ReviveUI") != null);
 	}
 
 	[Fact]
 	public void J18_TheDeadReviveForGoldTheyHaveOrFreeWhenTheCountdownEnds()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival, a => a.Data.nCoin = 15))
 		{
 			Account account = StandInServers.State.Accounts.All.Values.Single();
@@ -440,7 +331,7 @@ public class CombatTests
 	[Fact]
 	public void J19_ACardDraggedOntoTheFieldSummonsItsMonsterGivenMPAndMaterialsUpToFive()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival, a => Cards(a, 20031, 20034), mode: 3))
 		{
 			Func<List<MSG_CreateMob>> summoned = () => rival.All<MSG_CreateMob>(MESSAGETYPE._MSG_CreateMob);
@@ -481,7 +372,7 @@ public class CombatTests
 		}
 	}
 
-	static bool Cast(Rival rival, GameManager.ACTIONTYPE action)
+	static bool Cast(BattlePeer rival, GameManager.ACTIONTYPE action)
 	{
 		return rival.All<MSG_ActionCast>(MESSAGETYPE._MSG_ActionCast).Any(m => m.ActionType == (short)action && m.MobSession == GD.m_MyMob);
 	}
@@ -489,7 +380,7 @@ public class CombatTests
 	[Fact]
 	public void J20_RecallTakesThePlayerHomeUnlessAHitBreaksItAndThenCoolsDown()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
 		{
 			UIManager ui = GameRun.Find<UIManager>();
@@ -503,12 +394,7 @@ public class CombatTests
 			// A hit during the two seconds breaks the recall.
 			game.Do("call UIManager Recall");
 			Assert.True(ui.m_RecallBar.gameObject.active);
-			MSG_Attack hit = new MSG_Attack();
-			hit.MobSession = rival.Session;
-			hit.Target = GD.m_MyMob;
-			hit.Damage = 10;
-			hit.AttackWeapon = 10101;
-			rival.Send(MESSAGETYPE._MSG_Attack, hit);
+			Strike(rival, 10);
 			// No frame runs while the hit travels, so it lands within the recall's game time.
 			System.Threading.Thread.Sleep(500);
 			game.Until(() => Cast(rival, GameManager.ACTIONTYPE.eRecallCancel));
@@ -535,7 +421,7 @@ public class CombatTests
 	[Fact]
 	public void J22_AQuickMessageGoesToTheRoomAndOnlyTeamMatesMessagesAreShown()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
 		{
 			UIManager ui = GameRun.Find<UIManager>();
@@ -556,7 +442,7 @@ public class CombatTests
 		}
 	}
 
-	static void Imprint(Rival rival, ushort tower, ushort point)
+	static void Imprint(BattlePeer rival, ushort tower, ushort point)
 	{
 		MSG_Imprint msg = new MSG_Imprint();
 		msg.MobIndex = rival.Session;
@@ -568,7 +454,7 @@ public class CombatTests
 	[Fact]
 	public void J21_StandingByATowerNoOneHoldsTheUserCapturesItForTheTeamInEightSeconds()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
 		{
 			UIManager ui = GameRun.Find<UIManager>();
@@ -603,7 +489,7 @@ public class CombatTests
 	}
 
 	// The AI states in the lists my client has sent (the server passes them to everyone).
-	static List<STRUCT_AISTATE> MyAiStates(Rival rival)
+	static List<STRUCT_AISTATE> MyAiStates(BattlePeer rival)
 	{
 		Func<ushort, bool> mine = id => id == GD.m_MyMob;
 		return rival.All<MSG_AIStateList5>(MESSAGETYPE._MSG_AIStateList5).Where(m => mine(m.head.ID)).SelectMany(m => m.AiList)
@@ -613,7 +499,7 @@ public class CombatTests
 			.Concat(rival.All<MSG_AIStateUserList>(MESSAGETYPE._MSG_AIStateUserList).Where(m => mine(m.head.ID)).SelectMany(m => m.AiList)).ToList();
 	}
 
-	static int MyAiLists(Rival rival)
+	static int MyAiLists(BattlePeer rival)
 	{
 		return rival.All<MSG_AIStateList5>(MESSAGETYPE._MSG_AIStateList5).Count(m => m.head.ID == GD.m_MyMob)
 			+ rival.All<MSG_AIStateList10>(MESSAGETYPE._MSG_AIStateList10).Count(m => m.head.ID == GD.m_MyMob)
@@ -624,7 +510,7 @@ public class CombatTests
 	[Fact]
 	public void J23_TheHumanWithTheShortestPingRunsTheAIAndAPausedAppGivesItUp()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival, rivalPing: 400))
 		{
 			// My ping is answered at once: reported at the 100 ms floor, it beats the rival's 400.
@@ -649,7 +535,7 @@ public class CombatTests
 	[Fact]
 	public void J24_TheAIHostFillsTheRoomWithBotsAndDrivesThem()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival, rivalPing: 400))
 		{
 			uint pick = GD.m_RoomUID % 100;
@@ -674,7 +560,7 @@ public class CombatTests
 	[Fact]
 	public void J25_AnotherClientsAIStatesMoveItsBotsOnThisScreen()
 	{
-		using (Rival rival = new Rival())
+		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
 		{
 			Assert.Equal(rival.Session, GD.m_ReportMob);

@@ -10,15 +10,16 @@ using Xunit;
 public class LobbyTests
 {
 	// A new guest account in the lobby. The first start joins and goes to the tutorial, whose end
-	// marks tutorial_1 done; `setup` then changes the account on the server as earlier play would
-	// have, and the next start logs in and enters the lobby.
-	static GameRun InLobby(Action<Account> setup = null)
+	// marks tutorial_1 (or the first `tutorials`) done; `setup` then changes the account on the
+	// server as earlier play would have, and the next start logs in and enters the lobby.
+	internal static GameRun InLobby(Action<Account> setup = null, int tutorials = 1)
 	{
 		GameRun game = new GameRun();
 		game.Until(() => GameRun.Find<LoginManager>() != null && GameRun.Find<LoginManager>().m_NewAccount.active);
 		game.Do("call LoginManager OnJoin");
 		game.Until(() => game.SceneIs("TutorialScene"));
-		PlayerPrefs.SetInt("tutorial_1", 1);
+		for (int i = 1; i <= tutorials; i++)
+			PlayerPrefs.SetInt("tutorial_" + i, 1);
 		if (setup != null)
 			setup(Player());
 		PlayerPrefs.Save();
@@ -38,6 +39,12 @@ public class LobbyTests
 	{
 		a.Data.AttendanceContinuityData = 1;
 		a.Data.AttendanceContinuityTime = StandInServers.Now();
+	}
+
+	// The battle's tests start so: every tutorial done, today's attendance taken, then `setup`.
+	internal static GameRun InLobbyForBattle(Action<Account> setup = null)
+	{
+		return InLobby(a => { Attended(a); if (setup != null) setup(a); }, 10);
 	}
 
 	static bool Shown(string name)

@@ -1,41 +1,15 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
-using CNetworkTCPDLL;
 using Servers;
 using UnityEngine;
 using Xunit;
 
 // Matching into a room (JOBS-battle-tcp.md J1-J6, JOBS-lobby.md J50-J52): from the lobby, against the
-// stand-in matching server; a second player is a bare client of that server (RawClient below).
+// stand-in matching server; a second player is a bare client of that server (BattlePeer).
 public class MatchingTests
 {
-	// A new guest account in the lobby: the first start joins and goes to the tutorial, whose end
-	// marks the tutorials done; `setup` changes the account on the server as earlier play would have,
-	// and the next start logs in and enters the lobby.
-	static GameRun InLobby(Action<Account> setup = null)
-	{
-		GameRun game = new GameRun();
-		game.Until(() => GameRun.Find<LoginManager>() != null && GameRun.Find<LoginManager>().m_NewAccount.active);
-		game.Do("call LoginManager OnJoin");
-		game.Until(() => game.SceneIs("TutorialScene"));
-		for (int i = 1; i <= 10; i++)
-			PlayerPrefs.SetInt("tutorial_" + i, 1);
-		PlayerPrefs.Save();
-		Account account = StandInServers.State.Accounts.All.Values.Single();
-		account.Data.AttendanceContinuityData = 1;
-		account.Data.AttendanceContinuityTime = StandInServers.Now();
-		if (setup != null)
-			setup(account);
-		game.Start();
-		game.Until(() => game.SceneIs("LobbyScene"));
-		game.Run(1f);
-		return game;
-	}
-
 	// The battle button, then the mode-3 button: the matching screen connects and logs in.
 	static void StartMatching(GameRun game)
 	{
@@ -45,7 +19,7 @@ public class MatchingTests
 
 	static GameRun InRoom()
 	{
-		GameRun game = InLobby();
+		GameRun game = LobbyTests.InLobbyForBattle();
 		StartMatching(game);
 		game.Until(() => GD.m_RoomIdx != 0);
 		return game;
@@ -71,7 +45,7 @@ public class MatchingTests
 	[Fact]
 	public void J1_ModeButtonPicksAnOpenZoneAndConnects()
 	{
-		using (GameRun game = InLobby())
+		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
 			StartMatching(game);
 			Assert.Equal(1, GD.m_MapID);
@@ -88,7 +62,7 @@ public class MatchingTests
 	[InlineData("maintenance")]
 	public void J1_ModeButtonRefuses(string why)
 	{
-		using (GameRun game = InLobby(a => a.Data.nCoin = why == "coins" ? 9 : a.Data.nCoin))
+		using (GameRun game = LobbyTests.InLobbyForBattle(a => a.Data.nCoin = why == "coins" ? 9 : a.Data.nCoin))
 		{
 			if (why == "maintenance")
 				GD.SERVER_CHECK_TIME = FN.WebServerTime().AddMinutes(-1);
@@ -106,7 +80,7 @@ public class MatchingTests
 	[Fact]
 	public void J2_LogsInWithTheSessionTheServerGives()
 	{
-		using (GameRun game = InLobby())
+		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
 			StartMatching(game);
 			game.Until(() => GD.m_MyMob != 0);
@@ -128,18 +102,17 @@ public class MatchingTests
 			game.Run(1f);
 			Assert.Matches(@"^Looking for players\.\.\. \d+s \(room " + GD.m_RoomIdx + @"\)$", Matching.debugMessage.text);
 
-			using (RawClient second = new RawClient(game.MatchPort))
+			using (BattlePeer second = new BattlePeer("Second"))
 			{
-				second.Login(424242, "Second");
-				second.ReqRoomMatch(GD.m_MapID, 1, 1);
-				MSG_MatchRoomData room = second.Receive<MSG_MatchRoomData>(MESSAGETYPE._MSG_MatchRoomData);
+				second.Login(game.MatchPort);
+				MSG_MatchRoomData room = second.Match(GD.m_MapID);
 				Assert.Equal(GD.m_RoomIdx, room.RoomIdx);
 				Assert.Equal(new ushort[] { GD.m_MyMob, second.Session }, room.UserSession.Take(2));
-				Assert.Equal(GD.AccountInfo.AccountNickName, RawClient.Name(room.UserInfo[0].UserName));
+				Assert.Equal(GD.AccountInfo.AccountNickName, Name(room.UserInfo[0].UserName));
 
 				game.Until(() => GD.m_MatchingUser == 2);
 				Assert.Equal(second.Session, GD.m_UserSession[1]);
-				Assert.Equal("Second", RawClient.Name(GD.m_UserInfo[1].UserName));
+				Assert.Equal("Second", Name(GD.m_UserInfo[1].UserName));
 			}
 		}
 	}
@@ -165,7 +138,7 @@ public class MatchingTests
 	[InlineData("room error")]
 	public void J5_CancelOrARoomErrorGoesBackToTheLobby(string how)
 	{
-		using (GameRun game = InLobby())
+		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
 			game.Do("call SceneLobby OnStartBattle");
 			game.Do(how == "cancel" ? "call SceneMatching OpenMode1" : "call SceneMatching GameStart 99");
@@ -186,22 +159,22 @@ public class MatchingTests
 	[InlineData("same account", "m_PopupCloseUser")]
 	public void J5_ErrorsShowTheirPopup(string error, string popup)
 	{
-		using (GameRun game = InLobby())
-		using (RawClient other = error == "full" ? new RawClient(game.MatchPort) : null)
+		using (GameRun game = LobbyTests.InLobbyForBattle())
+		using (BattlePeer other = new BattlePeer("Other"))
 		{
 			if (error == "version")
 				TcpServers.Start(DataWithStoreVersion(game, GD.STORE_VERSION + 1), game.MatchPort, game.BattlePort);
 			if (error == "full")
 			{
 				TcpServers.Match.MaxUsers = 1;
-				other.Login(424242, "Other");
+				other.Login(game.MatchPort);
 			}
 			StartMatching(game);
 			if (error == "same account")
 			{
 				game.Until(() => GD.m_MyMob != 0);
-				using (RawClient again = new RawClient(game.MatchPort))
-					again.Login(GD.AccountID.I64, "Again");
+				using (BattlePeer again = new BattlePeer("Again"))
+					again.Login(game.MatchPort, account: GD.AccountID.I64);
 			}
 			game.Until(() => Shown(popup));
 			Assert.Equal(0, GD.m_RoomIdx);
@@ -214,7 +187,7 @@ public class MatchingTests
 	[Fact]
 	public void J6_ChangingTheServerGroupSavesIt()
 	{
-		using (GameRun game = InLobby())
+		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
 			game.Do("call SceneLobby OnStartBattle");
 			game.Do("call SceneMatching ShowChagneServerList");
@@ -249,78 +222,8 @@ public class MatchingTests
 		return copy;
 	}
 
-	// A second player: a bare client of the matching server on the project's TCP worker, sending the
-	// game's MSG_ structs as NetMSGManager does.
-	sealed class RawClient : IDisposable
+	static string Name(STRUCT_MOBNAME name)
 	{
-		readonly MessageQueue<byte[]> m_Send = new MessageQueue<byte[]>();
-		readonly MessageQueue<byte[]> m_Recv = new MessageQueue<byte[]>();
-		readonly Worker m_Worker;
-		public ushort Session;
-
-		public RawClient(int port)
-		{
-			m_Worker = new Worker("127.0.0.1", port, m_Send, m_Recv, code => { }, log => { });
-			Wait(() => m_Worker.isConnected);
-		}
-
-		public void Login(long account, string name)
-		{
-			MSG_Login msg = new MSG_Login();
-			FN.NewStruct<MSG_Login>(ref msg);
-			msg.AccountID.I64 = account;
-			msg.Version = (ushort)GD.STORE_VERSION;
-			FN.CopyStringByteData(ref msg.UserName.name, name);
-			Send(MESSAGETYPE._MSG_Login, msg);
-			Session = Receive<MSG_LoginData>(MESSAGETYPE._MSG_LoginData).Session;
-		}
-
-		// As SceneMatching's first request in bot mode (map type 1).
-		public void ReqRoomMatch(byte map, byte mapType, short level)
-		{
-			MSG_ReqRoomMatch msg = new MSG_ReqRoomMatch();
-			msg.MapID = map;
-			msg.MapType = mapType;
-			msg.AreneLevel = msg.AreneMinLevel = msg.AreneMaxnLevel = level;
-			Send(MESSAGETYPE._MSG_ReqRoomMatch, msg);
-		}
-
-		void Send<T>(MESSAGETYPE type, T msg)
-		{
-			m_Send.enqueue(new PacketStruct<T>((short)type, Session, 0, msg).ToSend());
-			m_Worker.Update();
-		}
-
-		// The next packet of that type; others are passed over.
-		public T Receive<T>(MESSAGETYPE type)
-		{
-			T msg = default(T);
-			Wait(() =>
-			{
-				byte[] data = m_Recv.dequeue();
-				return data != null && BitConverter.ToInt16(data, 4) == (short)type && PacketToStruct<T>.ToStruct(data, data.Length, ref msg);
-			});
-			return msg;
-		}
-
-		public static string Name(STRUCT_MOBNAME name)
-		{
-			return Encoding.UTF8.GetString(name.name).TrimEnd('\0');
-		}
-
-		static void Wait(Func<bool> condition)
-		{
-			DateTime end = DateTime.Now.AddSeconds(5);
-			while (!condition())
-			{
-				Assert.True(DateTime.Now < end, "no answer from the matching server");
-				Thread.Sleep(5);
-			}
-		}
-
-		public void Dispose()
-		{
-			m_Worker.Shutdown();
-		}
+		return Encoding.UTF8.GetString(name.name).TrimEnd('\0');
 	}
 }
