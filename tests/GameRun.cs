@@ -22,10 +22,14 @@ public sealed class GameRun : IDisposable
 	public const float FrameTime = 1f / 30f;
 
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"));
-	public readonly int HttpPort = FreePort(), MatchPort = FreePort(), BattlePort = FreePort();
+	public readonly int HttpPort, MatchPort, BattlePort;
 
 	public GameRun()
 	{
+		int[] ports = FreePorts(3);
+		HttpPort = ports[0];
+		MatchPort = ports[1];
+		BattlePort = ports[2];
 		Directory.CreateDirectory(Data);
 		StandInServers.Start(DataFolder, HttpPort, MatchPort, BattlePort);
 		Engine.RegisterLayers(Scenes.Layers);
@@ -127,12 +131,18 @@ public sealed class GameRun : IDisposable
 		try { Directory.Delete(Data, true); } catch (IOException) { }
 	}
 
-	static int FreePort()
+	// Free ports of this machine, all different: each stays taken until the last is found.
+	static int[] FreePorts(int count)
 	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
+		TcpListener[] listeners = new TcpListener[count];
+		for (int i = 0; i < count; i++)
+		{
+			listeners[i] = new TcpListener(IPAddress.Loopback, 0);
+			listeners[i].Start();
+		}
+		int[] ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
+		foreach (TcpListener l in listeners)
+			l.Stop();
+		return ports;
 	}
 }
