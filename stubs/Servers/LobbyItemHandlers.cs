@@ -44,11 +44,11 @@ namespace Servers
 		{
 			string name = req.NickName ?? string.Empty;
 			if (name.Length == 0 || name.Length >= 20 || Encoding.UTF8.GetByteCount(name) > 22 || !FN.IsVaildString(name) || HasBadWord(name))
-				return Refuse(_Web_Error_Code._Web_Error_NotAvailableName, "name not allowed");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_NotAvailableName, "name not allowed");
 			foreach (Account other in m_State.Accounts.All.Values)
 			{
 				if (other != account && string.Equals(other.NickName, name, StringComparison.OrdinalIgnoreCase))
-					return Refuse(_Web_Error_Code._Web_Error_NotAvailableName, "name in use");
+					return LobbyRules.Refuse(_Web_Error_Code._Web_Error_NotAvailableName, "name in use");
 			}
 			account.NickName = name;
 			Web_ResNickName res = new Web_ResNickName();
@@ -77,17 +77,17 @@ namespace Servers
 			CAccountData d = account.Data;
 			stItem item;
 			if (!d.InventoryItem.TryGetValue(req.CardIndex, out item) || item.nLevel != req.LevelUp)
-				return Refuse(_Web_Error_Code._Web_Error_Contents, "no such item at that level");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "no such item at that level");
 			bool equipment = item.nIndex < FN.MAX_ITEMCARD;
 			Dictionary<string, string> info = Row(equipment ? "EquipItem" : "Monster", item.nIndex, item.nLevel);
 			Dictionary<string, string> cost = info == null ? null : m_State.Tables.Read("CardLevelUp").Find(r =>
 				Tables.Int(r, "Rank") == Tables.Int(info, "Rarity") && Tables.Int(r, "Level") == item.nLevel);
 			if (cost == null || Tables.Int(cost, "Card") <= 0 || Row(equipment ? "EquipItem" : "Monster", item.nIndex, item.nLevel + 1) == null)
-				return Refuse(_Web_Error_Code._Web_Error_Contents, "highest level");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "highest level");
 			if (item.nCount < Tables.Int(cost, "Card"))
-				return Refuse(_Web_Error_Code._Web_Error_NeedMoreSameItem, "not enough copies");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_NeedMoreSameItem, "not enough copies");
 			if (d.nCoin < Tables.Int(cost, "Coin"))
-				return Refuse(_Web_Error_Code._Web_Error_NotEnough_Gold, "not enough gold");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_NotEnough_Gold, "not enough gold");
 			d.nCoin -= Tables.Int(cost, "Coin");
 			d.LaunchingEvent_180400_UseCoin += Tables.Int(cost, "Coin");
 			item.nCount -= Tables.Int(cost, "Card");
@@ -110,11 +110,11 @@ namespace Servers
 				Dictionary<string, string> info = index < FN.MAX_ITEMCARD && d.InventoryItem.ContainsKey(index) ? Row("EquipItem", index, 1) : null;
 				int slot = info == null ? 0 : Math.Min(Tables.Int(info, "ItemType"), (int)EQUIP_ITEM_TYPE.WeaponRange);
 				if (info == null || slots.Contains(slot))
-					return Refuse(_Web_Error_Code._Web_Error_Contents, "equipment " + index + " not owned or its slot taken");
+					return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "equipment " + index + " not owned or its slot taken");
 				slots.Add(slot);
 			}
 			if (req.nUseCardInventory < 0 || req.nUseCardInventory > 1 || !DeckAllowed(d, req.InventoryCard_1) || !DeckAllowed(d, req.InventoryCard_2))
-				return Refuse(_Web_Error_Code._Web_Error_Contents, "deck not allowed");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "deck not allowed");
 			d.InventoryEquip = req.InventoryEquip ?? new List<int>();
 			d.InventoryCard_1 = req.InventoryCard_1;
 			d.InventoryCard_2 = req.InventoryCard_2;
@@ -142,10 +142,10 @@ namespace Servers
 		{
 			CAccountData d = account.Data;
 			if ((req.CardSlot != 1 && req.CardSlot != 2) || d.nInventoryCardMaxSlot != req.CardSlot - 1)
-				return Refuse(_Web_Error_Code._Web_Error_Contents, "slot " + req.CardSlot + " is not the next one");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "slot " + req.CardSlot + " is not the next one");
 			int price = req.CardSlot == 1 ? FN.CostCardSlot5 : FN.CostCardSlot6;
 			if (d.nDiamond < price)
-				return Refuse(_Web_Error_Code._Web_Error_NotEnough_Diamond, "not enough diamonds");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_NotEnough_Diamond, "not enough diamonds");
 			d.nDiamond -= price;
 			d.nInventoryCardMaxSlot++;
 			return m_Rules.Inventory(account);
@@ -169,9 +169,9 @@ namespace Servers
 			Dictionary<string, string> row = m_State.Tables.Read("Achievement").Find(r =>
 				Tables.Int(r, "ID") == req.AchievementID && Tables.Int(r, "Step") == req.Step);
 			if (row == null || req.AchievementID >= list.Length || list[req.AchievementID].RewardStep != req.Step - 1)
-				return Refuse(_Web_Error_Code._Web_Error_Contents, "no such step to claim");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "no such step to claim");
 			if (list[req.AchievementID].Count < Tables.Int(row, "Condition1"))
-				return Refuse(_Web_Error_Code._Web_Error_Contents, "not reached yet");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "not reached yet");
 			if (Tables.Int(row, "RewardType") == 1)
 				account.Data.nCoin += Tables.Int(row, "Reward");
 			else
@@ -196,7 +196,7 @@ namespace Servers
 			if (me == null)
 				return error;
 			if (req.Count <= 0 || req.Page < 0)
-				return Refuse(_Web_Error_Code._Web_Error_Invalid_ParamData, "bad page");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Invalid_ParamData, "bad page");
 			List<Account> players = new List<Account>();
 			foreach (Account a in m_State.Accounts.All.Values)
 			{
@@ -233,9 +233,9 @@ namespace Servers
 			Dictionary<string, string> goal = m_State.Tables.Read("Achievement").Find(r => Tables.Int(r, "ID") == req.monsterID && Tables.Int(r, "Step") == 1);
 			Dictionary<string, string> monster = m_State.Tables.Read("Monster").Find(r => Tables.Int(r, "Level") == 1 && Tables.Int(r, "Achievement") == req.monsterID);
 			if (req.monsterID == 0 || goal == null || monster == null)
-				return Refuse(_Web_Error_Code._Web_Error_Contents, "no reward for monster " + req.monsterID);
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "no reward for monster " + req.monsterID);
 			if (!d.MobKillList.TryGetValue(req.monsterID, out kills) || kills.nKillCount < Tables.Int(goal, "Condition1"))
-				return Refuse(_Web_Error_Code._Web_Error_Contents, "not enough kills");
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "not enough kills");
 			kills.nKillCount -= Tables.Int(goal, "Condition1");
 			LobbyRules.AddItem(d, Tables.Int(monster, "Group"), 1);
 			Web_ResMonsterKillReward res = new Web_ResMonsterKillReward();
@@ -250,7 +250,7 @@ namespace Servers
 		object SetServer(Web_ReqSetServer req, Account account)
 		{
 			if (req.Server < 0 || m_State.Tables.Read("ServerList").Find(r => Tables.Int(r, "Channel") == (req.Server + 1) * 100) == null)
-				return Refuse(_Web_Error_Code._Web_Error_Contents, "no server group " + req.Server);
+				return LobbyRules.Refuse(_Web_Error_Code._Web_Error_Contents, "no server group " + req.Server);
 			account.Data.nServerGroup = req.Server;
 			Web_ResSetServer res = new Web_ResSetServer();
 			res.type = (int)_WebProtocol._Web_ResSetServer;
@@ -262,11 +262,6 @@ namespace Servers
 		Dictionary<string, string> Row(string table, int index, int level)
 		{
 			return m_State.Tables.Read(table).Find(r => Tables.Int(r, "Group") == index && Tables.Int(r, "Level") == level);
-		}
-
-		static Web_Error Refuse(_Web_Error_Code code, string text)
-		{
-			return WebDispatcher.Error(code, text);
 		}
 	}
 }
