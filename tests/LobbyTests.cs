@@ -279,16 +279,23 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J13_FreeCoinsNeedAnAdAndNoneIsReady()
+	public void J13_AWatchedAdGivesTheGradesFreeCoinsThenNotBeforeTheCooldown()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
 			game.Do("call SceneLobby OnFreeCoin");
-			game.Run(0.5f);
+			Assert.Contains("m_CoinLabel \"100\"", game.Show());
+			game.Do("call PopupFreeCoin OnShowAd");
+			game.Until(() => Shown("m_PopupFreeReward"));
+			Assert.Equal(1000 + 100, Player().Data.nCoin);
+
+			game.Do("call PopupFreeCoinReward OnClosePopup");
+			game.Do("call SceneLobby OnFreeCoin");
 			Assert.False(Shown("popupFreeCoin"));
+			game.Do("call PopupFreeCoin OnShowAd");
+			Answered(game);
 			Assert.False(Shown("m_PopupFreeReward"));
-			Assert.Equal(1000, Player().Data.nCoin);
-			Assert.Equal(default(DateTime), Player().Data.ADTime);
+			Assert.Equal(1000 + 100, Player().Data.nCoin);
 		}
 	}
 
@@ -415,17 +422,17 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J19_AnAdSpeedUpNeedsAReadyAd()
+	public void J19_AWatchedAdOpensAWarBoxNow()
 	{
 		using (GameRun game = InLobby(WarBox(3, 100, TimeSpan.Zero)))
 		{
 			game.Do("call UIRewardBox OnClickBox");
-			Assert.False(Shown("m_AdsViewBtn"));
+			Assert.True(Shown("m_AdsViewBtn"));
 			game.Do("call SceneLobby PopupBoxOpenAds");
-			Answered(game);
+			game.Until(() => Shown("m_RewardScene"));
 			Assert.False(Shown("m_BoxPopup"));
-			Assert.Equal(3, Player().Data.RewardBox[0]);
-			Assert.Equal(0, Player().Data.RewardOpenBoxTime[0].Ticks);
+			Assert.Equal(0, Player().Data.RewardBox[0]);
+			Assert.Equal(100, Player().Data.nDiamond);
 		}
 	}
 

@@ -69,7 +69,7 @@ public class MatchingTests
 			StartMatching(game);
 			game.Run(2f);
 			Assert.Equal(why == "maintenance", Shown("m_VerstionPopup"));
-			Assert.False(Shown("m_FreeCoin"));	// no ad is ever ready
+			Assert.Equal(why == "coins", Shown("m_FreeCoin"));	// an ad is ready: free coins are offered
 			Assert.True(Matching.m_ButtonMode1.isEnabled);
 			Assert.False(CNetworkManager.GetInstance().IsConnected());
 			Assert.Empty(Sessions());

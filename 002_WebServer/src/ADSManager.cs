@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 
 /// <summary>
-/// Rewarded video ads (Unity Ads) that speed up a war reward box. When no ad is ready nothing
-/// happens; the caller has already closed its popup.
+/// Rewarded video ads (Unity Ads) that speed up a war reward box: the box opens once the ad was
+/// watched to its end. When no ad is ready nothing happens; the caller has already closed its popup.
 /// </summary>
 public class ADSManager : MonoBehaviour
 {
@@ -44,12 +44,17 @@ public class ADSManager : MonoBehaviour
 			return;
 		}
 
-		OnADSFinished(type);
+		ShowOptions options = new ShowOptions();
+		options.resultCallback = result => OnADSFinished(type, result);
+		Advertisement.Show(options);
 	}
 
-	// 광고 시청 완료: 그 슬롯의 상자를 광고로 연다 (OpenNow 2).
-	void OnADSFinished(eADSType type)
+	// 광고 시청 완료: 끝까지 본 광고만 그 슬롯의 상자를 광고로 연다 (OpenNow 2).
+	void OnADSFinished(eADSType type, ShowResult result)
 	{
+		if (result != ShowResult.Finished)
+			return;
+
 		int slot = type - eADSType.WAR_BOX_1;
 		LobbyManager.Inst().Web_ReqOpenBoxWarReward(slot, 2);
 	}

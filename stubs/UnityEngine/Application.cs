@@ -229,11 +229,30 @@ namespace UnityEngine
 
 namespace UnityEngine.Advertisements
 {
-	// The ads service is never reached from here: not initialised, no ad ever ready.
+	// Unity Ads as the project's services enable it: initialised from the start, an ad always ready,
+	// and each ad shown is reported at once as watched to its end.
 	public static class Advertisement
 	{
-		public static bool isInitialized { get { return false; } }
+		public static bool isInitialized { get { return true; } }
 
-		public static bool IsReady() { return false; }
+		public static bool IsReady() { return true; }
+
+		public static void Show(ShowOptions options)
+		{
+			Console.WriteLine("[Advertisement] an ad is shown and watched to its end");
+			options.resultCallback(ShowResult.Finished);
+		}
+	}
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback { get; set; }
+	}
+
+	public enum ShowResult
+	{
+		Failed,
+		Skipped,
+		Finished
 	}
 }
