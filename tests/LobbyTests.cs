@@ -237,16 +237,18 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J11_AMailItemIsReceivedOnceAndAnExpiredOneNever()
+	public void J11_TheServersNoticeAndMailComeAndTheMailIsTakenOnceAndAnExpiredOneNever()
 	{
 		using (GameRun game = InLobby(a =>
 		{
 			Attended(a);
-			a.Mail.Add(new CMailItem { idx = 7, goodstype = 1, goodscount = 500, message = "1000", ItemexpireTime = StandInServers.Now().AddDays(3) });
+			StandInServers.Operators(new[] { "--notice", "Double gold all weekend", "--mail", "1,0,500" });
 			a.Mail.Add(new CMailItem { idx = 8, goodstype = 2, goodscount = 50, message = "1001", ItemexpireTime = StandInServers.Now().AddMinutes(-1) });
 		}))
 		{
+			game.Until(() => Shown("m_SystemNoticeObj"));
 			string screen = game.Show();
+			Assert.Contains("m_Label \"Double gold all weekend\"", screen);
 			Assert.Contains("m_PopupMailGoldLabel \"500\"", screen);
 			Assert.False(Shown("m_PopupMailDiamond"));
 			game.Do("call LobbyManager GetWebItem");
@@ -254,7 +256,11 @@ public class LobbyTests
 			Assert.False(Shown("m_PopupMail"));
 			Assert.Equal(1000 + 500, Player().Data.nCoin);
 			Assert.Equal(100, Player().Data.nDiamond);
-			Assert.DoesNotContain(Player().Mail, m => m.idx == 7);
+
+			game.Start();
+			game.Until(() => game.SceneIs("LobbyScene"));
+			game.Run(2f);
+			Assert.False(Shown("m_PopupMail"));
 		}
 	}
 

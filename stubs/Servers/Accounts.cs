@@ -19,6 +19,7 @@ namespace Servers
 		public CAccountData Data;
 		public CAchievement Achievement;
 		public List<CMailItem> Mail = new List<CMailItem>();
+		public int MailFound;	// how many of the mail for every account it has found
 	}
 
 	public sealed class AccountStore

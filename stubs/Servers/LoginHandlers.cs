@@ -186,8 +186,9 @@ namespace Servers
 			return res;
 		}
 
-		// 101: a new session, the account, its unexpired mail, the notices and events, and the
-		// grade range of the UserGrade table as the matching level range.
+		// 101: a new session, the account, its unexpired mail (with the mail for every account it has
+		// not found yet), the notices and events, and the grade range of the UserGrade table as the
+		// matching level range.
 		Web_ResAccountData AccountData(Account account)
 		{
 			m_State.Accounts.NewSession(account);
@@ -202,6 +203,8 @@ namespace Servers
 			res.AccountData = JsonConvert.SerializeObject(account.Data);
 			res.AccountAchievement = JsonConvert.SerializeObject(account.Achievement);
 			res.LoginTime = now;
+			for (; account.MailFound < m_State.Mail.Count; account.MailFound++)
+				account.Mail.Add(m_State.Mail[account.MailFound]);
 			res.MailItem = account.Mail.FindAll(m => m.ItemexpireTime > now);
 			res.NoticeMessage = m_State.Notices;
 			res.EventData = m_State.Events;

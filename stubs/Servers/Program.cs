@@ -1,5 +1,5 @@
 // Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
-// dotnet run --project stubs/Servers [-- [--data DIR] [--nation kr]]
+// dotnet run --project stubs/Servers [-- [--data DIR] [--nation kr] [--notice TEXT]... [--mail GOODSTYPE,GOODS,COUNT]...]
 // Serves 002_WebServer/data on http://127.0.0.1:18080, matching on 18100 and battle on 18101, until Ctrl+C.
 using System;
 using System.IO;
@@ -27,6 +27,7 @@ namespace Servers
 			}
 
 			StandInServers.Start(data);
+			StandInServers.Operators(args);
 			Console.WriteLine("[Servers] http://127.0.0.1:18080, TCP 18100 (matching) and 18101 (battle), serving " + StandInServers.DataFolder + ", nation " + StandInServers.Nation + ". Ctrl+C stops.");
 
 			ManualResetEventSlim stop = new ManualResetEventSlim();

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using WebServer;
 
 // The tests check the server's state (accounts, events) after a job.
 [assembly: InternalsVisibleTo("Tests")]
@@ -41,6 +42,25 @@ namespace Servers
 				m_Http = null;
 			}
 			State = null;
+		}
+
+		// What whoever runs the servers gives them: each `--notice TEXT` a notice in the next free slot,
+		// shown from now for a day, every minute; each `--mail GOODSTYPE,GOODS,COUNT` a mail item that
+		// every account finds at its next sign-in, for 7 days.
+		public static void Operators(string[] args)
+		{
+			DateTime now = Now();
+			int slot = 0;
+			for (int i = 0; i + 1 < args.Length; i++)
+			{
+				if (args[i] == "--notice")
+					State.Notices[slot++] = new stNoticeMessage { Message = args[i + 1], StartTime = now, EndTime = now.AddDays(1), Delay = 60 };
+				else if (args[i] == "--mail")
+				{
+					int[] mail = Array.ConvertAll(args[i + 1].Split(','), int.Parse);
+					State.Mail.Add(new CMailItem { idx = State.Mail.Count + 1, goodstype = mail[0], goods = mail[1], goodscount = mail[2], message = "1000", ItemexpireTime = now.AddDays(7) });
+				}
+			}
 		}
 
 		// The server's clock: Korean time without a zone, the clock the client compares with.

@@ -1,6 +1,7 @@
 // Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
-// What the web server keeps while it runs: accounts, the 10 notice and 10 event slots, the credited
-// purchases, and the handlers of each endpoint.
+// What the web server keeps while it runs: accounts, the 10 notice and 10 event slots, the mail for
+// every account, the credited purchases, and the handlers of each endpoint.
+using System.Collections.Generic;
 using WebServer;
 
 namespace Servers
@@ -11,6 +12,7 @@ namespace Servers
 		public readonly AccountStore Accounts = new AccountStore();
 		public readonly stNoticeMessage[] Notices = new stNoticeMessage[10];
 		public readonly stEvent[] Events = new stEvent[10];
+		public readonly List<CMailItem> Mail = new List<CMailItem>();
 		public readonly WebDispatcher Dispatcher = new WebDispatcher();
 		public readonly PurchaseLog Purchases = new PurchaseLog();
 
