@@ -23,7 +23,7 @@ public static partial class Scenes
 				"m_MaxKill", "m_MaxMVP"), Localized("m_GradeName")), Children("m_AchievementPage", Named("m_AccomplishRoot"))),
 			Hidden("popupRanking", Children("m_RankPage", Named("m_RankRoot", "m_MyRank")), Children("m_GradePage", Named("m_GradeRoot",
 				"m_RewardPoint", "m_RewardAdmission", "m_RewardADCoin"), Localized("m_RewardName"))),
-			Hidden("popupFreeCoin", Named("m_CoinLabel")),
+			Hidden("popupFreeCoin", Named("m_CoinLabel")), Localized("rankName"), Localized("popuprankName"),
 			Hidden("tooltipTrophy"), Hidden("m_FreeBoxBG"), Hidden("m_FreeBoxBGOpen"), Hidden("m_MisssionStep1"), Hidden("m_MisssionStep2", Named("m_MisssionTime")));
 		// The four war-box slots: a slot's box parts show with its box.
 		for (int i = 0; i < 4; i++)

@@ -436,23 +436,29 @@ public class LobbyItemTests
 		}
 	}
 
-	// J48: sound and music, a language (an unknown one is ignored), and linking Google.
+	// J48: sound and music, a language (an unknown one is ignored; Korean labels, after a restart
+	// too), and linking Google.
 	[Fact]
 	public void OptionsTurnSoundOffSetTheLanguageAndLinkGoogle()
 	{
 		using (GameRun game = InLobby())
 		{
-			Do(game, "call LobbyManager OnOption", "call PopupOption OnSoundSfx", "call PopupOption OnSoundBgm", "call PopupOption SetLanguage 2",
+			Do(game, "call LobbyManager OnOption", "call PopupOption OnSoundSfx", "call PopupOption OnSoundBgm", "call PopupOption SetLanguage 1",
 				"call PopupOption SetLanguage 9");
 			PopupOption option = GameRun.Find<PopupOption>();
 			Assert.True(Active(option.m_SoundOff));
 			Assert.False(GD.OPTION_SOUND);
 			Assert.Equal(1, PlayerPrefs.GetInt("op_soundbg"));
-			Assert.Equal(2, PlayerPrefs.GetInt("op_language"));
+			Assert.Contains("rankName \"루키 I\"", game.Show());
 
 			Linked(game);
 			Do(game, "call LobbyManager OnOption");
 			Assert.True(Active(GameRun.Find<PopupOption>().m_GoogleLinked));
+
+			game.Start();
+			game.Until(() => game.SceneIs("LobbyScene"));
+			game.Run(1f);
+			Assert.Contains("m_RewardTodayTimeRemain \"지금 열기\"", game.Show());
 		}
 	}
 
