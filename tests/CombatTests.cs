@@ -242,6 +242,7 @@ public class CombatTests
 			revive.Pos = Ahead(1.5f);
 			rival.Send(MESSAGETYPE._MSG_ReqRevive, revive);
 			game.Until(() => other.m_HP > 0);
+			Assert.True(other.m_HUD.gameObject.active);
 			StrikeMeDown(game, rival, other.GetTransFormLocalPos());
 			Assert.Contains("Rival[-] > [3fb9ff]" + Me.m_strName, Label("textLabel").text);
 			rival.Wait<MSG_UpdateMobKill>(game, MESSAGETYPE._MSG_UpdateMobKill, m => m.MobSession == GD.m_MyMob && m.MobId == rival.Session);
@@ -297,9 +298,11 @@ public class CombatTests
 			game.Run(7f);
 			Assert.Equal(coins - 3, GD.AccountData.nCoin);
 			StrikeMeDown(game, rival);
+			Assert.False(Me.m_HUD.gameObject.active);
 			game.Until(() => page.ReStartButton.active, 20f);
 			game.Do("call UIRevive SendRevive");
 			game.Until(() => Me.m_HP == Me.m_MaxHP && !page.gameObject.active);
+			Assert.True(Me.m_HUD.gameObject.active);
 			Assert.Equal(coins - 3, account.Data.nCoin);
 		}
 	}

@@ -58,8 +58,11 @@ public class HUDInformation : MonoBehaviour
 			m_HPSprite.color = FN.UNIT_COLOR_TNEMYUSER;
 	}
 
+	// A unit back on its feet (hp above 0) shows its plate again; death hides it.
 	public void OnHPDisplay(int hp, int maxHp)
 	{
+		if (hp > 0)
+			Show();
 		if (maxHp <= 0)
 			m_HPBar.value = 0;
 		else
