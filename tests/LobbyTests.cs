@@ -399,7 +399,6 @@ public class LobbyTests
 		{
 			Assert.True(Shown("m_RewardBox_0/m_Box/m_Ready"));
 			game.Do("call UIRewardBox OnClickBox");
-			game.Do("call SceneLobby PopupBoxOpenStart");
 			game.Until(() => Shown("m_RewardScene"));
 			Assert.Equal(0, Player().Data.RewardBox[0]);
 			Assert.True(Player().Data.nCoin >= 1000 + 40);

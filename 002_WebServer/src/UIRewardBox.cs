@@ -3,8 +3,9 @@ using System;
 
 /// <summary>
 /// One of the four war reward box slots of the lobby. It shows the box and its unlock state
-/// (closed, unlocking with the time left, ready) and opens the box popup on a tap with the popup
-/// state: 1 closed, 2 unlocking, 3 ready, 4 closed while another box is unlocking.
+/// (closed, unlocking with the time left, ready). A tap on a ready box collects it; on any other box
+/// it opens the box popup with the popup state: 1 closed, 2 unlocking, 4 closed while another box is
+/// unlocking.
 /// </summary>
 public class UIRewardBox : MonoBehaviour
 {
@@ -109,6 +110,10 @@ public class UIRewardBox : MonoBehaviour
 		if (m_BoxType == 0)
 			return;
 
-		SceneLobby.Inst().BoxOpen(m_Slot, m_BoxType, GetState(), m_Level);
+		int state = GetState();
+		if (state == 3)
+			LobbyManager.Inst().Web_ReqOpenBoxWarReward(m_Slot, 0);
+		else
+			SceneLobby.Inst().BoxOpen(m_Slot, m_BoxType, state, m_Level);
 	}
 }
