@@ -58,7 +58,7 @@ public static partial class Scenes
 			{ "m_CoinTabCoinCount", 6 }, { "m_CoinTabJewelCount", 6 },
 		};
 
-		// Equipment and cards (J32-J41): each popup's field to its screen (_parent) and the screen's two
+		// Equipment and cards: each popup's field to its screen (_parent) and the screen's two
 		// fields of one popup to that popup, as the scene wires them; tutorial marks and warnings hidden.
 		ObjectDescription selectItem = Hide(Script("popupSelectItem", typeof(PopupSelectItem), Localized("selectItemName")));
 		selectItem.links = new Dictionary<string, string> { { "_parent", ".." } };
@@ -87,7 +87,7 @@ public static partial class Scenes
 		{
 			{ "SceneCard.uiEquipCardSlot1", 6 }, { "SceneCard.uiEquipCardSlot2", 6 }, { "SceneCard.uiSelectCardSlot", 6 },
 		};
-		// The server list (J50): three server groups; the map list's item.
+		// The server list: three server groups; the map list's item.
 		ObjectDescription matching = Hide(Script("m_MachingScene", typeof(SceneMatching), Hidden("m_ChagneServerList",
 			Named("m_ChagneServerListTrans_0", "m_ChagneServerListTrans_1", "m_ChagneServerListTrans_2")), Hide(Script("m_MacahingMapItem", typeof(UIMachingMap))),
 			Hidden("m_PopupCloseUser"), Hidden("m_VerstionPopup"), Hidden("m_GameStartLoding"), Hidden("m_GoLoby")));

@@ -28,7 +28,7 @@ public static partial class Scenes
 
 	static void RegisterUpdateScene()
 	{
-		// AssetUpdate and LoginManager share the start scene (JOBS-start-login-admin.md §0). Every object
+		// AssetUpdate and LoginManager share the start scene (UpdateScene). Every object
 		// LoginManager looks up with GameObject.Find is one of its serialized fields, looked up only when
 		// the field is empty, which a built scene never leaves it. The popups and the loading mark start
 		// hidden, as the scene keeps them until the code shows them, each with its labels inside; so do

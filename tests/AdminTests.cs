@@ -8,7 +8,7 @@ using UnityEngine;
 using WebServer;
 using Xunit;
 
-// The admin tools (JOBS-start-login-admin.md C0-C10): the AdminScene entered from the login
+// The admin tools: the AdminScene entered from the login
 // scene, and the admin panel in the lobby.
 public class AdminTests
 {

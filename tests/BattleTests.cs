@@ -5,7 +5,7 @@ using Servers;
 using UnityEngine;
 using Xunit;
 
-// The battle (JOBS-battle-tcp.md J7-J12, J16, J26-J31): from the lobby's matching into the
+// The battle: from the lobby's matching into the
 // GamePlayScene, against the stand-in matching and battle servers; a second player is a bare client
 // of those servers (BattlePeer).
 public class BattleTests
@@ -126,7 +126,7 @@ public class BattleTests
 		}
 	}
 
-	// J8: my client joins the room the match started: its session and slot (team B: the peer came
+	// My client joins the room the match started: its session and slot (team B: the peer came
 	// first), the players on the loading page (my team first), the peer's unit, the entry fee
 	// charged on the web server.
 	[Fact]
@@ -154,7 +154,7 @@ public class BattleTests
 		}
 	}
 
-	// J8, the battle is over before I get in (the peer took down a base tower): the join is turned
+	// The battle is over before I get in (the peer took down a base tower): the join is turned
 	// away with "room closed" and the entry fee is given back.
 	[Fact]
 	public void J08_ARoomWhoseBattleEndedTurnsTheJoinAwayAndRefundsTheFee()
@@ -177,7 +177,7 @@ public class BattleTests
 		}
 	}
 
-	// J9: blocks the peer broke and ore it mined before I joined reach me with the room (2062,
+	// Blocks the peer broke and ore it mined before I joined reach me with the room (2062,
 	// 2049); a block it breaks later goes at once (2054). Blocks at the bottom (y 1) never break.
 	[Fact]
 	public void J09_BrokenBlocksAndMinedOreReachMeWithTheRoomAndLater()
@@ -203,7 +203,7 @@ public class BattleTests
 		}
 	}
 
-	// J10: the two base towers appear (mine blue, theirs red), a monster the peer summons appears,
+	// The two base towers appear (mine blue, theirs red), a monster the peer summons appears,
 	// and when the peer leaves, its unit and its monster go.
 	[Fact]
 	public void J10_TowersAndMonstersAppearAndALeaverIsRemovedWithItsMonsters()
@@ -242,7 +242,7 @@ public class BattleTests
 		}
 	}
 
-	// J11: a player joining during the war is announced and listed; its level-up reaches me
+	// A player joining during the war is announced and listed; its level-up reaches me
 	// (2055 type 2). The server never sends a player its own arrival (that would rebuild its unit).
 	[Fact]
 	public void J11_APlayerWhoJoinsIsAnnouncedAndItsLevelUpShows()
@@ -264,7 +264,7 @@ public class BattleTests
 		}
 	}
 
-	// J12: the move button walks my unit along the view; the server and the peer get its moves; it
+	// The move button walks my unit along the view; the server and the peer get its moves; it
 	// stops short of the wall round the map.
 	[Fact]
 	public void J12_TheMoveButtonWalksMyUnitAndItStopsAtTheWall()
@@ -293,7 +293,7 @@ public class BattleTests
 		}
 	}
 
-	// J16: I walk up to the ore on my side of the map and dig it (the attack button while the view
+	// I walk up to the ore on my side of the map and dig it (the attack button while the view
 	// picks the block): it breaks to depleted ore and its gold goes to my materials, here and on the
 	// server. Digging the depleted ore gives nothing.
 	[Fact]
@@ -313,7 +313,7 @@ public class BattleTests
 		}
 	}
 
-	// J26: a war that starts after a wait: the start message, the five-second countdown with the
+	// A war that starts after a wait: the start message, the five-second countdown with the
 	// player list, then the clock runs from 07:00 with the game page shown.
 	[Fact]
 	public void J26_TheWarClockCountsDownToTheStartAndThenRuns()
@@ -329,7 +329,7 @@ public class BattleTests
 		}
 	}
 
-	// J27: at time-out with no base tower down, the war is a draw: the time-out banner, the gold
+	// At time-out with no base tower down, the war is a draw: the time-out banner, the gold
 	// and trophies the client worked out, saved on the web server (106 -> 107) before the board
 	// shows; its table lists both teams.
 	[Fact]
@@ -356,7 +356,7 @@ public class BattleTests
 		}
 	}
 
-	// J27, a won war: the peer's base tower falls (its own client reports it): I win, and the web
+	// A won war: the peer's base tower falls (its own client reports it): I win, and the web
 	// server puts a war box in a free reward slot, which the board shows.
 	[Fact]
 	public void J27_AWonWarGivesAWarBox()
@@ -377,7 +377,7 @@ public class BattleTests
 		}
 	}
 
-	// J28: leaving the battle: the others lose my unit, the server frees my slot, and the lobby
+	// Leaving the battle: the others lose my unit, the server frees my slot, and the lobby
 	// does not offer to rejoin.
 	[Fact]
 	public void J28_LeavingTheRoomGoesBackToTheLobby()
@@ -395,7 +395,7 @@ public class BattleTests
 		}
 	}
 
-	// J29: the connection drops: the client reconnects on its own and rejoins with the same session
+	// The connection drops: the client reconnects on its own and rejoins with the same session
 	// and slot; the others see it back.
 	[Fact]
 	public void J29_ADroppedConnectionIsRejoined()
@@ -416,7 +416,7 @@ public class BattleTests
 		}
 	}
 
-	// J30: my in-battle gold comes back when I rejoin after the app was closed (the battle scene
+	// My in-battle gold comes back when I rejoin after the app was closed (the battle scene
 	// starts with the base gold; the server sends what I had: 2063).
 	[Fact]
 	public void J30_RejoiningRestoresMyMaterials()
@@ -433,7 +433,7 @@ public class BattleTests
 		}
 	}
 
-	// J31: my account logs into this battle from elsewhere: the server closes my connection with
+	// My account logs into this battle from elsewhere: the server closes my connection with
 	// _MSG_AccountClose and I am shown the "closed" popup; no rejoin is kept.
 	[Fact]
 	public void J31_LoggingInElsewhereClosesTheBattle()
@@ -450,7 +450,7 @@ public class BattleTests
 		}
 	}
 
-	// J31, the web side: a new login elsewhere makes the war reward come back with error 7, which
+	// The web side: a new login elsewhere makes the war reward come back with error 7, which
 	// closes the battle the same way.
 	[Fact]
 	public void J31_ALoginElsewhereSeenAtTheRewardClosesTheBattle()

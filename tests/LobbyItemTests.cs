@@ -5,7 +5,7 @@ using UnityEngine;
 using WebServer;
 using Xunit;
 
-// The lobby's jobs J32-J50 (JOBS-lobby.md §1): equipment, cards and decks, achievements, profile,
+// The lobby's jobs: equipment, cards and decks, achievements, profile,
 // nickname, ranking, options, the leaderboard, friend battle and server choice, from the program's
 // start.
 public class LobbyItemTests
@@ -87,7 +87,6 @@ public class LobbyItemTests
 		return go.active;
 	}
 
-	// J32
 	[Fact]
 	public void EquipmentListShowsOwnedAndLockedItemsAndTheStatsOfTheWornWeapon()
 	{
@@ -105,7 +104,6 @@ public class LobbyItemTests
 		}
 	}
 
-	// J33
 	[Fact]
 	public void AnItemShowsItsDetailsOrAComparisonAndALockedItemItsUnlockGrade()
 	{
@@ -128,7 +126,6 @@ public class LobbyItemTests
 		}
 	}
 
-	// J34
 	[Fact]
 	public void AnOwnedItemIsWornAndSavedWhenThePageIsLeftButAnItemNotOwnedIsNot()
 	{
@@ -145,7 +142,6 @@ public class LobbyItemTests
 		}
 	}
 
-	// J35
 	[Fact]
 	public void EquipmentLevelsUpForCopiesAndGold()
 	{
@@ -167,8 +163,8 @@ public class LobbyItemTests
 		}
 	}
 
-	// J35, J40: too few copies, or too little gold (the free-gold offer needs an ad, and none is
-	// ready): nothing changes.
+	// An equipment piece or a card levelled up with too few copies, or too little gold (the
+	// free-gold offer needs an ad, and none is ready): nothing changes.
 	[Theory]
 	[InlineData(10101, 1, 1000)]
 	[InlineData(10101, 3, 10)]
@@ -190,7 +186,6 @@ public class LobbyItemTests
 		}
 	}
 
-	// J36
 	[Fact]
 	public void CardListShowsTheCardsAndTheOpenDeckSlots()
 	{
@@ -207,7 +202,6 @@ public class LobbyItemTests
 		}
 	}
 
-	// J37
 	[Fact]
 	public void ACardShowsItsDetailsAndOnlyAnOwnedCardCanGoInTheDeck()
 	{
@@ -230,7 +224,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// J38: a card picked for a slot it is already in elsewhere swaps places, never twice in a deck.
+	// A card picked for a slot it is already in elsewhere swaps places, never twice in a deck.
 	[Fact]
 	public void CardsArePutInTheDeckSwappedAndRemovedAndTheDeckSavedOnLeaving()
 	{
@@ -252,7 +246,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// J39: the set 2 tab turns on and set 1 off (the scene's tab group, whose number is scene data,
+	// The set 2 tab turns on and set 1 off (the scene's tab group, whose number is scene data,
 	// is tapped as its two tabs), then NGUI tells the screen.
 	[Fact]
 	public void TheSecondDeckIsChosenAndSavedOnLeaving()
@@ -266,7 +260,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// J41: 100 diamonds open the fifth slot; the sixth costs 300, more than is left.
+	// 100 diamonds open the fifth slot; the sixth costs 300, more than is left.
 	[Fact]
 	public void ACardSlotIsOpenedWithDiamondsOnlyWhenThePlayerHasEnough()
 	{
@@ -291,7 +285,6 @@ public class LobbyItemTests
 		}
 	}
 
-	// J42
 	[Fact]
 	public void TheProfileShowsThePlayerAndTheAchievementsTheirProgress()
 	{
@@ -310,7 +303,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// J43: a step is claimed once reached; the next one, not reached yet, is not.
+	// A step is claimed once reached; the next one, not reached yet, is not.
 	[Fact]
 	public void AReachedAchievementStepIsClaimedOnce()
 	{
@@ -334,7 +327,6 @@ public class LobbyItemTests
 		}
 	}
 
-	// J44
 	[Fact]
 	public void TheNicknameIsChanged()
 	{
@@ -352,7 +344,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// J44: a banned word (the error mark shows), a character that is not a letter or digit, 20
+	// A banned word (the error mark shows), a character that is not a letter or digit, 20
 	// letters, and a name another player has: the name stays.
 	[Theory]
 	[InlineData("Admin7")]
@@ -376,7 +368,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// J45: the ranking of the player's grade (a player of another grade is not in it), the grade
+	// The ranking of the player's grade (a player of another grade is not in it), the grade
 	// ladder and the player's grade.
 	[Fact]
 	public void TheRankingListsThePlayersOfTheGradeAndTheGradeLadder()
@@ -401,7 +393,6 @@ public class LobbyItemTests
 		}
 	}
 
-	// J46
 	[Fact]
 	public void TheTrophyTooltipAndHintOpenAndClose()
 	{
@@ -418,7 +409,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// J47: ten goblins killed give a goblin card; the two left over are not enough for another.
+	// Ten goblins killed give a goblin card; the two left over are not enough for another.
 	[Fact]
 	public void KillingEnoughOfAMonsterGivesItsCardOnce()
 	{
@@ -436,8 +427,8 @@ public class LobbyItemTests
 		}
 	}
 
-	// J48: sound and music, a language (an unknown one is ignored; Korean labels, after a restart
-	// too), and linking Google.
+	// Sound and music, a language (an unknown one is ignored; Korean labels, after a restart too),
+	// and linking Google.
 	[Fact]
 	public void OptionsTurnSoundOffSetTheLanguageAndLinkGoogle()
 	{
@@ -462,7 +453,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// J48: the Google id belongs to another account: the player is shown it and asked which to keep.
+	// The Google id belongs to another account: the player is shown it and asked which to keep.
 	[Fact]
 	public void LinkingAGoogleIdOfAnotherAccountAsksWhichToKeep()
 	{
@@ -506,7 +497,6 @@ public class LobbyItemTests
 		}
 	}
 
-	// J49
 	[Fact]
 	public void TheFriendBattlePopupOpensAndCloses()
 	{
@@ -520,7 +510,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// J50: the list leaves out the server the player is on.
+	// The list leaves out the server the player is on.
 	[Fact]
 	public void AnotherServerIsChosenFromTheListOfTheOthers()
 	{

@@ -5,7 +5,7 @@ using UnityEngine;
 using WebServer;
 using Xunit;
 
-// The lobby's jobs J1-J31 (JOBS-lobby.md §1): entering, daily rewards, boxes and the shop, from the
+// The lobby's jobs: entering, daily rewards, boxes and the shop, from the
 // program's start, against the stand-in web server.
 public class LobbyTests
 {

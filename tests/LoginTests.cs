@@ -5,10 +5,10 @@ using Servers;
 using UnityEngine;
 using Xunit;
 
-// Start-up and login (JOBS-start-login-admin.md A1-A5, B1-B12), from the program's start.
+// Start-up and login, from the program's start.
 public class LoginTests
 {
-	// A1: the first start downloads every listed file and reaches the sign-up panel ("us": no terms).
+	// The first start downloads every listed file and reaches the sign-up panel ("us": no terms).
 	[Fact]
 	public void FirstStartDownloadsTheDataAndShowsTheSignUpPanel()
 	{
@@ -23,7 +23,7 @@ public class LoginTests
 		}
 	}
 
-	// A2: a file the server lacks stops the update with the retry popup; the retry resumes.
+	// A file the server lacks stops the update with the retry popup; the retry resumes.
 	[Fact]
 	public void RetryAfterAFailedUpdateResumesWhereItStopped()
 	{
@@ -41,7 +41,7 @@ public class LoginTests
 		}
 	}
 
-	// A3: a data file lost on the device shows the table error; its button downloads everything again.
+	// A data file lost on the device shows the table error; its button downloads everything again.
 	[Fact]
 	public void TableErrorDownloadsEverythingAgain()
 	{
@@ -59,7 +59,7 @@ public class LoginTests
 		}
 	}
 
-	// A4: a store version above the app's shows the store-update screen; its button opens the store.
+	// A store version above the app's shows the store-update screen; its button opens the store.
 	[Fact]
 	public void NewerStoreVersionShowsTheStoreUpdate()
 	{
@@ -75,7 +75,7 @@ public class LoginTests
 		}
 	}
 
-	// A5: a maintenance time already past shows the server's notice; its button closes the game.
+	// A maintenance time already past shows the server's notice; its button closes the game.
 	[Fact]
 	public void PastMaintenanceTimeShowsTheNoticeAndCloses()
 	{
@@ -91,7 +91,7 @@ public class LoginTests
 		}
 	}
 
-	// B1: nation "kr" shows the terms popup with both texts; it closes once both are ticked.
+	// Nation "kr" shows the terms popup with both texts; it closes once both are ticked.
 	[Fact]
 	public void KoreaShowsTheTermsUntilBothAreTicked()
 	{
@@ -144,7 +144,7 @@ public class LoginTests
 		}
 	}
 
-	// B2, B3: a guest account goes to the tutorial; the next start signs in with it to the lobby.
+	// A guest account goes to the tutorial; the next start signs in with it to the lobby.
 	[Fact]
 	public void GuestAccountGoesToTheTutorialAndTheNextStartToTheLobby()
 	{
@@ -164,7 +164,7 @@ public class LoginTests
 		}
 	}
 
-	// B4-B7: the Google / Facebook button makes and links an account; the next start signs in with it.
+	// The Google / Facebook button makes and links an account; the next start signs in with it.
 	[Theory]
 	[InlineData("GoogleLogin", "ggs")]
 	[InlineData("FaceBookLogin", "fls")]
@@ -193,7 +193,7 @@ public class LoginTests
 		}
 	}
 
-	// B8: the Google account belongs to another account than this device's: the player chooses.
+	// The Google account belongs to another account than this device's: the player chooses.
 	[Theory]
 	[InlineData("LoadAccount", true)]
 	[InlineData("JoinAccount", false)]
@@ -231,7 +231,7 @@ public class LoginTests
 		}
 	}
 
-	// B10: a server that lost the device's account answers an error, whose message shows.
+	// A server that lost the device's account answers an error, whose message shows.
 	[Fact]
 	public void ServerErrorShowsItsMessage()
 	{
@@ -249,7 +249,7 @@ public class LoginTests
 		}
 	}
 
-	// B11: logging out of Google / Facebook on the login screen: the device account signs in.
+	// Logging out of Google / Facebook on the login screen: the device account signs in.
 	[Theory]
 	[InlineData("GoogleLogin", "GoogleLogOut", "ggs")]
 	[InlineData("FaceBookLogin", "FaceBookLogOut", "fls")]
@@ -270,7 +270,7 @@ public class LoginTests
 		}
 	}
 
-	// B12: going to the background with the free box opening schedules its reminder; coming back clears it.
+	// Going to the background with the free box opening schedules its reminder; coming back clears it.
 	[Fact]
 	public void PauseSchedulesTheBoxReminder()
 	{

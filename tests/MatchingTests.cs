@@ -6,7 +6,7 @@ using Servers;
 using UnityEngine;
 using Xunit;
 
-// Matching into a room (JOBS-battle-tcp.md J1-J6, JOBS-lobby.md J50-J52): from the lobby, against the
+// Matching into a room: from the lobby, against the
 // stand-in matching server; a second player is a bare client of that server (BattlePeer).
 public class MatchingTests
 {
@@ -41,7 +41,7 @@ public class MatchingTests
 		return TcpServers.Match.Sessions();
 	}
 
-	// J1: the mode button picks the open mode-3 zone (map 1; map 7 is locked) and connects.
+	// The mode button picks the open mode-3 zone (map 1; map 7 is locked) and connects.
 	[Fact]
 	public void J1_ModeButtonPicksAnOpenZoneAndConnects()
 	{
@@ -55,7 +55,7 @@ public class MatchingTests
 		}
 	}
 
-	// J1: too few coins for the level's entry fee (10), or the maintenance time has come (AssetUpdate
+	// Too few coins for the level's entry fee (10), or the maintenance time has come (AssetUpdate
 	// reads it from clientdata.csv): nothing connects.
 	[Theory]
 	[InlineData("coins")]
@@ -76,7 +76,7 @@ public class MatchingTests
 		}
 	}
 
-	// J2: the client logs in with its account and takes the session the server gives.
+	// The client logs in with its account and takes the session the server gives.
 	[Fact]
 	public void J2_LogsInWithTheSessionTheServerGives()
 	{
@@ -89,7 +89,7 @@ public class MatchingTests
 		}
 	}
 
-	// J3: alone the player waits in a new room; a second player of the same map and level joins it,
+	// Alone the player waits in a new room; a second player of the same map and level joins it,
 	// on the other team, and both see both.
 	[Fact]
 	public void J3_MatchesIntoARoomAloneThenWithASecondPlayer()
@@ -117,7 +117,7 @@ public class MatchingTests
 		}
 	}
 
-	// J4: the room's start timer runs out; the server starts the room, the client leaves the
+	// The room's start timer runs out; the server starts the room, the client leaves the
 	// matching server and loads the game scene.
 	[Fact]
 	public void J4_TheRoomStartsAndTheGameSceneLoads()
@@ -131,7 +131,7 @@ public class MatchingTests
 		}
 	}
 
-	// J5: the cancel button, or a room the battle server cannot open (a map it does not have), takes
+	// The cancel button, or a room the battle server cannot open (a map it does not have), takes
 	// the player back to the lobby and off the matching server.
 	[Theory]
 	[InlineData("cancel")]
@@ -151,7 +151,7 @@ public class MatchingTests
 		}
 	}
 
-	// J5: an older client than the servers' store version, a full server and a second login of the
+	// An older client than the servers' store version, a full server and a second login of the
 	// same account each show their popup.
 	[Theory]
 	[InlineData("version", "m_VerstionPopup")]
@@ -182,7 +182,7 @@ public class MatchingTests
 		}
 	}
 
-	// J6 (lobby J50): the server list hides the player's own group; picking another group saves it on
+	// The server list hides the player's own group; picking another group saves it on
 	// the server, and the list then hides that one.
 	[Fact]
 	public void J6_ChangingTheServerGroupSavesIt()

@@ -4,8 +4,8 @@ using UnityEngine;
 using WebServer;
 using Xunit;
 
-// The first-play tutorial (JOBS-battle-tcp.md J32, JOBS-lobby.md J53) and the lobby's tutorial hints
-// (J54), from the program's start: a new account goes to TutorialScene, where TutorialManager plays
+// The first-play tutorial and the lobby's tutorial hints,
+// from the program's start: a new account goes to TutorialScene, where TutorialManager plays
 // the battle server's part; the player's taps are the host's commands.
 public class TutorialTests
 {
@@ -96,7 +96,7 @@ public class TutorialTests
 		game.Run(1.5f);
 	}
 
-	// J32, J53: a new account plays the tutorial first; it builds the room itself (my unit and the
+	// A new account plays the tutorial first; it builds the room itself (my unit and the
 	// enemy tower) and shows its messages one tap at a time, then the move stick.
 	[Fact]
 	public void NewAccountStartsTheTutorialWithItsRoomAndMessages()
@@ -117,7 +117,7 @@ public class TutorialTests
 		}
 	}
 
-	// J32 moves: reaching the marker brings the monster and stops the player; walking off the
+	// Moving: reaching the marker brings the monster and stops the player; walking off the
 	// ledge before that puts the player back and repeats the way.
 	[Fact]
 	public void ReachingTheMarkerBringsTheMonster()
@@ -145,7 +145,7 @@ public class TutorialTests
 		}
 	}
 
-	// J32 attacks: the tutorial answers my arrows itself, the first hit taking half the monster's
+	// Attacking: the tutorial answers my arrows itself, the first hit taking half the monster's
 	// HP and the second the rest; two misses show the aiming hint instead.
 	[Theory]
 	[InlineData(true, "Well done! You defeated the monster.")]
@@ -166,7 +166,7 @@ public class TutorialTests
 		}
 	}
 
-	// J32 weapon swap: near the tower the tutorial shows the weapon switch; switching brings the
+	// The weapon swap: near the tower the tutorial shows the weapon switch; switching brings the
 	// mineral to break with the melee weapon.
 	[Fact]
 	public void SwitchingWeaponsNearTheTowerBringsTheMineral()
@@ -196,7 +196,7 @@ public class TutorialTests
 		Tap(game, 2);
 	}
 
-	// J32 mining: the camera is turned to the mineral, and breaking it brings the summon lesson;
+	// Mining: the camera is turned to the mineral, and breaking it brings the summon lesson;
 	// swings at nothing (turned away, looking up) are counted, the third bringing the hint back.
 	[Theory]
 	[InlineData(true, "Tap a monster card to summon it.")]
@@ -221,7 +221,7 @@ public class TutorialTests
 		}
 	}
 
-	// J32 end: the starter card dragged onto the field summons the goblin; with it the player
+	// The end: the starter card dragged onto the field summons the goblin; with it the player
 	// brings the tower down, and the tutorial ends in the lobby, done for good.
 	[Fact]
 	public void SummoningAndBringingTheTowerDownEndsTheTutorial()
@@ -250,7 +250,7 @@ public class TutorialTests
 		}
 	}
 
-	// J54: a player who has played the first tutorial, in the lobby; the server's account is set up
+	// A player who has played the first tutorial, in the lobby; the server's account is set up
 	// first as earlier play would have left it.
 	static GameRun InLobby(Action<Account> arrange)
 	{
@@ -276,7 +276,7 @@ public class TutorialTests
 		return go != null && go.active;
 	}
 
-	// J54: the lobby shows one tutorial hint at a time, the first that applies: a won box to open,
+	// The lobby shows one tutorial hint at a time, the first that applies: a won box to open,
 	// then equipment or a card that can be levelled up, then the nickname from the second grade on.
 	[Theory]
 	[InlineData("box", "m_BoxOpenTutorial")]
@@ -302,7 +302,7 @@ public class TutorialTests
 		}
 	}
 
-	// J54, J35: the equipment hint points at the piece to level up; levelling it up ends that
+	// The equipment hint points at the piece to level up; levelling it up ends that
 	// tutorial for good.
 	[Fact]
 	public void LevellingUpEquipmentEndsTheEquipmentTutorial()
@@ -323,7 +323,7 @@ public class TutorialTests
 		}
 	}
 
-	// J54, J38: a card outside the deck brings the card tutorial on the card page; putting a card in
+	// A card outside the deck brings the card tutorial on the card page; putting a card in
 	// the deck ends it.
 	[Fact]
 	public void PuttingACardInTheDeckEndsTheCardTutorial()

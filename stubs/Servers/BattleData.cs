@@ -104,7 +104,7 @@ namespace Servers
 
 		// Mode 3: each team's base tower stands in the middle of its start points. Mode 2: three
 		// capture towers on the line halfway between the bases, at a quarter, half and three
-		// quarters of the map width. No client table places towers (JOBS-battle-tcp.md §9).
+		// quarters of the map width. No client table places towers.
 		public List<Vector3> Towers(int mapId)
 		{
 			List<Vector3> towers = new List<Vector3>();

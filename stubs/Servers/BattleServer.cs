@@ -1,8 +1,8 @@
 // Stand-in for the game's matching/battle server (a plain stand-in, not a rebuilt game server):
-// the battle server (the client's BS), JOBS-battle-tcp.md §3.2-3.3. The matching server opens a
+// the battle server (the client's BS). The matching server opens a
 // room here (OpenRoom) when it starts; clients join or rejoin it by account (session per user,
 // slot from the match, team = slot parity), get the room, its towers and monsters, mined ore and
-// destroyed blocks (rejoining, also the in-battle gold they had: ore mined less summons), and then their messages are relayed by the rules of §3.3 with the HP this
+// destroyed blocks (rejoining, also the in-battle gold they had: ore mined less summons), and then their messages are relayed as each message needs, with the HP this
 // server keeps, summons and bots get new sessions, kills are counted once, experience raises the
 // battle level, imprints take towers, and the war ends with _MSG_WarResult at time-out, when a
 // base tower falls (Mode 3) or after one team held all three towers 30 s (Mode 2).

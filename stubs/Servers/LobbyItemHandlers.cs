@@ -1,5 +1,5 @@
 // Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
-// The lobby's requests about the player's things and standing (JOBS-lobby.md J32-J50): nickname,
+// The lobby's requests about the player's things and standing: nickname,
 // card and equipment level-up, decks and worn equipment, card slots, achievements, ranking,
 // monster-kill rewards and the server group. Each answer is worked out from the account and the
 // data tables; a reply with an inventory carries all of it.

@@ -1,5 +1,5 @@
 // Stand-in for the game's matching/battle server (a plain stand-in, not a rebuilt game server):
-// the matching server (the client's GS), JOBS-battle-tcp.md §3.1. It logs clients in with a new
+// the matching server (the client's GS). It logs clients in with a new
 // session, refuses a client older than clientdata.csv's store_version (as the asset update does),
 // puts them into rooms by map, map type and level window (even slots team A, odd team B), tells
 // every member whenever the room changes, and starts the room on the battle server when a member

@@ -70,7 +70,8 @@ namespace Servers
 		const int MaxPacketLength = 5120;
 		const int MaxPeers = 256;
 
-		// Starts at 1,000,000,000 ms: above any client's Time.time*1000, below 2^31 (JOBS §1.4).
+		// Starts at 1,000,000,000 ms: above any client's Time.time*1000, below 2^31 (the clients' clock sync
+		// subtracts their own tick from it as a uint in GameManager and casts it to int in SceneMatching).
 		static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 
 		protected readonly object m_Lock = new object();
