@@ -1025,7 +1025,13 @@ public class FN:MonoBehaviour
     public static ushort DEFENCE_TOWER_NO = 20002;
 
     public static ushort TUTORIAL_TOWER_NO = 20003;
-    public enum MONSTER_TYPE { TOWER = 2, GOLD = 3, DONATE = 4 }  // STRUCT_MONSTER.Type; AIProc and GameManager test 3, 4 as items
+    // STRUCT_MONSTER.Type; AIProc and GameManager test 3, 4 as items
+    public enum MONSTER_TYPE
+    {
+        TOWER = 2,
+        GOLD = 3,
+        DONATE = 4
+    }
 
 
 
@@ -1049,7 +1055,13 @@ public class FN:MonoBehaviour
 
     public static TimeSpan OPEN_TIME_BASE_CROWN_BOX = new TimeSpan(12, 0, 0);
 
-    public enum BoxType { OLD_BOX = 1, IRON_BOX = 3, SILVER_BOX = 4 }  // index into BOX_SPRITE_NAME
+    // index into BOX_SPRITE_NAME
+    public enum BoxType
+    {
+        OLD_BOX = 1,
+        IRON_BOX = 3,
+        SILVER_BOX = 4
+    }
     public static TimeSpan OPEN_TIME_FREE_BOX = new TimeSpan(4,0,0);
     public static TimeSpan OPEN_TIME_OLD_BOX = new TimeSpan(0,0,10);
     public static TimeSpan OPEN_TIME_IRON_BOX = new TimeSpan(2,0,0);
@@ -1125,7 +1137,10 @@ public class FN:MonoBehaviour
     public static Vector3[] HIDEWEAPONE_OFFSET_ANGLE = new Vector3[] { Vector3.zero, new Vector3(0, 0, 0), new Vector3(0, 0, 0), new Vector3(-90, 0, 0), new Vector3(90, 0, 180) };
 
     public static int MY_PLAYER_EQUIP_HIDE = 87;
-    public enum MY_PLAYER_EQUIP_FLAG { SUBWEAPONE = 1 << (int)Player.EQUIP.eSubWeapone }
+    public enum MY_PLAYER_EQUIP_FLAG
+    {
+        SUBWEAPONE = 1 << (int)Player.EQUIP.eSubWeapone
+    }
 
     public static int[] SHOP_MAX_CARD_RARITY_BASEPRICE = new int[]{ 0, 20, 100, 1000, 10000 };
     public static int[] SHOP_MAX_CARD_RARITY_COUNT = new int[] { 0, 10, 8, 5, 3 };

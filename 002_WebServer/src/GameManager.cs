@@ -5088,8 +5088,13 @@ public class GameManager : MonoBehaviour
         eRecall = 22,
         eChangeWeapone = 100,
         eChangeSubWeapone = 101,
-        eMUICoinDrop1 = 105, eMUICoinDrop2 = 106, eMUICoinDrop3 = 107,  // mined ore tile types, see UIManager.AddMateral
-        eMUICoinget1 = 108, eMUICoinget2 = 109, eMUICoinget3 = 110,
+        // mined ore tile types, see UIManager.AddMateral
+        eMUICoinDrop1 = 105,
+        eMUICoinDrop2 = 106,
+        eMUICoinDrop3 = 107,
+        eMUICoinget1 = 108,
+        eMUICoinget2 = 109,
+        eMUICoinget3 = 110,
         AttackTargetTower0_1 = 200,
         AttackTargetTower0_2 = 201,
         AttackTargetTower1_1 = 202,

@@ -386,7 +386,13 @@ public enum AI_MODE
     eAttackMeleeMove,
     eMoveAttackTower,
     // The bot states AIUserProc sends by these names are the ones its MSG_AI handles by the older ones.
-    eIdle, eMove = eMovePos, eMoveCancel = eTowerMoveing, eInitMove = eMoveUpCancel, eMoveTower = eSetMoveTower, eMeleeJump = eAttackMelee, eJumpMoveAttack = eAttackMeleeMove,
+    eIdle,
+    eMove = eMovePos,
+    eMoveCancel = eTowerMoveing,
+    eInitMove = eMoveUpCancel,
+    eMoveTower = eSetMoveTower,
+    eMeleeJump = eAttackMelee,
+    eJumpMoveAttack = eAttackMeleeMove,
 
 }
 

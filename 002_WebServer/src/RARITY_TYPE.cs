@@ -10,5 +10,8 @@ public enum RARITY_TYPE
 	Epic,
 	Legend,
 	Mythic,
-	SR, SSR, UR, LR
+	SR,
+	SSR,
+	UR,
+	LR
 }
