@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Damage taken by my unit, shown on the HUD. The label rises and fades for m_LifeTime seconds,
-/// then goes back to the object pool.
+/// then goes back to the object pool. UIGetExp and HUDDamageFont show theirs the same way.
 /// </summary>
 public class UIDamage : MonoBehaviour
 {
@@ -12,6 +12,8 @@ public class UIDamage : MonoBehaviour
 
 	float m_StartTime = 0;
 	bool m_Play = false;
+	Transform m_Rising;
+	Vector3 m_StartPos;
 
 	public void SetDamage(int damage)
 	{
@@ -21,8 +23,18 @@ public class UIDamage : MonoBehaviour
 	protected void Play(string text)
 	{
 		m_Label.text = text;
-		m_Label.alpha = 1.0f;
 		m_Label.transform.localPosition = Vector3.zero;
+		Rise(m_Label.transform);
+	}
+
+	/// <summary>
+	/// Starts the rise again, of the given transform from where it stands now, the label opaque.
+	/// </summary>
+	protected void Rise(Transform rising)
+	{
+		m_Rising = rising;
+		m_StartPos = rising.localPosition;
+		m_Label.alpha = 1.0f;
 		m_StartTime = Time.time;
 		m_Play = true;
 	}
@@ -40,7 +52,7 @@ public class UIDamage : MonoBehaviour
 			return;
 		}
 
-		m_Label.transform.localPosition = Vector3.up * (t * m_LifeTime * m_RiseSpeed);
+		m_Rising.localPosition = m_StartPos + Vector3.up * (t * m_LifeTime * m_RiseSpeed);
 		m_Label.alpha = 1.0f - t;
 	}
 }
