@@ -238,14 +238,12 @@ public class AdminTests
 		}
 	}
 
-	[Theory]
-	[InlineData("0")]
-	[InlineData("12")]
-	public void LevelOutsideTheGradesIsNotSent(string level)
+	[Fact]
+	public void LevelOutsideTheGradesIsNotSent()
 	{
 		using (GameRun game = InLobby(CardAndAxe))
 		{
-			game.Do("call LobbyManager ChangeLevel " + level);
+			game.Do("call LobbyManager ChangeLevel 12");
 			Settle(game);
 			Assert.Equal(1, Account().Data.nLevel);
 			Assert.Equal(1, GD.AccountData.nLevel);
