@@ -70,6 +70,14 @@ public static class Commands
 				object[] values = new object[parameters.Length];
 				if (argument != null && !TryConvert(argument, parameters[0].ParameterType, out values[0]))
 					continue;
+				// NGUI sends a drag with its touch as UICamera.currentTouch: here a finger moved by the
+				// drag from the middle of the screen.
+				if (argument != null && values[0] is Vector2)
+				{
+					UICamera.currentTouch = new UICamera.MouseOrTouch();
+					UICamera.currentTouch.delta = (Vector2)values[0];
+					UICamera.currentTouch.pos = new Vector2(Screen.width / 2, Screen.height / 2) + (Vector2)values[0];
+				}
 				object result;
 				try
 				{
@@ -79,6 +87,10 @@ public static class Commands
 				{
 					output.WriteLine(e.InnerException);
 					return;
+				}
+				finally
+				{
+					UICamera.currentTouch = null;
 				}
 				IEnumerator routine = result as IEnumerator;
 				if (routine != null)

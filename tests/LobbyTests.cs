@@ -119,6 +119,17 @@ public class LobbyTests
 	}
 
 	[Fact]
+	public void J04_DraggingTheCharacterTurnsIt()
+	{
+		using (GameRun game = InLobby(Attended))
+		{
+			Transform model = GameRun.Find<LobbyModelView>().transform;
+			Assert.Equal(string.Empty, game.Do("call LobbyModelView OnDrag 40,0"));
+			Assert.Equal(340f, model.localEulerAngles.y, 3);
+		}
+	}
+
+	[Fact]
 	public void J05_AServerNoticeScrollsByAndAnEndedOneDoesNot()
 	{
 		using (GameRun game = InLobby(a =>

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: UICamera (no input device here), UIDragDropItem, NGUITools, and the tweens (UITweener, TweenAlpha), which jump to their end value.
+// Stand-in for NGUI: UICamera (no input device here: the host sets the touch of a drag it sends), UIDragDropItem, NGUITools, and the tweens (UITweener, TweenAlpha), which jump to their end value.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -12,6 +12,8 @@ public class UICamera : MonoBehaviour
 
 	public class MouseOrTouch
 	{
+		public Vector2 pos;
+		public Vector2 delta;
 		public ClickNotification clickNotification = ClickNotification.Always;
 	}
 
