@@ -1,6 +1,6 @@
 // The player's input, as the engine's part: the typed commands the host reads between frames stand in
-// for taps on NGUI buttons, typing into NGUI inputs, looking at the screen and the app going to the
-// background.
+// for taps on NGUI buttons, typing into NGUI inputs, key presses, looking at the screen and the app
+// going to the background.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -31,6 +31,14 @@ public static class Commands
 				break;
 			Input(word[1], word[2], rest ?? string.Empty, output);
 			return 0f;
+		case "key":
+			KeyCode key;
+			if (word.Length == 2 && Enum.TryParse(word[1], true, out key))
+			{
+				Engine.HoldKey(key);
+				return 0f;
+			}
+			break;
 		case "show":
 			foreach (GameObject root in Engine.RootObjects())
 				Show(root, 0, output);
@@ -50,7 +58,7 @@ public static class Commands
 			Engine.Quit();
 			return 0f;
 		}
-		output.WriteLine("commands: call <ScriptType>[@object] <Method> [argument] | input <ScriptType>[@object] <field> <text> | show | wait <seconds> | pause | resume | quit");
+		output.WriteLine("commands: call <ScriptType>[@object] <Method> [argument] | input <ScriptType>[@object] <field> <text> | key <KeyCode> | show | wait <seconds> | pause | resume | quit");
 		return 0f;
 	}
 

@@ -731,10 +731,21 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void Exit_QuittingFromTheLobbyEndsTheApp()
+	public void Exit_TheBackKeyClosesAPopupThenAsksToQuitAndQuittingEndsTheApp()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
+			game.Do("call SceneLobby OnRanking");
+			Answered(game);
+			Assert.True(Shown("popupRanking"));
+			game.Do("key Escape");
+			game.Run(0.6f);
+			Assert.False(Shown("popupRanking"));
+			Assert.False(Shown("m_GameExit"));
+			game.Do("key Escape");
+			game.Run(0.1f);
+			Assert.True(Shown("m_GameExit"));
+
 			game.Do("call LobbyManager GameClose");
 			game.Run(0.1f);
 			Assert.True(Engine.quitRequested);

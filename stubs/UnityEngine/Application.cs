@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine, UnityEngine.Advertisements): Application (scenes, data
-// folder, quit), Time, Debug, Input (no device), SystemInfo, attributes and small enums; the ads service.
+// folder, quit), Time, Debug, Input (the host's keys), SystemInfo, attributes and small enums; the ads service.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -169,10 +170,13 @@ namespace UnityEngine
 		}
 	}
 
-	// No device: no keys, no touches. The host's commands are the player's input.
+	// No device: no touches, and a key is down for the frame the host holds it (Engine.HoldKey). The
+	// host's commands are the player's input.
 	public sealed class Input
 	{
-		public static bool GetKey(KeyCode key) { return false; }
+		internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+
+		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 
 		public static int touchCount { get { return 0; } }
 	}

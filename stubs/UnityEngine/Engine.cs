@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the host API (scene and prefab descriptions, frames,
-// pause, quit) and the engine's core: script lifecycle in Unity's order, messages, Destroy, scene loading.
+// pause, quit, keys) and the engine's core: script lifecycle in Unity's order, messages, Destroy, scene loading.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -122,7 +122,11 @@ namespace UnityEngine
 			FlushDestroys();
 			ProcessPendingLoad();
 			FlushDestroys();
+			Input.s_Held.Clear();
 		}
+
+		// The key is down (Input.GetKey) for the next frame.
+		public static void HoldKey(KeyCode key) { Input.s_Held.Add(key); }
 
 		public static void Pause(bool paused)
 		{
