@@ -87,13 +87,18 @@ public static partial class Scenes
 		{
 			{ "SceneCard.uiEquipCardSlot1", 6 }, { "SceneCard.uiEquipCardSlot2", 6 }, { "SceneCard.uiSelectCardSlot", 6 },
 		};
-		// The server list: three server groups; the map list's item.
+		// The server list: three server groups (the ServerList table's 100, 200 and 300), each with its
+		// name and its entry's label; the map list's item.
 		ObjectDescription matching = Hide(Script("m_MachingScene", typeof(SceneMatching), Hidden("m_ChagneServerList",
-			Named("m_ChagneServerListTrans_0", "m_ChagneServerListTrans_1", "m_ChagneServerListTrans_2")), Hide(Script("m_MacahingMapItem", typeof(UIMachingMap))),
+			Children("m_ChagneServerListTrans_0", Named("m_ChagneServerListLabel_0")), Children("m_ChagneServerListTrans_1", Named("m_ChagneServerListLabel_1")),
+			Children("m_ChagneServerListTrans_2", Named("m_ChagneServerListLabel_2"))), Hide(Script("m_MacahingMapItem", typeof(UIMachingMap))),
 			Hidden("m_PopupCloseUser"), Hidden("m_VerstionPopup"), Hidden("m_GameStartLoding"), Hidden("m_GoLoby")));
-		matching.arrayLengths = new Dictionary<string, int> { { "SceneMatching.m_ChagneServerListTrans", 3 } };
+		matching.arrayLengths = new Dictionary<string, int> { { "SceneMatching.m_ChagneServerListTrans", 3 }, { "SceneMatching.m_ChagneServerListLabel", 3 } };
+		matching.values = new Dictionary<string, object> { { "m_ServerName", new[] { "Server 1", "Server 2", "Server 3" } } };
 		// The server-full popup stays up after matching closes (ShowServerFull cancels it): it sits beside it.
 		matching.links = new Dictionary<string, string> { { "SceneMatching.m_PopUpServerFull", "../m_PopUpServerFull" } };
+		ObjectDescription matchingTest = Hide(Script("m_MachingSceneTest", typeof(SceneMatching)));
+		matchingTest.values = matching.values;
 
 		ObjectDescription root = Children("m_RootScene",
 			Children("m_RobyPage_0", sceneLobby, Named("m_AttendanceBtn")),
@@ -126,7 +131,7 @@ public static partial class Scenes
 			Hide(Script("m_RewardScene", typeof(RewardScene))),
 			Hidden("m_PopUpServerFull"),
 			matching,
-			Hide(Script("m_MachingSceneTest", typeof(SceneMatching))),
+			matchingTest,
 			Hide(Script("m_UpgradeScene", typeof(UpgradeScene))),
 			attendance,
 			launching,

@@ -510,7 +510,7 @@ public class LobbyItemTests
 		}
 	}
 
-	// The list leaves out the server the player is on.
+	// The list names the other servers and leaves out the one the player is on.
 	[Fact]
 	public void AnotherServerIsChosenFromTheListOfTheOthers()
 	{
@@ -530,6 +530,14 @@ public class LobbyItemTests
 			Do(game, "call SceneMatching ShowChagneServerList");
 			Assert.True(Active(matching.m_ChagneServerListTrans[0].gameObject));
 			Assert.False(Active(matching.m_ChagneServerListTrans[1].gameObject));
+			Assert.Contains("m_ChagneServerListLabel_0 \"Server 1\"", game.Show());
+
+			// The next start shows the chosen server.
+			game.Start();
+			game.Until(() => game.SceneIs("LobbyScene"));
+			game.Run(1f);
+			Do(game, "call SceneLobby OnStartBattle");
+			Assert.Contains("m_MyServerLabel \"Server 2\"", game.Show());
 		}
 	}
 }
