@@ -46,10 +46,10 @@ public sealed class GameRun : IDisposable
 	{
 		if (Engine.RootObjects().Any())
 			Engine.Quit();
-		// As a new process: every static of the game's scripts and of the plug-ins (sign-in sessions,
-		// notifications) back to its default, then its initialiser. A type initialiser that has run once
-		// runs again only when called as code, not by reflection.
-		foreach (Type t in typeof(GD).Assembly.GetTypes().Concat(typeof(SPFacebook).Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters))
+		// As a new process: every static of the game's scripts, of NGUI (the loaded texts) and of the
+		// plug-ins (sign-in sessions, notifications) back to its default, then its initialiser. A type
+		// initialiser that has run once runs again only when called as code, not by reflection.
+		foreach (Type t in typeof(GD).Assembly.GetTypes().Concat(typeof(Localization).Assembly.GetTypes()).Concat(typeof(SPFacebook).Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters))
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!f.IsLiteral && !f.IsInitOnly)

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: Localization (CSV table, language selection, Get) and UILocalize.
+// Stand-in for NGUI: Localization (CSV table, the resource Localization until one is loaded, language selection, Get) and UILocalize.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -77,9 +77,15 @@ public static class Localization
 	}
 
 	// The text of key in the selected language (the first column when that cell is empty); the key itself when missing.
+	// As NGUI, with no table loaded yet it first loads the resource Localization.
 	public static string Get(string key)
 	{
 		if (string.IsNullOrEmpty(key)) return null;
+		if (mLanguages == null)
+		{
+			TextAsset asset = Resources.Load<TextAsset>("Localization");
+			if (asset != null) LoadCSV(Encoding.UTF8.GetBytes(asset.text));
+		}
 		string[] vals;
 		if (mLanguages == null || !mDictionary.TryGetValue(key, out vals)) return key;
 		string s = mLanguageIndex < vals.Length ? vals[mLanguageIndex] : null;
