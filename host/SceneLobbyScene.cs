@@ -149,7 +149,7 @@ public static partial class Scenes
 			Hidden("m_EventRewardObject", Named("m_EventRewardObjectLabel")),
 			Hidden("m_EventBoxOpenButton"), Hidden("m_EventRewardButton"),
 			Hidden("m_BoxOpenEventObject_0", Named("m_BoxOpenEventObjectLabel_0")), Hidden("m_EventCoin_0"), Hidden("m_EventTrophy_0"),
-			Hidden("m_PopupReview"), Hidden("m_PopupCloseUser"), Hidden("m_GameExit"), Hidden("m_NoticeUI"),
+			Hidden("m_PopupReview"), Hidden("m_PopupCloseUser"), Hidden("m_GameExit"), Notice(),
 			Hidden("m_popupBattle"), Hidden("m_popupAdmin"), Hidden("m_ReJoin"),
 			Hidden("m_BoxOpenTutorial"), Hidden("m_EquipmentTutorial"), Hidden("m_CardAlarmTutorial"),
 			Hidden("m_NickNameTutorial"), Hidden("m_MonsterKillTutorial"), Hidden("m_AchievementTutorial"),

@@ -44,7 +44,7 @@ public static partial class Scenes
 			Hidden("uiLoading"),
 			Hidden("m_NetworkError", Named("m_NetworkErrorLabel")),
 			Hidden("m_UpdateStroe"),
-			Hidden("m_NoticeUI"),
+			Notice(),
 			Hidden("m_PopUpAgreement", Named("m_AgreementInfo", "m_Agreementindividual"),
 				Hidden("m_PopUpAgreementGameInfoCheck"), Hidden("m_PopUpAgreementIndividualCheck")),
 			Hidden("m_PopupJoinSelect", Named("m_PopupName", "m_PopupTrophy")),
@@ -53,6 +53,13 @@ public static partial class Scenes
 
 		// The start and the login load no prefab by name: their Resources.Load calls are the two terms
 		// texts (TextAssets from 002_WebServer/Resources).
+	}
+
+	// The maintenance notice (start and lobby): its title and message are the keys of the notice
+	// file the code loads before it shows the notice.
+	static ObjectDescription Notice()
+	{
+		return Hidden("m_NoticeUI", Localized("NoticeTitle", "notice_title"), Localized("NoticeMsg", "notice_msg"));
 	}
 
 	// The helpers the scene descriptions are written with.
@@ -102,10 +109,13 @@ public static partial class Scenes
 		return d;
 	}
 
-	// A label that shows the text of its key.
-	static ObjectDescription Localized(string name)
+	// A label that shows the text of its key (the key the scene gives it, else its own text).
+	static ObjectDescription Localized(string name, string key = null)
 	{
-		return new ObjectDescription(name, typeof(UILabel), typeof(UILocalize));
+		ObjectDescription d = new ObjectDescription(name, typeof(UILabel), typeof(UILocalize));
+		if (key != null)
+			d.values = new Dictionary<string, object> { { "UILocalize.key", key } };
+		return d;
 	}
 
 	// Objects the fields of those names are wired to (the engine adds each field's component).

@@ -83,7 +83,9 @@ public class LoginTests
 		{
 			Serve(game, folder => ChangeClientData(folder, "checktime,49-12-31 23:59", "checktime,20-01-01 00:00"));
 			game.Until(() => Login != null && Login.m_NoticeUI.active);
-			Assert.Equal("The server is under maintenance. Please try again later.", Localization.Get("notice_msg"));
+			string shown = game.Show();
+			Assert.Contains("NoticeTitle \"Notice\"", shown);
+			Assert.Contains("NoticeMsg \"The server is under maintenance. Please try again later.\"", shown);
 			Assert.False(Login.m_LoginPage.active);
 
 			game.Do("call LoginManager GameClose");
