@@ -75,6 +75,18 @@ public class LoginTests
 		}
 	}
 
+	// A store version that isn't a number stops the start with the client's error 1000.
+	[Fact]
+	public void StoreVersionNotANumberShowsError1000()
+	{
+		using (GameRun game = Begin())
+		{
+			Serve(game, folder => ChangeClientData(folder, "store_version,1", "store_version,v2"));
+			game.Until(() => Login != null && Login.m_NetworkError.active);
+			Assert.Contains("m_NetworkErrorLabel \"Error Code 1000\"", game.Show());
+		}
+	}
+
 	// A maintenance time already past shows the server's notice; its button closes the game.
 	[Fact]
 	public void PastMaintenanceTimeShowsTheNoticeAndCloses()

@@ -60,8 +60,9 @@ namespace Servers
 			foreach (string line in File.ReadAllLines(file))
 			{
 				string[] values = line.TrimStart('\uFEFF').Split(',');
+				// Not a number: no version to hold the client to (the client's own check stops it).
 				if (values.Length >= 2 && values[0] == "store_version")
-					return int.Parse(values[1]);
+					return int.TryParse(values[1], out int version) ? version : 0;
 			}
 			throw new InvalidDataException("no store_version in " + file);
 		}
