@@ -207,7 +207,7 @@ public class LoginTests
 		}
 	}
 
-	// The Google account belongs to another account than this device's: the player chooses.
+	// The Google account belongs to another device's account than this device's: the player chooses.
 	[Theory]
 	[InlineData("LoadAccount", true)]
 	[InlineData("JoinAccount", false)]
@@ -215,11 +215,11 @@ public class LoginTests
 	{
 		using (GameRun game = Begin())
 		{
-			// Google on the first install; a guest account after the game is installed again.
+			// Google on device A; a guest account on device B.
 			UntilSignUp(game);
 			game.Do("call LoginManager GoogleLogin");
 			game.Until(() => game.SceneIs("TutorialScene"));
-			Reinstall(game);
+			OtherDevice(game);
 			UntilSignUp(game);
 			game.Do("call LoginManager OnJoin");
 			game.Until(() => game.SceneIs("TutorialScene"));
@@ -333,17 +333,11 @@ public class LoginTests
 		game.Start();
 	}
 
-	// The game installed again on the same device: its data goes, the device id stays.
-	static void Reinstall(GameRun game)
+	// Another device on the same servers: a data folder of its own.
+	static void OtherDevice(GameRun game)
 	{
 		game.Do("quit");
-		foreach (string entry in Directory.EnumerateFileSystemEntries(game.Data).Where(e => Path.GetFileName(e) != "deviceid.txt"))
-		{
-			if (Directory.Exists(entry))
-				Directory.Delete(entry, true);
-			else
-				File.Delete(entry);
-		}
+		Directory.Delete(game.Data, true);
 		Start(game);
 	}
 

@@ -41,13 +41,13 @@ namespace SA.Common.Models
 	}
 }
 
-// Ids for the player signed in on this machine: stable per machine (from the engine's device id) and per salt;
-// tokens are fresh each sign-in.
+// Ids for the one player of this machine (a person's Google or Facebook account is the same on each of their
+// devices): stable per machine name, the same on every data folder, and per salt; tokens are fresh each sign-in.
 internal static class LocalIdentity
 {
 	internal static string Digits(string salt, int count)
 	{
-		byte[] h = SHA256.HashData(Encoding.UTF8.GetBytes(salt + ":" + SystemInfo.deviceUniqueIdentifier));
+		byte[] h = SHA256.HashData(Encoding.UTF8.GetBytes(salt + ":" + Environment.MachineName));
 		StringBuilder sb = new StringBuilder();
 		for (int i = 0; sb.Length < count; i++) sb.Append(h[i % h.Length] % 10);
 		return sb.ToString();
