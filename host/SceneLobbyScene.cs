@@ -136,7 +136,7 @@ public static partial class Scenes
 			attendance,
 			launching,
 			Hide(Script("m_PopupFreeReward", typeof(PopupFreeCoinReward))),
-			Hidden("m_PopupMail", Named("m_PopupMailTitle", "m_PopupMailMsg", "m_PopupMailBoxRoot", "m_PopupMailBoxObject"),
+			Hidden("m_PopupMail", Localized("m_PopupMailTitle"), Localized("m_PopupMailMsg"), Named("m_PopupMailBoxRoot", "m_PopupMailBoxObject"),
 				Children("m_PopupMailGold", Named("m_PopupMailGoldLabel")),
 				Children("m_PopupMailDiamond", Named("m_PopupMailDiamondLabel")),
 				Children("m_PopupMailCardItem", Named("m_PopupMailCardItemCard", "m_PopupMailCardItemEquip"))),

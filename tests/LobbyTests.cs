@@ -260,6 +260,7 @@ public class LobbyTests
 			game.Until(() => Shown("m_SystemNoticeObj"));
 			string screen = game.Show();
 			Assert.Contains("m_Label \"Double gold all weekend\"", screen);
+			Assert.Contains("m_PopupMailTitle \"A gift for you\"", screen);
 			Assert.Contains("m_PopupMailGoldLabel \"500\"", screen);
 			Assert.False(Shown("m_PopupMailDiamond"));
 			game.Do("call LobbyManager GetWebItem");
