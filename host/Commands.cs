@@ -58,7 +58,7 @@ public static class Commands
 			Engine.Quit();
 			return 0f;
 		}
-		output.WriteLine("commands: call <ScriptType>[@object] <Method> [argument] | input <ScriptType>[@object] <field> <text> | key <KeyCode> | show | wait <seconds> | pause | resume | quit");
+		output.WriteLine("commands: call <ScriptType>[@object][#n] <Method> [argument] | input <ScriptType>[@object][#n] <field> <text> | key <KeyCode> | show | wait <seconds> | pause | resume | quit");
 		return 0f;
 	}
 
@@ -155,10 +155,13 @@ public static class Commands
 	}
 
 	// The first enabled script of that type on an active object, searched from the scene's roots;
-	// "Type@name" picks the one on the object of that name (one card or slot among many).
+	// "Type@name" picks the one on the object of that name (one card or slot among many), "Type#n"
+	// (or "Type@name#n") the n-th of them in the order `show` prints them (one row of a list).
 	static Component FindScript(string typeName, TextWriter output)
 	{
-		string[] part = typeName.Split('@');
+		string[] count = typeName.Split('#');
+		string[] part = count[0].Split('@');
+		int skip = count.Length > 1 && int.TryParse(count[1], out skip) ? skip - 1 : 0;
 		Type type = ScriptType(part[0]);
 		if (type == null)
 		{
@@ -168,7 +171,7 @@ public static class Commands
 		MethodInfo getComponent = typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(type);
 		foreach (GameObject root in Engine.RootObjects())
 		{
-			Component found = FindScript(root, getComponent, part.Length > 1 ? part[1] : null);
+			Component found = FindScript(root, getComponent, part.Length > 1 ? part[1] : null, ref skip);
 			if (found != null)
 				return found;
 		}
@@ -176,17 +179,17 @@ public static class Commands
 		return null;
 	}
 
-	static Component FindScript(GameObject go, MethodInfo getComponent, string name)
+	static Component FindScript(GameObject go, MethodInfo getComponent, string name, ref int skip)
 	{
 		if (go == null || !go.active)
 			return null;
 		Component script = getComponent.Invoke(go, null) as Component;
 		Behaviour behaviour = script as Behaviour;
-		if (script != null && (behaviour == null || behaviour.enabled) && (name == null || go.name == name))
+		if (script != null && (behaviour == null || behaviour.enabled) && (name == null || go.name == name) && skip-- == 0)
 			return script;
 		for (int i = 0; i < go.transform.childCount; i++)
 		{
-			script = FindScript(go.transform.GetChild(i).gameObject, getComponent, name);
+			script = FindScript(go.transform.GetChild(i).gameObject, getComponent, name, ref skip);
 			if (script != null)
 				return script;
 		}
