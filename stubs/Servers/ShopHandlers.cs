@@ -94,7 +94,8 @@ namespace Servers
 		// 110 -> 113. Shoptype 0: copies of today's offer BuyItem for gold, at most the rarity's
 		// stock (FN.SHOP_MAX_CARD_RARITY_COUNT) a day, each copy dearer (DataManager.CardPrice's
 		// rule); the gold counts for the launch event until its end. Shoptype 1: box 4, 5 or 6 for
-		// the diamonds of ShopBoxPrice card1, card2 or card3 at the player's grade.
+		// the diamonds of ShopBoxPrice card1, card2 or card3 at the player's grade. As the client
+		// counts them (SceneShop): each copy bought adds 1 to achievement 10, each box 1 to 11.
 		object BuyItem(Web_ReqBuyItem req, Account account)
 		{
 			CAccountData d = account.Data;
@@ -108,6 +109,7 @@ namespace Servers
 					return LobbyRules.Refuse(_Web_Error_Code._Web_Error_NotEnough_Diamond, "needs " + price + " diamonds");
 				d.nDiamond -= price;
 				m_Rules.OpenBox(d, req.BuyItem, d.nLevel);
+				account.Achievement.AchievementList[(int)ACHIEVEMENT_TYPE.OPEN_BOX].Count++;
 				return m_Rules.Inventory(account);
 			}
 			stItem offer = d.CardShopTime.Date.AddDays(1) > now ? d.CardShopList.Find(o => o.nIndex == req.BuyItem) : null;
@@ -124,6 +126,7 @@ namespace Servers
 				return error;
 			offer.nCount += req.BuyCount;
 			LobbyRules.AddItem(d, offer.nIndex, req.BuyCount);
+			account.Achievement.AchievementList[(int)ACHIEVEMENT_TYPE.GOODS_BUY].Count += req.BuyCount;
 			return m_Rules.Inventory(account);
 		}
 
