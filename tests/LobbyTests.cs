@@ -605,6 +605,12 @@ public class LobbyTests
 			// Sold out: the popup no longer opens.
 			game.Do("call ShopCardItem BuyItem");
 			Assert.False(Shown("m_PopupBuy"));
+
+			// Each copy bought counts for the achievement "Buy 5 items in the shop.".
+			game.Do("call LobbyManager GoLoby");
+			game.Do("call SceneLobby OnAchievement");
+			Answered(game);
+			Assert.Contains("value \"10/5\"", game.Show());
 		}
 	}
 
