@@ -22,16 +22,17 @@ public sealed class GameRun : IDisposable
 	public const float FrameTime = 1f / 30f;
 
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"));
-	public readonly int HttpPort, MatchPort, BattlePort;
+	public readonly int HttpPort, FilePort, MatchPort, BattlePort;
 
 	public GameRun()
 	{
-		int[] ports = FreePorts(3);
+		int[] ports = FreePorts(4);
 		HttpPort = ports[0];
 		MatchPort = ports[1];
 		BattlePort = ports[2];
+		FilePort = ports[3];
 		Directory.CreateDirectory(Data);
-		StandInServers.Start(DataFolder, HttpPort, MatchPort, BattlePort);
+		StandInServers.Start(DataFolder, HttpPort, FilePort, MatchPort, BattlePort);
 		Engine.RegisterLayers(Scenes.Layers);
 		Start();
 	}
@@ -66,9 +67,10 @@ public sealed class GameRun : IDisposable
 		GD.WEB_SERVER_LOGIN = host + "/login";
 		GD.WEB_SERVER_GAME = host + "/game";
 		GD.WEB_SERVER_PORT = HttpPort.ToString();
-		GD.UPDATE_WEB = host + "/asset/";
-		GD.WEB_SERVERSTATE_URL = host + "/asset/clientdata.csv";
-		GD.WEB_NOTICE_URL = host + "/asset/notice.csv";
+		string files = "http://127.0.0.1:" + FilePort + "/asset/";
+		GD.UPDATE_WEB = files;
+		GD.WEB_SERVERSTATE_URL = files + "clientdata.csv";
+		GD.WEB_NOTICE_URL = files + "notice.csv";
 		GD.GS_SERVER_PORT = MatchPort;
 		GD.BS_SERVER_PORT = BattlePort;
 		Engine.Init(Data, Program.ResourcesFolder());

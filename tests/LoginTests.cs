@@ -254,7 +254,7 @@ public class LoginTests
 			UntilSignUp(game);
 			game.Do("call LoginManager OnJoin");
 			game.Until(() => game.SceneIs("TutorialScene"));
-			StandInServers.Start(GameRun.DataFolder, game.HttpPort, game.MatchPort, game.BattlePort);
+			StandInServers.Start(GameRun.DataFolder, game.HttpPort, game.FilePort, game.MatchPort, game.BattlePort);
 
 			Restart(game);
 			game.Until(() => Login != null && Login.m_NetworkError.active);
@@ -370,7 +370,7 @@ public class LoginTests
 			File.Copy(file, target);
 		}
 		change(copy);
-		StandInServers.Start(copy, game.HttpPort, game.MatchPort, game.BattlePort);
+		StandInServers.Start(copy, game.HttpPort, game.FilePort, game.MatchPort, game.BattlePort);
 		return copy;
 	}
 

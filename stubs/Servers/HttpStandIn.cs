@@ -1,6 +1,6 @@
 // Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
-// HTTP on 127.0.0.1: GET /asset/<path> serves the data folder's files, POST /login and /game take
-// "Type=N&Data=<json>" and answer one JSON object.
+// HTTP on 127.0.0.1: GET /asset/<path> on the file port serves the data folder's files, POST /login and
+// /game on the web port take "Type=N&Data=<json>" and answer one JSON object.
 using System;
 using System.IO;
 using System.Net;
@@ -15,11 +15,13 @@ namespace Servers
 		readonly HttpListener m_Listener = new HttpListener();
 		readonly WebState m_State;
 
-		public HttpStandIn(string dataFolder, int port, WebState state)
+		public HttpStandIn(string dataFolder, int webPort, int filePort, WebState state)
 		{
 			m_DataFolder = dataFolder;
 			m_State = state;
-			m_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+			m_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/login/", webPort));
+			m_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/game/", webPort));
+			m_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/asset/", filePort));
 		}
 
 		public void Start()

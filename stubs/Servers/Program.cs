@@ -1,6 +1,7 @@
 // Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
 // dotnet run --project stubs/Servers [-- [--data DIR] [--nation kr] [--notice TEXT]... [--mail GOODSTYPE,GOODS,COUNT]...]
-// Serves 002_WebServer/data on http://127.0.0.1:18080, matching on 18100 and battle on 18101, until Ctrl+C.
+// Answers the web requests on http://127.0.0.1:18080, serves 002_WebServer/data on
+// http://127.0.0.1:18081/asset/, matching on 18100 and battle on 18101, until Ctrl+C.
 using System;
 using System.IO;
 using System.Threading;
@@ -28,7 +29,7 @@ namespace Servers
 
 			StandInServers.Start(data);
 			StandInServers.Operators(args);
-			Console.WriteLine("[Servers] http://127.0.0.1:18080, TCP 18100 (matching) and 18101 (battle), serving " + StandInServers.DataFolder + ", nation " + StandInServers.Nation + ". Ctrl+C stops.");
+			Console.WriteLine("[Servers] http://127.0.0.1:18080, files on http://127.0.0.1:18081/asset/, TCP 18100 (matching) and 18101 (battle), serving " + StandInServers.DataFolder + ", nation " + StandInServers.Nation + ". Ctrl+C stops.");
 
 			ManualResetEventSlim stop = new ManualResetEventSlim();
 			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };

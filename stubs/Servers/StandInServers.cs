@@ -21,14 +21,14 @@ namespace Servers
 
 		internal static WebState State { get; private set; }
 
-		public static void Start(string dataFolder, int httpPort = 18080, int matchPort = 18100, int battlePort = 18101)
+		public static void Start(string dataFolder, int httpPort = 18080, int filePort = 18081, int matchPort = 18100, int battlePort = 18101)
 		{
 			Stop();
 			if (!Directory.Exists(dataFolder))
 				throw new DirectoryNotFoundException(dataFolder);
 			DataFolder = Path.GetFullPath(dataFolder);
 			State = new WebState(new Tables(DataFolder));
-			m_Http = new HttpStandIn(DataFolder, httpPort, State);
+			m_Http = new HttpStandIn(DataFolder, httpPort, filePort, State);
 			m_Http.Start();
 			TcpServers.Start(DataFolder, matchPort, battlePort);
 		}
