@@ -61,7 +61,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J01_EnteringShowsTheGradeAndBoxesAndAStaleSessionShowsTheClosedPopup()
+	public void J01_EnteringShowsTheGradeAndBoxesAStaleSessionTheClosedPopupAndMaintenanceTheNotice()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -78,6 +78,12 @@ public class LobbyTests
 			Answered(game);
 			Assert.True(Shown("m_PopupCloseUser"));
 			Assert.False(Shown("m_RewardScene"));
+
+			// The servers come back in maintenance: the web port is closed, the notice is read from the files.
+			StandInServers.Start(GameRun.DataFolder, game.HttpPort, game.FilePort, game.MatchPort, game.BattlePort, maintenance: true);
+			game.Do("call SceneLobby OnProfile");
+			game.Until(() => Shown("m_NoticeUI"));
+			Assert.Contains("NoticeMsg \"The server is under maintenance. Please try again later.\"", game.Show());
 		}
 	}
 

@@ -15,12 +15,16 @@ namespace Servers
 		readonly HttpListener m_Listener = new HttpListener();
 		readonly WebState m_State;
 
+		// A web port of 0 stays closed (maintenance); the files are still served.
 		public HttpStandIn(string dataFolder, int webPort, int filePort, WebState state)
 		{
 			m_DataFolder = dataFolder;
 			m_State = state;
-			m_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/login/", webPort));
-			m_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/game/", webPort));
+			if (webPort != 0)
+			{
+				m_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/login/", webPort));
+				m_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/game/", webPort));
+			}
 			m_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/asset/", filePort));
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for the game's web/asset server (a plain stand-in, not a rebuilt game server).
-// dotnet run --project stubs/Servers [-- [--data DIR] [--nation kr] [--notice TEXT]... [--mail GOODSTYPE,GOODS,COUNT]...]
-// Answers the web requests on http://127.0.0.1:18080, serves 002_WebServer/data on
+// dotnet run --project stubs/Servers [-- [--data DIR] [--nation kr] [--maintenance] [--notice TEXT]... [--mail GOODSTYPE,GOODS,COUNT]...]
+// Answers the web requests on http://127.0.0.1:18080 (closed with --maintenance), serves 002_WebServer/data on
 // http://127.0.0.1:18081/asset/, matching on 18100 and battle on 18101, until Ctrl+C.
 using System;
 using System.IO;
@@ -27,9 +27,10 @@ namespace Servers
 				return 1;
 			}
 
-			StandInServers.Start(data);
+			bool maintenance = Array.IndexOf(args, "--maintenance") >= 0;
+			StandInServers.Start(data, maintenance: maintenance);
 			StandInServers.Operators(args);
-			Console.WriteLine("[Servers] http://127.0.0.1:18080, files on http://127.0.0.1:18081/asset/, TCP 18100 (matching) and 18101 (battle), serving " + StandInServers.DataFolder + ", nation " + StandInServers.Nation + ". Ctrl+C stops.");
+			Console.WriteLine("[Servers] http://127.0.0.1:18080" + (maintenance ? " closed (maintenance)" : "") + ", files on http://127.0.0.1:18081/asset/, TCP 18100 (matching) and 18101 (battle), serving " + StandInServers.DataFolder + ", nation " + StandInServers.Nation + ". Ctrl+C stops.");
 
 			ManualResetEventSlim stop = new ManualResetEventSlim();
 			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };

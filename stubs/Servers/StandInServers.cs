@@ -21,14 +21,15 @@ namespace Servers
 
 		internal static WebState State { get; private set; }
 
-		public static void Start(string dataFolder, int httpPort = 18080, int filePort = 18081, int matchPort = 18100, int battlePort = 18101)
+		// In maintenance the web port stays closed while the files, matching and battle are served.
+		public static void Start(string dataFolder, int httpPort = 18080, int filePort = 18081, int matchPort = 18100, int battlePort = 18101, bool maintenance = false)
 		{
 			Stop();
 			if (!Directory.Exists(dataFolder))
 				throw new DirectoryNotFoundException(dataFolder);
 			DataFolder = Path.GetFullPath(dataFolder);
 			State = new WebState(new Tables(DataFolder));
-			m_Http = new HttpStandIn(DataFolder, httpPort, filePort, State);
+			m_Http = new HttpStandIn(DataFolder, maintenance ? 0 : httpPort, filePort, State);
 			m_Http.Start();
 			TcpServers.Start(DataFolder, matchPort, battlePort);
 		}
