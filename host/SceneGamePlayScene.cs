@@ -109,6 +109,13 @@ public static partial class Scenes
 		Engine.RegisterPrefab("UI/game/MinimapIcon", new ObjectDescription("MinimapIcon", typeof(UIMinimapIcon)));
 		Engine.RegisterPrefab("UI/game/ui_card_Shortcut", new ObjectDescription("ui_card_Shortcut", typeof(UICardShortcut)));
 
+		// The numbers a hit or gained exp shows over a unit, and my unit's damage taken and exp gained
+		// on the HUD (under m_DamageTrans and m_ExpTrans): each script's label.
+		foreach (string font in new[] { "DamageFont", "DamageCriFont", "ExpFont" })
+			Engine.RegisterPrefab("UI/" + font, Script(font, typeof(HUDDamageFont), Named("m_Label")));
+		Engine.RegisterPrefab("UI/game/UIDamage", Script("UIDamage", typeof(UIDamage), Named("m_Label")));
+		Engine.RegisterPrefab("UI/game/UIGetExp", Script("UIGetExp", typeof(UIGetExp), Named("m_Label")));
+
 		// A block being dug shows its cracks; a hit shows the block's texture.
 		Engine.RegisterPrefab("HitBlock", new ObjectDescription("HitBlock", typeof(BlockAttackSfx)));
 		Engine.RegisterPrefab("BoxHitSfx", new ObjectDescription("BoxHitSfx", typeof(MeshRenderer), typeof(BlockHitSfx)));

@@ -97,6 +97,8 @@ public class CombatTests
 			Player target = GameManager.Inst().FindMob(rival.Session);
 			Assert.Equal(target.m_MaxHP - hit.Damage, hit.TargetHP);
 			game.Until(() => target.m_HP == hit.TargetHP);
+			// The damage shows as a number over the hit unit.
+			Assert.Contains("m_Label \"" + hit.Damage + "\"", game.Show());
 
 			Teleport(game, rival, Ahead(-6f));
 			Attack(game);
