@@ -80,24 +80,30 @@ public class TcpWorkerTests : IDisposable
 		Assert.Equal(b, got[1]);
 	}
 
-	[Fact]
-	public void PacketSplitAcrossTwoSendsArrivesWhole()
+	// Split inside the body, or between the two bytes of the length.
+	[Theory]
+	[InlineData(100)]
+	[InlineData(1)]
+	public void PacketSplitAcrossTwoSendsArrivesWhole(int first)
 	{
 		byte[] a = Packet(103, 288, 0xCC), next = Packet(104, 8, 0xDD);
-		m_Peer.Send(a, 0, 100, SocketFlags.None);
+		m_Peer.Send(a, 0, first, SocketFlags.None);
 		Thread.Sleep(100);
 		Assert.Equal(0, m_Recv.count());
 		// The rest of the packet and a whole one behind it in the same send.
-		m_Peer.Send(Concat(a[100..], next));
+		m_Peer.Send(Concat(a[first..], next));
 		List<byte[]> got = Received(2);
 		Assert.Equal(a, got[0]);
 		Assert.Equal(next, got[1]);
 	}
 
-	[Fact]
-	public void UpdateSendsTheQueuedMessagesInOrder()
+	// The middle message fits the 2048-byte send buffer, or is larger than it.
+	[Theory]
+	[InlineData(1500)]
+	[InlineData(3000)]
+	public void UpdateSendsTheQueuedMessagesInOrder(int middle)
 	{
-		byte[] a = Packet(201, 20, 1), b = Packet(202, 1500, 2), c = Packet(203, 700, 3);
+		byte[] a = Packet(201, 20, 1), b = Packet(202, middle, 2), c = Packet(203, 700, 3);
 		m_Send.enqueue(a);
 		m_Send.enqueue(b);
 		m_Send.enqueue(c);

@@ -80,6 +80,7 @@ namespace CNetworkTCPDLL
         private byte[] m_abReceiveData;
         int m_iTotalAssemblySize = 0;
         int m_iCurAssemblySize = 0;
+        int m_iRecvOffset = 0;
 
         public Worker(string host, int port, MessageQueue<byte[]> sendQueue, MessageQueue<byte[]> recvQueue, delegateDisconneted func, delegateLog func0)
         {
@@ -120,9 +121,11 @@ namespace CNetworkTCPDLL
             {
                 socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 Dns.BeginGetHostAddresses(host, ResolutionComplete, socket);
-                // Blocks this pool thread until ConnectComplete signals. If resolution or connect
-                // fails, only Shutdown sets its own event, so this wait never returns.
+                // Blocks this pool thread until ConnectComplete signals, or until Shutdown signals
+                // when resolution or connect fails.
                 connectDone.WaitOne();
+                if (isStopping)
+                    return;
                 
                 this.isConnected = true;
                 this.isRunning = true;
@@ -144,8 +147,9 @@ namespace CNetworkTCPDLL
                 IPAddress[] addresses = Dns.EndGetHostAddresses(ar);
                 if (0 < addresses.Length)
                 {
-                    // Only the first resolved address is tried.
-                    socket.BeginConnect(new IPEndPoint(addresses[0], this.port), ConnectComplete, socket);
+                    // The first IPv4 address is tried, else the first resolved address.
+                    IPAddress address = Array.Find(addresses, a => a.AddressFamily == AddressFamily.InterNetwork) ?? addresses[0];
+                    socket.BeginConnect(new IPEndPoint(address, this.port), ConnectComplete, socket);
                 }
                 else
                 {
@@ -182,7 +186,7 @@ namespace CNetworkTCPDLL
             {
                 if (socket == null)
                     return;
-                socket.BeginReceive(recvBuffer, 0, recvBuffer.Length, SocketFlags.None, ReceiveComplete, client);
+                socket.BeginReceive(recvBuffer, m_iRecvOffset, recvBuffer.Length - m_iRecvOffset, SocketFlags.None, ReceiveComplete, client);
             }
             catch (Exception)
             {
@@ -209,6 +213,8 @@ namespace CNetworkTCPDLL
                     Shutdown(1);
                     return;
                 }
+                recv += m_iRecvOffset;
+                m_iRecvOffset = 0;
                     
                 do
                 {
@@ -216,6 +222,13 @@ namespace CNetworkTCPDLL
                     // together, so either being zero marks a fresh header.
                     if (m_iTotalAssemblySize * m_iCurAssemblySize == 0)
                     {
+                        if (recv < 2)
+                        {
+                            // Keep the lone length byte at the start of the buffer for the next read.
+                            recvBuffer[0] = recvBuffer[iRecvPoint];
+                            m_iRecvOffset = 1;
+                            break;
+                        }
                         // The first two bytes of each packet are its total length, little-endian,
                         // header included. Example: bytes 0x2C,0x01 give 300.
                         iPacketLength = recvBuffer[iRecvPoint];
@@ -230,8 +243,7 @@ namespace CNetworkTCPDLL
                         }
                         
                         // Only a packet that fills exactly what is left of this read ends the loop
-                        // here. The header is read at iRecvPoint, so a length byte pair split
-                        // across two reads is not handled.
+                        // here. A length byte pair split across two reads is joined above.
                         if (iPacketLength == recv )
                         {
                             m_abReceiveData = new byte[iPacketLength];
@@ -340,7 +352,7 @@ namespace CNetworkTCPDLL
                 nMsgSize = buffer.Length;
                 int nNextSize = nUsedBuffer + nMsgSize;
                 // Uses <= so the buffer is flushed before it would be exactly full. A single
-                // message of 2048 bytes or more still overruns Array.Copy and throws.
+                // message larger than the buffer is sent on its own.
                 if (SEND_BUFFER_SIZE <= nNextSize)
                 {
                     try
@@ -354,6 +366,18 @@ namespace CNetworkTCPDLL
                     }
                     // The batch is discarded even if Send failed; those messages are not requeued.
                     nUsedBuffer = 0;
+                }
+                if (SEND_BUFFER_SIZE < nMsgSize)
+                {
+                    try
+                    {
+                        socket.Send(buffer, nMsgSize, SocketFlags.None);
+                    }
+                    catch (Exception e)
+                    {
+                        Log(string.Format("From {0} : {1}", socket.Handle, e.Message.ToString()));
+                    }
+                    continue;
                 }
                 Array.Copy(buffer, 0, sendBuffer, nUsedBuffer, nMsgSize);
                 nUsedBuffer += nMsgSize;
@@ -399,6 +423,7 @@ namespace CNetworkTCPDLL
                 }
                 socket.Close();
                 shutdown.Set();
+                connectDone.Set();
                 this.isStopped = true;
                 // The callback runs on whichever thread triggered the shutdown, often a socket
                 // callback thread.
