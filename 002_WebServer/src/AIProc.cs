@@ -385,11 +385,11 @@ public class AIProc : MonoBehaviour {
 			Player _attachObj = GameManager.Inst().FindMob(m_player.m_ImprintMob);
 			if(_attachObj != null && _attachObj.m_HP == 0)
 			{
-				m_player.m_ImprintMob = m_player.m_ImprintMob;
 				if(GD.m_ReportMob == GD.m_MyMob)
 				{
 					NetMSGManager.MSG_Imprint(m_player.m_ImprintMob, m_player.m_Mob, 0);
 				}
+				m_player.m_ImprintMob = 0;
 			}
 			
 			return;
@@ -635,7 +635,7 @@ public class AIProc : MonoBehaviour {
 						
 						Vector3 AttackPos = Vector3.MoveTowards(m_AttackTarget.GetTransFormLocalPos(), m_Trans.localPosition, 2f);
 						
-						if(Vector2.Distance(AttackPos, m_Trans.localPosition) > 0.1f)	
+						if(Vector3.Distance(AttackPos, m_Trans.localPosition) > 0.1f)	
 							SendMsgMove((byte)d.y, AttackPos);
 						
 					}		
@@ -1776,8 +1776,8 @@ public class AIProc : MonoBehaviour {
 				
 				Vector3 targetPos = Vector3.MoveTowards(m_AttackTarget.GetTransFormLocalPos(), m_Trans.localPosition, 2f);
 				
-				// Only x and y are compared here, because the vectors are converted to Vector2.
-				if(Vector2.Distance(targetPos, m_Trans.localPosition) < 0.1f)
+				// All three axes are compared here.
+				if(Vector3.Distance(targetPos, m_Trans.localPosition) < 0.1f)
 				{
 					aistate.Event = 6;
 					aistate.Pos = m_player.GetTransFormLocalPos();
