@@ -53,6 +53,8 @@ public class ArrowEvent : MonoBehaviour {
 		this.m_HitSound = hitsound;
 		this.m_AttackLineTime = 1f;
 		this.m_TransTargetPos = Vector3.zero;
+		this.m_bGuided = false;
+		this.m_TransTarget = null;
 		if (this.m_Owner.m_IsUser) {
 			STRUCT_EQUIPITEM attackWeaponeData = this.m_Owner.GetAttackWeaponeData(1);
 			if (attackWeaponeData.HideOffset == 2) {
