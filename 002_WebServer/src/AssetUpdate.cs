@@ -1172,6 +1172,7 @@ using System.Collections.Generic;
 			{
 				FN.Log("www.error! " + www.error);
 				ReEventPopup("update_msg_1");	// 업데이트 실패
+				yield break;
 			}
 			
 			if (www.isDone)
