@@ -74,7 +74,9 @@ public class AttendanceItem : MonoBehaviour
             // For type 3, cnt is an index into the box tables, not an amount, so it must lie
             // within both FN.BOX_Obj_NAME and FN.BOX_SPRITE_NAME.
             GameObject obj = ResourcesManager.Load(FN.BOX_Obj_NAME[attendance.cnt]);
-            // A new box instance is added under m_BoxRoot on every call for a type 3 day.
+            // Any box left under m_BoxRoot by an earlier call is removed before a new instance is added.
+            for (int i = m_BoxRoot.childCount - 1; i >= 0; i--)
+                FN.DestroyObject(m_BoxRoot.GetChild(i).gameObject);
             GameObject box = FN.CreateGameObject(m_BoxRoot, obj, Vector3.zero, Vector3.zero, false);
         
             if( box != null )
