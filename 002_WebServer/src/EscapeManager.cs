@@ -50,6 +50,11 @@ public class EscapeManager : MonoBehaviour {
                 m_PopupChoiceCard.SetActive(false);
                 return;
             }
+            if (m_PopupBuyCardSlot.active)
+            {
+                m_PopupBuyCardSlot.SetActive(false);
+                return;
+            }
             if (m_PopupProfile.active)
             {
                 m_PopupProfile.SetActive(false);
