@@ -105,7 +105,7 @@ public class FN:MonoBehaviour
     {
         Vector3 vTarget = dest - src;
         float angle = Mathf.Atan2(vTarget.z,vTarget.x) / Mathf.PI;
-        float angle2 = Mathf.Atan2(vTarget.y, vTarget.magnitude) / Mathf.PI;
+        float angle2 = Mathf.Atan2(vTarget.y, new Vector2(vTarget.x, vTarget.z).magnitude) / Mathf.PI;
         return new Vector3(angle2,angle,0);
     }
 
