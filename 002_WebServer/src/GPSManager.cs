@@ -393,6 +393,7 @@ public class GPSManager : MonoBehaviour {
     void OnPendingGiftsDetected(List<GPGameRequest> gifts) {
 
         AndroidDialog dialog =  AndroidDialog.Create("Pending Gifts Detected", "You got few gifts from your friends, do you whant to take a look?");
+        dialog.ActionComplete += OnPromtGiftDialogClose;
     }
 
     void OnPromtGiftDialogClose(AndroidDialogResult res) {
@@ -436,6 +437,7 @@ public class GPSManager : MonoBehaviour {
         }
 
         AndroidDialog alert = AndroidDialog.Create("Accounts Loaded", accList, "Sign With Fitst one", "Do Nothing");
+        alert.ActionComplete += SighDialogComplete;
     }
 
     void SighDialogComplete(AndroidDialogResult res) {

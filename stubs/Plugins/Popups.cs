@@ -21,6 +21,8 @@ public class AndroidDialog
 {
 	AndroidDialog() { }
 
+	public event System.Action<AndroidDialogResult> ActionComplete = delegate { };
+
 	public static AndroidDialog Create(string title, string message)
 	{
 		return Create(title, message, "Yes", "No");
