@@ -3698,7 +3698,10 @@ public class GameManager : MonoBehaviour
                                 break;
                             tower.m_ImprintMob = rdata.MobIndex;
                             Player utarget = FindMob(rdata.MobIndex);
-                            utarget.SetImprintMode(true, rdata.TargetTower);
+                            if (utarget != null)
+                            {
+                                utarget.SetImprintMode(true, rdata.TargetTower);
+                            }
 
                             if (tower.m_ImprintMob == GD.m_MyMob)
                             {
