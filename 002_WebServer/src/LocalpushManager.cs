@@ -73,7 +73,7 @@ public class LocalpushManager : MonoBehaviour
                         int tickCount = (int)(FN.OPEN_TIME_FREE_BOX.TotalSeconds - span.TotalSeconds);
 
                         string btnStr = string.Format(Localization.Get("push_freebox_msg"), Localization.Get("FreeBox"));
-                        // Every reminder uses id 1, the same as the reward box reminders.
+                        // The free box reminder uses id 1; reward box reminders use ids from 2 up.
                         builderFreeBox = new AndroidNotificationBuilder((int)1, Localization.Get("push_freebox_title"), btnStr, tickCount);
                         builderFreeBox.SetVibration(true);
                         AndroidNotificationManager.Instance.ScheduleLocalNotification(builderFreeBox);
@@ -129,7 +129,7 @@ public class LocalpushManager : MonoBehaviour
                         // Boxes already finished give zero or less and get no reminder.
                         if (tickCount > 0)
                         {
-                            builderOpenBox = new AndroidNotificationBuilder((int)1, Localization.Get("push_freebox_title"), msg, tickCount);
+                            builderOpenBox = new AndroidNotificationBuilder((int)(2 + i), Localization.Get("push_freebox_title"), msg, tickCount);
                             builderOpenBox.SetVibration(true);
                             AndroidNotificationManager.Instance.ScheduleLocalNotification(builderOpenBox);
                         }
