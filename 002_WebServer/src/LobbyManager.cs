@@ -1173,7 +1173,7 @@ public class LobbyManager : MonoBehaviour
 		{
 			FN.Log("www.error! " + www.error);
 		}
-		if (www.isDone)
+		if (www.isDone && string.IsNullOrEmpty(www.error))
 		{
 			Localization.LoadCSV(www.bytes, true);
 			this.m_NoticeUI.SetActive(true);

@@ -897,7 +897,7 @@ public class LoginManager : MonoBehaviour {
 		}
 		
 		
-		if (www.isDone) 
+		if (www.isDone && string.IsNullOrEmpty(www.error)) 
 		{
 			Localization.LoadCSV(www.bytes, true);
 			m_NoticeUI.SetActive(true);
