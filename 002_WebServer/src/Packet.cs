@@ -168,7 +168,7 @@ public class Packet
 			if(0 == block[len])
 			{
 				len++;
-				return Encoding.UTF8.GetString(block);
+				return Encoding.UTF8.GetString(block, 0, len - 1);
 			}
 			len++;
 		}
