@@ -742,7 +742,7 @@ public class Player : MonoBehaviour
 			m_ScoreChargeHP += (data.AddChargeHP);
 			MaxMPPoint += (data.AddMaxMP);
 			m_ScoreChargeMP += (data.AddChargeMP);
-			m_ScoreAtk += (data.AddAtk);
+			AttackPoint += (data.AddAtk);
 			DefensePoint += (data.AddDefense);
 			m_ScoreSpeed += (data.AddSpeed);
 			m_ScoreAgile += (data.AddAgile);
@@ -3444,7 +3444,7 @@ public class Player : MonoBehaviour
 
 		if (ani == ANIMATION.eAim)
 		{
-			m_IdleAni = ANIMATION.eMoveAttack;
+			m_IdleAni = ANIMATION.eAim;
 			if (m_IsMove)
 				ani = ANIMATION.eMoveAttack;
 			
