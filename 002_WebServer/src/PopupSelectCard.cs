@@ -180,10 +180,10 @@ public class PopupSelectCard : MonoBehaviour
 		// Per-second damage treats Atk_Cycle as milliseconds plus one second. Example: Attack 100
 		// with Atk_Cycle 1000 gives 100 / (1 + 1) = 50.0.
 		float currentDamageSecond = _selectItemInfo.Attack / ((_selectItemInfo.Atk_Cycle) / 1000.0f + 1.0f);
-		float upgradeDamageSecond = _selectItemInfo.Attack / upgradestats[5];
+		float upgradeDamageSecond = (_selectItemInfo.Attack + upgradestats[2]) / ((_selectItemInfo.Atk_Cycle + upgradestats[5]) / 1000.0f + 1.0f) - currentDamageSecond;
 
 		if (upgradestats[5] > 0)
-			statValue[5].text = string.Format("{0:F1} [FF0000]+{0:F1}", currentDamageSecond, upgradeDamageSecond);
+			statValue[5].text = string.Format("{0:F1} [FF0000]+{1:F1}", currentDamageSecond, upgradeDamageSecond);
 		else
 			statValue[5].text = string.Format("{0:F1}", currentDamageSecond);
 
