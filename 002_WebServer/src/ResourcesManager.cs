@@ -59,12 +59,11 @@ public class ResourcesManager : MonoBehaviour
             GameObject gobj = (GameObject)obj;
             string objname = string.Format("{0}/{1}", _path, gobj.name);
 
-            // Objects already cached under "path/name", by Load or an earlier LoadAll, are left
-            // out of the returned list, so a second call on the same folder returns an empty list.
-            if (m_ObjectList.ContainsKey(objname))
-                continue;
+            // Objects already cached under "path/name", by Load or an earlier LoadAll, keep their
+            // cache entry but are still returned in the list.
+            if (m_ObjectList.ContainsKey(objname) == false)
+                m_ObjectList.Add(objname, gobj);
 
-            m_ObjectList.Add(objname, gobj);
             list.Add(gobj);
         }
 
