@@ -473,8 +473,9 @@ public class RewardScene : MonoBehaviour
 
             if( m_ReworldList.Count == reworldcnt )
             {
-                // This needs m_Animator to be set, which only happens when a box model was loaded.
-                m_Animator.Play("box_empty");
+                // m_Animator is only set when a box model was loaded, so it is checked first.
+                if( m_Animator != null )
+                    m_Animator.Play("box_empty");
             }
         }
 
