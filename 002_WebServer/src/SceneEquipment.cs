@@ -699,8 +699,9 @@ public class SceneEquipment : MonoBehaviour
 		if (_itemType == (int)EQUIP_ITEM_TYPE.WeaponRange_Special)
 			_itemType = (int)EQUIP_ITEM_TYPE.WeaponRange;
 
-        // Assumes a card of this type is already equipped; a null entry would throw here.
-        _equippedItemUIList[_itemType].Equipped = false;
+        // The card of this type that is already equipped, if there is one, is unequipped first.
+        if (_equippedItemUIList[_itemType] != null)
+            _equippedItemUIList[_itemType].Equipped = false;
         item.Equipped = true;
         _equippedItemUIList[_itemType] = item;
 
