@@ -567,8 +567,9 @@ public class SceneLobby : MonoBehaviour
 			m_BoxPoOpening_opencheck.SetActive(false);
 			
 			// Only the opening state starts the per-second countdown; PopupboxClose stops it.
-			// Opening the popup twice in this state without closing starts a second coroutine, and
-			// only the latest one is kept for stopping.
+			// Any earlier countdown is stopped before a new one starts.
+			if (m_PopupboxTimerEvent != null)
+				StopCoroutine(m_PopupboxTimerEvent);
 			m_PopupboxTimerEvent = StartCoroutine(PopupBoxTimer());
 		}
 		else if (state == 3) { // complete
@@ -716,6 +717,7 @@ public class SceneLobby : MonoBehaviour
 		m_BoxPoCardtotal.text = string.Format("{0}", data.card1 + data.card2 + data.card3);
 		m_BoxPoGold.text = string.Format("{0}~{1}", data.gold.ToString("n0"), (data.gold + data.goldbonus).ToString("n0"));
 		m_BoxPoArena.key = DataManager.Inst().GetUserGradeData( level ).ID;
+		m_BoxPoArena.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
 		
 		// Runs once right away so the remaining time and price show before the coroutine's first
 		// tick; it returns early when the slot has not started opening.
