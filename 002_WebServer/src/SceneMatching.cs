@@ -516,6 +516,13 @@ public class SceneMatching : MonoBehaviour
     public void MatchingCancel()
     {
         this.m_MatchingCancel.SetActive(false);
+        this.m_MachingTime = 0;
+        this.m_SendPingMsg = 0;
+        if (this.m_GSServerConEvent != null)
+        {
+            this.StopCoroutine(this.m_GSServerConEvent);
+            this.m_GSServerConEvent = null;
+        }
         this.StartCoroutine(this.MatchingCancelEvent());
     }
 
