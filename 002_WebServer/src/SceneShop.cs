@@ -413,9 +413,8 @@ public class SceneShop : MonoBehaviour
 		if (res.Shoptype == 0)
 		{
 			GD.AccountData.CardShopList.Clear();
-			// Copies exactly four items before the count check below, so ShopItem must hold at
-			// least four entries or this loop throws.
-			for (int i=0; i<4; i++)
+			// Copies up to four items before the count check below.
+			for (int i=0; i<4 && i<res.ShopItem.Count; i++)
 				GD.AccountData.CardShopList.Add(res.ShopItem[i]);
 			
 			// The four offers are expected to split into two equipment cards (index below
