@@ -77,10 +77,27 @@ public class UIEquipBoxItem : MonoBehaviour
 	public void OnUpdateInfo()
 	{
 		imageGrade.spriteName = "img_cardback1";
-		// When the inventory has no entry, only the default back sprite is set and the rest keeps
-		// its old state.
+		// When the inventory has no entry, the default back sprite is set and the slot is cleared.
 		if( Card.nIndex <= 0 )
+		{
+			image.sprite2D = null;
+			uiname.key = string.Empty;
+			if( NameLabel == null )
+				NameLabel = uiname.GetComponent<UILabel>();
+			NameLabel.text = string.Empty;
+			_lock = false;
+			uiLock.SetActive(false);
+			_equipped = false;
+			uiEquipped.SetActive(false);
+			_upgrade = false;
+			uiUpgrade.SetActive(false);
+			labelLevel.text = string.Empty;
+			labelExp.text = string.Empty;
+			barExp.value = 0.0f;
+			uiNone.SetActive(true);
+			uiInfo.SetActive(false);
 			return;
+		}
 		
 		int lvl = Card.nLevel;
 		// Level 0 uses level 1 data so the lookup still finds a row.
