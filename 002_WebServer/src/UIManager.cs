@@ -2093,6 +2093,10 @@ public class UIManager : MonoBehaviour
         }
 
         CNetworkManager.OnConnectEvent += ReServerConnect;
+        CNetworkManager.PacketProc -= GameManager.Inst().PacketProc;
+        CNetworkManager.PacketProc += GameManager.Inst().PacketProc;
+        CNetworkManager.OnDisconnected -= OnNetworkDisconnected;
+        CNetworkManager.OnDisconnected += OnNetworkDisconnected;
         CNetworkManager.GetInstance().ConnectNetwork(GD.BS_SERVER, GD.BS_SERVER_PORT);
     }
 
@@ -2123,6 +2127,9 @@ public class UIManager : MonoBehaviour
         m_ServerConnect = true;
         m_ServerDisconnect.SetActive(false);
 
+        CNetworkManager.OnConnectEvent -= ServerConnect;
+        CNetworkManager.PacketProc -= GameManager.Inst().PacketProc;
+        CNetworkManager.OnDisconnected -= OnNetworkDisconnected;
         CNetworkManager.OnConnectEvent += ServerConnect;
         CNetworkManager.PacketProc += GameManager.Inst().PacketProc;
         CNetworkManager.OnDisconnected += OnNetworkDisconnected;
@@ -3720,6 +3727,15 @@ public class UIManager : MonoBehaviour
             {
                 PlayerPrefs.SetString("bs", string.Empty);
             }
+
+            if (GD.MyPlayer != null)
+            {
+                PlayerPrefs.SetInt("ublv", GD.MyPlayer.m_BattleLevel);
+                PlayerPrefs.SetInt("ubex", GD.MyPlayer.m_BattleExp);
+                PlayerPrefs.SetInt("umat", m_Materials);
+                PlayerPrefs.SetFloat("ump", m_CurrnetMP);
+            }
+            PlayerPrefs.Save();
         }
         else
         {
