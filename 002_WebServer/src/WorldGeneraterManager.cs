@@ -423,7 +423,7 @@ public class WorldGeneraterManager : MonoBehaviour
 
 			// The second packed field is the map row. It is checked against MAP_HEIGHT and used as
 			// the first index, in the same way as z elsewhere.
-			if (objPosx < 0 || MAP_WIDTH <= objPosx || objPosy < 0 || MAP_HEIGHT <= objPosy)
+			if (objPosx < 0 || MAP_WIDTH <= objPosx || objPosy < 0 || MAP_HEIGHT <= objPosy || MAX_HEIGHT <= objPosz)
 				continue;
 
 			m_MapStratum[objPosy, objPosz, objPosx] = 0;
