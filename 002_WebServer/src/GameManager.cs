@@ -4081,7 +4081,7 @@ public class GameManager : MonoBehaviour
                                 if (rdata.AttackWeapon != 0)
                                 {
                                     STRUCT_EQUIPITEM equipitem = DataManager.Inst().GetEquipItemData(rdata.AttackWeapon, 1);
-                                    if (equipitem.ItemType != 7 && equipitem.ItemType != 8)
+                                    if (equipitem.ItemType != (int)EQUIP_ITEM_TYPE.WeaponRange && equipitem.ItemType != (int)EQUIP_ITEM_TYPE.WeaponRange_Special)
                                     {
                                         shortDam = true;
                                     }

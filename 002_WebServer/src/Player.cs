@@ -1533,8 +1533,8 @@ public class Player : MonoBehaviour
 		STRUCT_EQUIPITEM stEquipData = DataManager.Inst().GetEquipItemData(_equip[(int)EQUIP.eWeapone].CardIndex, _equip[(int)EQUIP.eWeapone].CardLevel);
 		// Item types 7 and 8 in the main weapon slot are swapped into the sub slot, and the unit
 		// starts in ranged mode.
-		if (stEquipData.ItemType == 7 ||
-			stEquipData.ItemType == 8)
+		if (stEquipData.ItemType == (int)EQUIP_ITEM_TYPE.WeaponRange ||
+			stEquipData.ItemType == (int)EQUIP_ITEM_TYPE.WeaponRange_Special)
 		{
 			STRUCT_CARD Temp = _equip[(int)EQUIP.eWeapone];
 			_equip[(int)EQUIP.eWeapone] = _equip[(int)EQUIP.eSubWeapone];

@@ -599,7 +599,7 @@ public class SceneEquipment : MonoBehaviour
 
 		// When the ranged slot holds an item of type 8, the critical label shows the damage-range
 		// total instead of the critical total.
-		if (_currentWeaponSlot == Player.EQUIP.eSubWeapone && _equippedItemUIList[7] != null && _equippedItemUIList[7].ItemType == 8)
+		if (_currentWeaponSlot == Player.EQUIP.eSubWeapone && _equippedItemUIList[(int)EQUIP_ITEM_TYPE.WeaponRange] != null && _equippedItemUIList[(int)EQUIP_ITEM_TYPE.WeaponRange].ItemType == (int)EQUIP_ITEM_TYPE.WeaponRange_Special)
 		{
 			statValue[(int)Player.PROP.eCritical].text = props[10].ToString();
 			m_PopupstatValue[(int)Player.PROP.eCritical].text = props[10].ToString();	

@@ -947,7 +947,7 @@ public class SceneShop : MonoBehaviour
 			if (count <= 0)
 				return;
 
-		if (itemequip.ItemType == 6 || itemequip.ItemType == 7 || itemequip.ItemType == 8)
+		if (itemequip.ItemType == (int)EQUIP_ITEM_TYPE.WeaponMelee || itemequip.ItemType == (int)EQUIP_ITEM_TYPE.WeaponRange || itemequip.ItemType == (int)EQUIP_ITEM_TYPE.WeaponRange_Special)
 				{
 					
 			UAdbrix.UserSession("buy_weapon");
@@ -1029,7 +1029,7 @@ public class SceneShop : MonoBehaviour
 		string retention2 = string.Format("{0}/{1}/{2}", itemequip.ID, count, m_AllPrice);
 		
 		
-		if (itemequip.ItemType == 6 || itemequip.ItemType == 7 || itemequip.ItemType == 8)
+		if (itemequip.ItemType == (int)EQUIP_ITEM_TYPE.WeaponMelee || itemequip.ItemType == (int)EQUIP_ITEM_TYPE.WeaponRange || itemequip.ItemType == (int)EQUIP_ITEM_TYPE.WeaponRange_Special)
 		{
 			
 			UAdbrix.UserSession("buy_weapon", retention2);

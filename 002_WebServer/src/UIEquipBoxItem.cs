@@ -122,27 +122,27 @@ public class UIEquipBoxItem : MonoBehaviour
 		if( m_uiGrade != null )
 		{
 			// Types 7 and 8 share the ranged label. Other types keep whatever key was set before.
-			if(_itemInfo.ItemType == 6)//근접
+			if(_itemInfo.ItemType == (int)EQUIP_ITEM_TYPE.WeaponMelee)//근접
             {
                 m_uiGrade.key = "WeaponMelee";
             }
-            else if (_itemInfo.ItemType == 7 || _itemInfo.ItemType == 8)
+            else if (_itemInfo.ItemType == (int)EQUIP_ITEM_TYPE.WeaponRange || _itemInfo.ItemType == (int)EQUIP_ITEM_TYPE.WeaponRange_Special)
             {
                 m_uiGrade.key = "WeaponRange";
             }
-            else if (_itemInfo.ItemType == 1)
+            else if (_itemInfo.ItemType == (int)EQUIP_ITEM_TYPE.Helmet)
             {
                 m_uiGrade.key = "Helmet";
             }
-            else if (_itemInfo.ItemType == 2)
+            else if (_itemInfo.ItemType == (int)EQUIP_ITEM_TYPE.Armor)
             {
                 m_uiGrade.key = "Armor";
             }
-            else if (_itemInfo.ItemType == 3)
+            else if (_itemInfo.ItemType == (int)EQUIP_ITEM_TYPE.Gloves)
             {
                 m_uiGrade.key = "Gloves";
             }
-            else if (_itemInfo.ItemType == 4)
+            else if (_itemInfo.ItemType == (int)EQUIP_ITEM_TYPE.Shoes)
             {
                 m_uiGrade.key = "Shoes";
             }
