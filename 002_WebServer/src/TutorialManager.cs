@@ -130,7 +130,7 @@ public class TutorialManager : MonoBehaviour {
         FN.CopyStringByteData(ref roommsg.UserName[0].name, "Player");
         // Fed straight into the local packet handler, so the room and player are built with no
         // server.
-        PacketStruct<MSG_RoomData> roomPacket = new PacketStruct<MSG_RoomData>((short)2048, GD.m_MyMob, 0, roommsg);
+        PacketStruct<MSG_RoomData> roomPacket = new PacketStruct<MSG_RoomData>((short)MESSAGETYPE._MSG_RoomData, GD.m_MyMob, 0, roommsg);
         
         // 유닛 생성
         GameManager.Inst().PacketProc(roomPacket.ToSend());
@@ -166,7 +166,7 @@ public class TutorialManager : MonoBehaviour {
         
         // Ten ticks of waiting time from now.
         GD.m_WarWatingTime = FN.ServerTick+10;
-        PacketStruct<MSG_CreateMob> packet = new PacketStruct<MSG_CreateMob>((short)2059, m_SummonMonsterMob, 0, createMobMsg);
+        PacketStruct<MSG_CreateMob> packet = new PacketStruct<MSG_CreateMob>((short)MESSAGETYPE._MSG_CreateMob, m_SummonMonsterMob, 0, createMobMsg);
 
         GameManager.Inst().PacketProc(packet.ToSend());
         m_AITower = GameManager.Inst().FindMob(m_SummonMonsterMob);
@@ -274,7 +274,7 @@ public class TutorialManager : MonoBehaviour {
             createMobMsg.CreateTime = (uint)FN.ServerTick;
 
             // Create time and packet time both use the current server tick.
-            PacketStruct<MSG_CreateMob> packet = new PacketStruct<MSG_CreateMob>((short)2059, m_SummonMonsterMob, (uint)FN.ServerTick, createMobMsg);
+            PacketStruct<MSG_CreateMob> packet = new PacketStruct<MSG_CreateMob>((short)MESSAGETYPE._MSG_CreateMob, m_SummonMonsterMob, (uint)FN.ServerTick, createMobMsg);
             // 유닛 생성
             GameManager.Inst().PacketProc(packet.ToSend());
             m_AIMOB = GameManager.Inst().FindMob(m_SummonMonsterMob);
@@ -609,7 +609,7 @@ public class TutorialManager : MonoBehaviour {
             createMobMsg.LifeTime = 0;
             createMobMsg.CreateTime = (uint)FN.ServerTick;
 
-            PacketStruct<MSG_CreateMob> packet = new PacketStruct<MSG_CreateMob>((short)2059, m_SummonMonsterMob, (uint)FN.ServerTick, createMobMsg);
+            PacketStruct<MSG_CreateMob> packet = new PacketStruct<MSG_CreateMob>((short)MESSAGETYPE._MSG_CreateMob, m_SummonMonsterMob, (uint)FN.ServerTick, createMobMsg);
             // 유닛 생성
             GameManager.Inst().PacketProc(packet.ToSend());
 
@@ -765,7 +765,7 @@ public class TutorialManager : MonoBehaviour {
             // Critical hits are turned off so damage always matches the numbers set above.
             msg.Cri = 0;
 
-            PacketStruct<MSG_Attack> packet = new PacketStruct<MSG_Attack>((short)2051, GD.m_MyMob, (uint)FN.ServerTick, msg);
+            PacketStruct<MSG_Attack> packet = new PacketStruct<MSG_Attack>((short)MESSAGETYPE._MSG_Attack, GD.m_MyMob, (uint)FN.ServerTick, msg);
             
             GameManager.Inst().PacketProc(packet.ToSend());
 
