@@ -74,7 +74,7 @@ public class LocalpushManager : MonoBehaviour
 
                         string btnStr = string.Format(Localization.Get("push_freebox_msg"), Localization.Get("FreeBox"));
                         // The free box reminder uses id 1; reward box reminders use ids from 2 up.
-                        builderFreeBox = new AndroidNotificationBuilder((int)1, Localization.Get("push_freebox_title"), btnStr, tickCount);
+                        builderFreeBox = new AndroidNotificationBuilder(1, Localization.Get("push_freebox_title"), btnStr, tickCount);
                         builderFreeBox.SetVibration(true);
                         AndroidNotificationManager.Instance.ScheduleLocalNotification(builderFreeBox);
                     }
@@ -100,8 +100,7 @@ public class LocalpushManager : MonoBehaviour
                             continue;
                         }
 
-                        string msg = string.Empty;
-                        msg = string.Format(Localization.Get("push_freebox_msg"), Localization.Get(FN.BOX_SPRITE_NAME[boxType]));
+                        string msg = string.Format(Localization.Get("push_freebox_msg"), Localization.Get(FN.BOX_SPRITE_NAME[boxType]));
 
                         if (boxType == (int)FN.BoxType.OLD_BOX)
                         {
@@ -129,7 +128,7 @@ public class LocalpushManager : MonoBehaviour
                         // Boxes already finished give zero or less and get no reminder.
                         if (tickCount > 0)
                         {
-                            builderOpenBox = new AndroidNotificationBuilder((int)(2 + i), Localization.Get("push_freebox_title"), msg, tickCount);
+                            builderOpenBox = new AndroidNotificationBuilder(2 + i, Localization.Get("push_freebox_title"), msg, tickCount);
                             builderOpenBox.SetVibration(true);
                             AndroidNotificationManager.Instance.ScheduleLocalNotification(builderOpenBox);
                         }

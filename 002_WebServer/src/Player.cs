@@ -921,7 +921,7 @@ public class Player : MonoBehaviour
 		if (m_HP <= 0 && info.Hp > 0)		//현재 체력이 0이고 부활을 하자!!!
 		{
 			OnTeleport(info.Pos);
-			m_TnvincibilityTick = FN.ServerTick + (long)6000;
+			m_TnvincibilityTick = FN.ServerTick + 6000;
 			m_TnvincibilityMode = true;
 			if(FN.IsInCameraAndScreen(m_Trans.localPosition))
 			{
@@ -1377,7 +1377,7 @@ public class Player : MonoBehaviour
 			SetAngle(MyMob.GetViewAngle());
 		
 		if(monster == FN.TOWER_NO || monster == FN.TUTORIAL_TOWER_NO)
-			m_HUD.UpdateLevel((int)0);
+			m_HUD.UpdateLevel(0);
 		else
 			m_HUD.UpdateLevel(level);
 		// 전투시 떨어지는 bullet  hit sfx를 등록합니다
@@ -1629,11 +1629,11 @@ public class Player : MonoBehaviour
 		if (type == 0)
 		{
 			if (!m_Equip.ContainsKey(EQUIP.eWeapone) || m_Equip[EQUIP.eWeapone] == null)
-				return (int)0;
+				return 0;
 			return m_EquipIitem[(int)EQUIP.eWeapone].CardIndex;
 		}
 		if (!m_Equip.ContainsKey(EQUIP.eSubWeapone) || m_Equip[EQUIP.eSubWeapone] == null)
-			return (int)0;
+			return 0;
 		return m_EquipIitem[(int)EQUIP.eSubWeapone].CardIndex;
 
 	}
