@@ -310,8 +310,8 @@ public class SceneCard : MonoBehaviour
 			scrollView.ResetPosition();
 
 		// Scrolls so the first card with an active upgrade marker is in view. Example: with
-		// m_UpgradeItemPos -400, titleHeight 150 and addHeight -230, the offset is (250 - 80) =
-		// 170, divided by the scrollable height.
+		// the marker on the second row (m_UpgradeItemPos -130), titleHeight 150 and addHeight -230,
+		// the offset is (280 - 80) = 200, divided by the scrollable height.
 		if(m_FirstUpgradeItem >= 0)
 		{
 			float height = scrollView.bounds.size.y - scrollView.panel.height;
