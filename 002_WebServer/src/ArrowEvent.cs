@@ -148,24 +148,24 @@ public class ArrowEvent : MonoBehaviour {
 	/// box-collider hit; only the local player's shot sends damage.
 	/// </summary>
 	private bool FindTarget() {
-		Vector3 vector = this.m_Trans.localPosition;
-		Vector3 vector2 = this.m_Trans.localEulerAngles;
+		Vector3 startPos = this.m_Trans.localPosition;
+		Vector3 startAngles = this.m_Trans.localEulerAngles;
 		Transform trans = this.m_Trans;
-		float num = 0.02f;
-		float num2 = 1f;
+		float step = 0.02f;
+		float time = 1f;
 		bool result = false;
-		int num3 = (int)(num2 / num);
+		int stepCount = (int)(time / step);
 		int i = 0;
-		while (i < num3) {
-			Vector3 a = trans.TransformDirection(Vector3.forward);
-			trans.localPosition += a * (num * this.m_Speed);
+		while (i < stepCount) {
+			Vector3 forward = trans.TransformDirection(Vector3.forward);
+			trans.localPosition += forward * (step * this.m_Speed);
 			Vector3 localEulerAngles = trans.localEulerAngles;
-			localEulerAngles.x += num * 8f;
-			num2 += num;
-			// num never changes inside the loop, so this test is always true here; m_fShotAngle
+			localEulerAngles.x += step * 8f;
+			time += step;
+			// step never changes inside the loop, so this test is always true here; m_fShotAngle
 			// alone decides the extra drop.
-			if (this.m_fShotAngle != 0f && num < 3f) {
-				localEulerAngles.x += num * this.m_fShotAngle;
+			if (this.m_fShotAngle != 0f && step < 3f) {
+				localEulerAngles.x += step * this.m_fShotAngle;
 			}
 			trans.localEulerAngles = localEulerAngles;
 			Player player = GameManager.Inst().FindBoxCollderUser(trans.localPosition, this.m_Owner);
@@ -176,7 +176,7 @@ public class ArrowEvent : MonoBehaviour {
 				if (this.m_Owner.m_Mob == GD.m_MyMob) {
 					ushort critical = 0;
 					ushort damage = FN.GetDamage(GD.m_MyPlayer.m_ScoreCritical, GD.m_MyPlayer.m_ScoreAtk, player.m_ScoreDefense, ref critical);
-					NetMSGManager.MSG_Attack(GD.m_MyMob, 0, this.m_KEY, this.m_TarMob, damage, critical, vector, 0, this.m_HitPos, this.m_AttackWeapone, vector2.x, vector2.y);
+					NetMSGManager.MSG_Attack(GD.m_MyMob, 0, this.m_KEY, this.m_TarMob, damage, critical, startPos, 0, this.m_HitPos, this.m_AttackWeapone, startAngles.x, startAngles.y);
 					break;
 				}
 				break;
@@ -185,8 +185,8 @@ public class ArrowEvent : MonoBehaviour {
 				continue;
 			}
 		}
-		this.m_Trans.localPosition = vector;
-		this.m_Trans.localEulerAngles = vector2;
+		this.m_Trans.localPosition = startPos;
+		this.m_Trans.localEulerAngles = startAngles;
 		return result;
 	}
 
@@ -219,22 +219,22 @@ public class ArrowEvent : MonoBehaviour {
 			}
 			return;
 		}
-		bool flag = false;
+		bool reached = false;
 		if (this.m_bGuided) {
 			if (this.m_TransTarget == null) {
 				this.DeleteArrow(Vector3.zero, false);
 				return;
 			}
-			float num = Time.fixedDeltaTime * this.m_Speed;
-			Vector3 vector = this.m_TransTarget.localPosition + this.m_TransTargetPos;
-			float num2 = Vector3.Distance(vector, this.m_Trans.localPosition);
+			float moveStep = Time.fixedDeltaTime * this.m_Speed;
+			Vector3 targetPos = this.m_TransTarget.localPosition + this.m_TransTargetPos;
+			float targetDistance = Vector3.Distance(targetPos, this.m_Trans.localPosition);
 			// When the remaining distance fits in one step the shot snaps onto the target; if no
 			// hit is then found it is removed below.
-			if (num >= num2) {
-				this.m_Trans.localPosition = vector;
-				flag = true;
+			if (moveStep >= targetDistance) {
+				this.m_Trans.localPosition = targetPos;
+				reached = true;
 			} else {
-				Vector3 viewMissileAngle360 = FN.GetViewMissileAngle360(vector, this.m_Trans.localPosition);
+				Vector3 viewMissileAngle360 = FN.GetViewMissileAngle360(targetPos, this.m_Trans.localPosition);
 				Vector3 eulers = new Vector3(viewMissileAngle360.x, -viewMissileAngle360.y, 0f);
 				this.m_fShotAngle = eulers.x;
 				if ((double)this.m_fShotAngle > 270.0) {
@@ -246,21 +246,21 @@ public class ArrowEvent : MonoBehaviour {
 				this.m_Startangle = eulers;
 				this.m_MoveAngle = eulers;
 				this.m_Trans.localEulerAngles = eulers;
-				Vector3 a = this.m_Trans.TransformDirection(Vector3.forward);
-				this.m_Trans.localPosition += a * (Time.fixedDeltaTime * this.m_Speed);
+				Vector3 forward = this.m_Trans.TransformDirection(Vector3.forward);
+				this.m_Trans.localPosition += forward * (Time.fixedDeltaTime * this.m_Speed);
 			}
 		} else {
-			Vector3 a2 = this.m_Trans.TransformDirection(Vector3.forward);
-			this.m_Trans.localPosition += a2 * (Time.fixedDeltaTime * this.m_Speed);
+			Vector3 forward = this.m_Trans.TransformDirection(Vector3.forward);
+			this.m_Trans.localPosition += forward * (Time.fixedDeltaTime * this.m_Speed);
 		}
 		Vector3 oldPos = this.m_OldPos;
 		this.m_OldPos = this.m_Trans.localPosition;
 		// A nonzero return marks where the segment from the last to the current position meets an
 		// obstacle; hit tests use that point so a shot cannot strike through a wall.
-		Vector3 vector2 = FN.ObstaclesBlockCehckArrowPoint(oldPos, this.m_Trans.localPosition);
+		Vector3 blockPos = FN.ObstaclesBlockCehckArrowPoint(oldPos, this.m_Trans.localPosition);
 		Vector3 newPos = Vector3.zero;
-		if (vector2 != Vector3.zero) {
-			newPos = vector2;
+		if (blockPos != Vector3.zero) {
+			newPos = blockPos;
 		} else {
 			newPos = this.m_Trans.localPosition;
 		}
@@ -271,33 +271,33 @@ public class ArrowEvent : MonoBehaviour {
 			this.DeleteArrow(Vector3.zero, false);
 			return;
 		}
-		float num3 = Vector3.Distance(this.m_Startpos, newPos);
-		ushort num4 = 0;
+		float flown = Vector3.Distance(this.m_Startpos, newPos);
+		ushort fade = 0;
 		// Beyond attack range opacity drops with distance. Example: 10 units past range with a
 		// decrease factor of 5 gives 50, so alpha 0.5; at 100 the shot is removed.
-		if (num3 > this.m_AttackRange) {
-			num3 -= this.m_AttackRange;
-			num4 = (ushort)(num3 * FN.ATTACK_RANGE_DECREASE);
-			if (num4 > 100) {
-				num4 = 100;
+		if (flown > this.m_AttackRange) {
+			flown -= this.m_AttackRange;
+			fade = (ushort)(flown * FN.ATTACK_RANGE_DECREASE);
+			if (fade > 100) {
+				fade = 100;
 			}
-			float a3 = 1f - (float)num4 / 100f;
-			Color color = new Color(1f, 1f, 1f, a3);
+			float alpha = 1f - (float)fade / 100f;
+			Color color = new Color(1f, 1f, 1f, alpha);
 			if (this.m_Material != null) {
 				for (int i = 0; i < this.m_Material.Length; i++) {
 					this.m_Material[i].color = color;
 				}
 			}
 		}
-		if (num4 == 100) {
+		if (fade == 100) {
 			this.DeleteArrow(Vector3.zero, false);
 			return;
 		}
-		float num5 = Vector3.Distance(oldPos, newPos);
-		bool flag2 = false;
+		float stepLength = Vector3.Distance(oldPos, newPos);
+		bool hit = false;
 		// Short steps, or any homing shot, need one circle test at the end point; longer steps are
 		// sampled along the segment.
-		if ((double)num5 < 0.25 || this.m_bGuided) {
+		if ((double)stepLength < 0.25 || this.m_bGuided) {
 			Player player = GameManager.Inst().FindCircleCollderUser(newPos, this.m_Owner);
 			if (player != null) {
 				this.m_TarMob = player.m_Mob;
@@ -309,85 +309,85 @@ public class ArrowEvent : MonoBehaviour {
 					if (this.m_Owner.m_Mob == GD.m_MyMob) {
 						ushort critical = 0;
 						ushort damage = FN.GetDamage(GD.m_MyPlayer.m_ScoreCritical, GD.m_MyPlayer.m_ScoreAtk, player.m_ScoreDefense, ref critical);
-						NetMSGManager.MSG_Attack(GD.m_MyMob, num4, this.m_KEY, this.m_TarMob, damage, critical, newPos, 0, this.m_HitPos, this.m_AttackWeapone, localEulerAngles.x, localEulerAngles.y);
+						NetMSGManager.MSG_Attack(GD.m_MyMob, fade, this.m_KEY, this.m_TarMob, damage, critical, newPos, 0, this.m_HitPos, this.m_AttackWeapone, localEulerAngles.x, localEulerAngles.y);
 					}
 				} else if (!this.m_Owner.m_IsUser && (double)this.m_Owner.m_stMonsterData.Dmg_Range != 0.0) {
-					Player[] array = GameManager.Inst().FindDistanceUser(null, this.m_HitPos, this.m_Owner, this.m_Owner.m_stMonsterData.Dmg_Range);
-					AIManager.Inst().MSG_AttackList(this.m_Owner.m_Mob, this.m_KEY, array, this.m_AttackWeapone, this.m_HitPos, 0);
+					Player[] targets = GameManager.Inst().FindDistanceUser(null, this.m_HitPos, this.m_Owner, this.m_Owner.m_stMonsterData.Dmg_Range);
+					AIManager.Inst().MSG_AttackList(this.m_Owner.m_Mob, this.m_KEY, targets, this.m_AttackWeapone, this.m_HitPos, 0);
 				} else {
 					AIManager.Inst().MSG_Attack(this.m_Owner.m_Mob, 0, this.m_KEY, this.m_TarMob, 1, this.m_AttackWeapone, newPos, 0, this.m_HitPos, localEulerAngles.x, localEulerAngles.y);
 				}
 				this.m_Attack = true;
 				this.DeleteArrow(newPos, true);
-				flag2 = true;
+				hit = true;
 			}
 		} else {
-			float num6 = 0.5f;
+			float sampleStep = 0.5f;
 			// Samples every 0.5 units from the old position, going one step past the end (t above
 			// 1 extrapolates). Example: a 1.2 unit step tests t = 0, 0.42, 0.83, 1.25.
-			for (float num7 = 0f; num7 < num5 + num6; num7 += num6) {
-				float t = num7 / num5;
-				Vector3 vector3 = Vector3.Lerp(oldPos, newPos, t);
-				Player player2 = GameManager.Inst().FindCircleCollderUser(vector3, this.m_Owner);
-				if (player2 != null) {
-					this.m_TarMob = player2.m_Mob;
-					this.m_HitPos = vector3;
-					Vector3 localEulerAngles2 = this.m_Trans.localEulerAngles;
+			for (float along = 0f; along < stepLength + sampleStep; along += sampleStep) {
+				float t = along / stepLength;
+				Vector3 samplePos = Vector3.Lerp(oldPos, newPos, t);
+				Player player = GameManager.Inst().FindCircleCollderUser(samplePos, this.m_Owner);
+				if (player != null) {
+					this.m_TarMob = player.m_Mob;
+					this.m_HitPos = samplePos;
+					Vector3 localEulerAngles = this.m_Trans.localEulerAngles;
 					if ((int)this.m_Owner.m_Mob < FN.MAX_USER) {
 						if (this.m_Owner.m_Mob == GD.m_MyMob) {
-							ushort critical2 = 0;
-							ushort damage2 = FN.GetDamage(GD.m_MyPlayer.m_ScoreCritical, GD.m_MyPlayer.m_ScoreAtk, player2.m_ScoreDefense, ref critical2);
-							NetMSGManager.MSG_Attack(GD.m_MyMob, num4, this.m_KEY, this.m_TarMob, damage2, critical2, vector3, 0, this.m_HitPos, this.m_AttackWeapone, localEulerAngles2.x, localEulerAngles2.y);
+							ushort critical = 0;
+							ushort damage = FN.GetDamage(GD.m_MyPlayer.m_ScoreCritical, GD.m_MyPlayer.m_ScoreAtk, player.m_ScoreDefense, ref critical);
+							NetMSGManager.MSG_Attack(GD.m_MyMob, fade, this.m_KEY, this.m_TarMob, damage, critical, samplePos, 0, this.m_HitPos, this.m_AttackWeapone, localEulerAngles.x, localEulerAngles.y);
 						}
 					} else if (!this.m_Owner.m_IsUser && (double)this.m_Owner.m_stMonsterData.Dmg_Range != 0.0) {
-						Player[] array2 = GameManager.Inst().FindDistanceUser(null, this.m_HitPos, this.m_Owner, this.m_Owner.m_stMonsterData.Dmg_Range);
-						AIManager.Inst().MSG_AttackList(this.m_Owner.m_Mob, this.m_KEY, array2, this.m_AttackWeapone, this.m_HitPos, 0);
+						Player[] targets = GameManager.Inst().FindDistanceUser(null, this.m_HitPos, this.m_Owner, this.m_Owner.m_stMonsterData.Dmg_Range);
+						AIManager.Inst().MSG_AttackList(this.m_Owner.m_Mob, this.m_KEY, targets, this.m_AttackWeapone, this.m_HitPos, 0);
 					} else {
-						AIManager.Inst().MSG_Attack(this.m_Owner.m_Mob, 0, this.m_KEY, this.m_TarMob, 1, this.m_AttackWeapone, vector3, 0, this.m_HitPos, localEulerAngles2.x, localEulerAngles2.y);
+						AIManager.Inst().MSG_Attack(this.m_Owner.m_Mob, 0, this.m_KEY, this.m_TarMob, 1, this.m_AttackWeapone, samplePos, 0, this.m_HitPos, localEulerAngles.x, localEulerAngles.y);
 					}
 					this.m_Attack = true;
-					this.DeleteArrow(vector3, true);
-					flag2 = true;
+					this.DeleteArrow(samplePos, true);
+					hit = true;
 					break;
 				}
 			}
 			RaycastHit raycastHit;
 			// Ray test between old and new positions against the owner's opposing team, for
 			// colliders the circle samples missed.
-			if (!flag2 && FN.ArrowTargetUser(oldPos, newPos, this.m_Owner.m_Team, out raycastHit)) {
-				flag2 = true;
+			if (!hit && FN.ArrowTargetUser(oldPos, newPos, this.m_Owner.m_Team, out raycastHit)) {
+				hit = true;
 				GameObject gameObject = raycastHit.collider.gameObject;
-				Player player3 = null;
+				Player player = null;
 				if (gameObject != null) {
-					player3 = gameObject.GetComponent<Player>();
+					player = gameObject.GetComponent<Player>();
 				}
-				if (player3 != null) {
-					this.m_TarMob = player3.m_Mob;
+				if (player != null) {
+					this.m_TarMob = player.m_Mob;
 					this.m_HitPos = newPos;
-					Vector3 localEulerAngles3 = this.m_Trans.localEulerAngles;
+					Vector3 localEulerAngles = this.m_Trans.localEulerAngles;
 					if ((int)this.m_Owner.m_Mob < FN.MAX_USER) {
 						if (this.m_Owner.m_Mob == GD.m_MyMob) {
-							ushort critical3 = 0;
-							ushort damage3 = FN.GetDamage(GD.m_MyPlayer.m_ScoreCritical, GD.m_MyPlayer.m_ScoreAtk, player3.m_ScoreDefense, ref critical3);
-							NetMSGManager.MSG_Attack(GD.m_MyMob, num4, this.m_KEY, this.m_TarMob, damage3, critical3, newPos, 0, this.m_HitPos, this.m_AttackWeapone, localEulerAngles3.x, localEulerAngles3.y);
+							ushort critical = 0;
+							ushort damage = FN.GetDamage(GD.m_MyPlayer.m_ScoreCritical, GD.m_MyPlayer.m_ScoreAtk, player.m_ScoreDefense, ref critical);
+							NetMSGManager.MSG_Attack(GD.m_MyMob, fade, this.m_KEY, this.m_TarMob, damage, critical, newPos, 0, this.m_HitPos, this.m_AttackWeapone, localEulerAngles.x, localEulerAngles.y);
 						}
 					} else if (!this.m_Owner.m_IsUser && (double)this.m_Owner.m_stMonsterData.Dmg_Range != 0.0) {
-						Player[] array3 = GameManager.Inst().FindDistanceUser(null, this.m_HitPos, this.m_Owner, this.m_Owner.m_stMonsterData.Dmg_Range);
-						AIManager.Inst().MSG_AttackList(this.m_Owner.m_Mob, this.m_KEY, array3, this.m_AttackWeapone, this.m_HitPos, 0);
+						Player[] targets = GameManager.Inst().FindDistanceUser(null, this.m_HitPos, this.m_Owner, this.m_Owner.m_stMonsterData.Dmg_Range);
+						AIManager.Inst().MSG_AttackList(this.m_Owner.m_Mob, this.m_KEY, targets, this.m_AttackWeapone, this.m_HitPos, 0);
 					} else {
-						AIManager.Inst().MSG_Attack(this.m_Owner.m_Mob, 0, this.m_KEY, this.m_TarMob, 1, this.m_AttackWeapone, newPos, 0, this.m_HitPos, localEulerAngles3.x, localEulerAngles3.y);
+						AIManager.Inst().MSG_Attack(this.m_Owner.m_Mob, 0, this.m_KEY, this.m_TarMob, 1, this.m_AttackWeapone, newPos, 0, this.m_HitPos, localEulerAngles.x, localEulerAngles.y);
 					}
 					this.m_Attack = true;
 					this.DeleteArrow(raycastHit.point, true);
-					flag2 = true;
+					hit = true;
 				}
 			}
 		}
-		if (vector2 != Vector3.zero) {
-			this.DeleteArrow(vector2, false);
+		if (blockPos != Vector3.zero) {
+			this.DeleteArrow(blockPos, false);
 			return;
 		}
-		if (!flag2 && this.m_bGuided && flag) {
+		if (!hit && this.m_bGuided && reached) {
 			this.DeleteArrow(Vector3.zero, false);
 			return;
 		}
@@ -397,12 +397,12 @@ public class ArrowEvent : MonoBehaviour {
 			return;
 		}
 		if (!this.m_bGuided) {
-			Vector3 localEulerAngles4 = this.m_Trans.localEulerAngles;
-			localEulerAngles4.x += Time.fixedDeltaTime * 8f;
+			Vector3 localEulerAngles = this.m_Trans.localEulerAngles;
+			localEulerAngles.x += Time.fixedDeltaTime * 8f;
 			if (this.m_fShotAngle != 0f && (double)this.m_LifeTime < 3.0) {
-				localEulerAngles4.x += Time.fixedDeltaTime * this.m_fShotAngle;
+				localEulerAngles.x += Time.fixedDeltaTime * this.m_fShotAngle;
 			}
-			this.m_Trans.localEulerAngles = localEulerAngles4;
+			this.m_Trans.localEulerAngles = localEulerAngles;
 		}
 	}
 
