@@ -496,16 +496,16 @@ public class AIUserProc : MonoBehaviour
 
 				if ( m_Player.m_Team == 0)
 				{
-					int num = 4;
+					int first = 4;
 					int max = 8;
 
 					if (  m_CardData.moveLevel <= m_Player.m_BattleLevel )
 					{
-						num = 2;
+						first = 2;
 						max = 4;
 					}
 
-					for ( int n = num; n < max ; n++ )
+					for ( int n = first; n < max ; n++ )
 					{
 						List<Vector3> mm = DataManager.Inst().GetAIRoute( GD.m_ZoneData.Map, 0, n );
 						if ( mm == null )
@@ -519,16 +519,16 @@ public class AIUserProc : MonoBehaviour
 				}
 				else
 				{
-					int num = 4;
+					int first = 4;
 					int max = 8;
 
 					if (  m_CardData.moveLevel <= m_Player.m_BattleLevel )
 					{
-						num = 2;
+						first = 2;
 						max = 4;
 					}
 
-					for ( int n = num; n < max ; n++ )
+					for ( int n = first; n < max ; n++ )
 					{
 						List<Vector3> mm = DataManager.Inst().GetAIRoute( GD.m_ZoneData.Map, 1, n );
 						if ( mm == null )

@@ -19,37 +19,37 @@ public class CSVReader : MonoBehaviour {
 			return null;
 		}
 		byte[] bytes = System.IO.File.ReadAllBytes(file);
-		string @string = System.Text.Encoding.UTF8.GetString(bytes);
+		string content = System.Text.Encoding.UTF8.GetString(bytes);
 		List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
-		string[] array = Regex.Split(@string, CSVReader.LINE_SPLIT_RE);
-		if (array.Length <= 1) {
+		string[] lines = Regex.Split(content, CSVReader.LINE_SPLIT_RE);
+		if (lines.Length <= 1) {
 			return list;
 		}
 		// Splits on every comma, so quoted fields containing commas are cut apart; quotes are only
 		// stripped from field ends.
-		string[] array2 = Regex.Split(array[0], CSVReader.SPLIT_RE);
-		for (int i = 1; i < array.Length; i++) {
-			string[] array3 = Regex.Split(array[i], CSVReader.SPLIT_RE);
+		string[] header = Regex.Split(lines[0], CSVReader.SPLIT_RE);
+		for (int i = 1; i < lines.Length; i++) {
+			string[] values = Regex.Split(lines[i], CSVReader.SPLIT_RE);
 			// Rows whose first field is empty, including blank lines, are skipped.
-			if (array3.Length != 0 && !(array3[0] == string.Empty)) {
+			if (values.Length != 0 && !(values[0] == string.Empty)) {
 				Dictionary<string, object> dictionary = new Dictionary<string, object>();
 				// Extra fields beyond the header are dropped; short rows leave later keys absent.
-				for (int j = 0; j < array2.Length && j < array3.Length; j++) {
-					string text = array3[j];
-					text = text.TrimStart(CSVReader.TRIM_CHARS).TrimEnd(CSVReader.TRIM_CHARS).Replace("\\n", "\n");
-					object obj = text;
-					int num;
+				for (int j = 0; j < header.Length && j < values.Length; j++) {
+					string value = values[j];
+					value = value.TrimStart(CSVReader.TRIM_CHARS).TrimEnd(CSVReader.TRIM_CHARS).Replace("\\n", "\n");
+					object parsed = value;
+					int intValue;
 					// Values become int when possible, else float, else stay string; a literal
 					// backslash-n becomes a newline.
-					if (int.TryParse(text, out num)) {
-						obj = num;
+					if (int.TryParse(value, out intValue)) {
+						parsed = intValue;
 					} else {
-						float num2;
-						if (float.TryParse(text, out num2)) {
-							obj = num2;
+						float floatValue;
+						if (float.TryParse(value, out floatValue)) {
+							parsed = floatValue;
 						}
 					}
-					dictionary[array2[j]] = obj;
+					dictionary[header[j]] = parsed;
 				}
 				list.Add(dictionary);
 			}

@@ -552,8 +552,8 @@ public class LobbyManager : MonoBehaviour
 		string name = text.ToLower();
 		// CehckNickName returns the name changed when it holds filtered words. Any difference is
 		// rejected.
-		string text2 = DataManager.Inst().CehckNickName(name);
-		if (!text2.Equals(name))
+		string checkedName = DataManager.Inst().CehckNickName(name);
+		if (!checkedName.Equals(name))
 		{
 			this.m_InputNickName.label.text = this.m_InputNickName.defaultText;
 			if (this.m_NickNameErrObject != null)

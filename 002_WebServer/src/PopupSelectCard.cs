@@ -75,17 +75,17 @@ public class PopupSelectCard : MonoBehaviour
 		}
 		else
 		{
-			// flag stays true unless the card is already in the current slot's deck (slot 0 uses
+			// notInDeck stays true unless the card is already in the current slot's deck (slot 0 uses
 			// InventoryCard_1, any other slot uses InventoryCard_2). An equipped card offers
 			// remove, any other card offers change.
-			bool flag = true;
+			bool notInDeck = true;
 			if(GD.CurrentCardSlot == 0)
 			{
 				for(int i = 0; i < GD.AccountData.InventoryCard_1.Count; i++)
 				{
 					if(GD.AccountData.InventoryCard_1[i] == selectItem.Index)
 					{
-						flag = false;
+						notInDeck = false;
 						break;
 					}
 				}
@@ -96,14 +96,14 @@ public class PopupSelectCard : MonoBehaviour
 				{
 					if(GD.AccountData.InventoryCard_2[i] == selectItem.Index)
 					{
-						flag = false;
+						notInDeck = false;
 						break;
 					}
 				}
 			}
 			
-			m_changeBtn.SetActive( flag );
-			m_RemoveBtn.SetActive( !flag );
+			m_changeBtn.SetActive( notInDeck );
+			m_RemoveBtn.SetActive( !notInDeck );
 		}
 
 		
