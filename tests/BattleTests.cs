@@ -110,7 +110,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void J07_TheMapIsLoadedAndBuiltAndNamed()
+	public void TheMapIsLoadedAndBuiltAndNamed()
 	{
 		using (GameRun game = InBattle())
 		{
@@ -130,7 +130,7 @@ public class BattleTests
 	// first), the players on the loading page (my team first), the peer's unit, the entry fee
 	// charged on the web server.
 	[Fact]
-	public void J08_JoiningTheRoomBuildsThePlayersAndChargesTheFee()
+	public void JoiningTheRoomBuildsThePlayersAndChargesTheFee()
 	{
 		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = LobbyTests.InLobbyForBattle())
@@ -157,7 +157,7 @@ public class BattleTests
 	// The battle is over before I get in (the peer took down a base tower): the join is turned
 	// away with "room closed" and the entry fee is given back.
 	[Fact]
-	public void J08_ARoomWhoseBattleEndedTurnsTheJoinAwayAndRefundsTheFee()
+	public void ARoomWhoseBattleEndedTurnsTheJoinAwayAndRefundsTheFee()
 	{
 		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = LobbyTests.InLobbyForBattle())
@@ -180,7 +180,7 @@ public class BattleTests
 	// Blocks the peer broke and ore it mined before I joined reach me with the room (2062,
 	// 2049); a block it breaks later goes at once (2054). Blocks at the bottom (y 1) never break.
 	[Fact]
-	public void J09_BrokenBlocksAndMinedOreReachMeWithTheRoomAndLater()
+	public void BrokenBlocksAndMinedOreReachMeWithTheRoomAndLater()
 	{
 		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer, beforeMe: g =>
@@ -206,7 +206,7 @@ public class BattleTests
 	// The two base towers appear (mine blue, theirs red), a monster the peer summons appears,
 	// and when the peer leaves, its unit and its monster go.
 	[Fact]
-	public void J10_TowersAndMonstersAppearAndALeaverIsRemovedWithItsMonsters()
+	public void TowersAndMonstersAppearAndALeaverIsRemovedWithItsMonsters()
 	{
 		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
@@ -245,7 +245,7 @@ public class BattleTests
 	// A player joining during the war is announced and listed; its level-up reaches me
 	// (2055 type 2). The server never sends a player its own arrival (that would rebuild its unit).
 	[Fact]
-	public void J11_APlayerWhoJoinsIsAnnouncedAndItsLevelUpShows()
+	public void APlayerWhoJoinsIsAnnouncedAndItsLevelUpShows()
 	{
 		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer, war: 300))
@@ -267,7 +267,7 @@ public class BattleTests
 	// The move button walks my unit along the view; the server and the peer get its moves; it
 	// stops short of the wall round the map.
 	[Fact]
-	public void J12_TheMoveButtonWalksMyUnitAndItStopsAtTheWall()
+	public void TheMoveButtonWalksMyUnitAndItStopsAtTheWall()
 	{
 		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
@@ -297,7 +297,7 @@ public class BattleTests
 	// picks the block): it breaks to depleted ore and its gold goes to my materials, here and on the
 	// server. Digging the depleted ore gives nothing.
 	[Fact]
-	public void J16_DiggingOreBreaksItAndAddsItsGoldToMyMaterials()
+	public void DiggingOreBreaksItAndAddsItsGoldToMyMaterials()
 	{
 		using (GameRun game = InBattle())
 		{
@@ -316,7 +316,7 @@ public class BattleTests
 	// A war that starts after a wait: the start message, the five-second countdown with the
 	// player list, then the clock runs from 07:00 with the game page shown.
 	[Fact]
-	public void J26_TheWarClockCountsDownToTheStartAndThenRuns()
+	public void TheWarClockCountsDownToTheStartAndThenRuns()
 	{
 		using (GameRun game = InBattle(wait: 8))
 		{
@@ -333,7 +333,7 @@ public class BattleTests
 	// and trophies the client worked out, saved on the web server (106 -> 107) before the board
 	// shows; its table lists both teams.
 	[Fact]
-	public void J27_AtTimeOutTheDrawIsSavedAndTheBoardShowsTheTeams()
+	public void AtTimeOutTheDrawIsSavedAndTheBoardShowsTheTeams()
 	{
 		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
@@ -359,7 +359,7 @@ public class BattleTests
 	// A won war: the peer's base tower falls (its own client reports it): I win, and the web
 	// server puts a war box in a free reward slot, which the board shows.
 	[Fact]
-	public void J27_AWonWarGivesAWarBox()
+	public void AWonWarGivesAWarBox()
 	{
 		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
@@ -380,7 +380,7 @@ public class BattleTests
 	// Leaving the battle: the others lose my unit, the server frees my slot, and the lobby
 	// does not offer to rejoin.
 	[Fact]
-	public void J28_LeavingTheRoomGoesBackToTheLobby()
+	public void LeavingTheRoomGoesBackToTheLobby()
 	{
 		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
@@ -398,7 +398,7 @@ public class BattleTests
 	// The connection drops: the client reconnects on its own and rejoins with the same session
 	// and slot; the others see it back.
 	[Fact]
-	public void J29_ADroppedConnectionIsRejoined()
+	public void ADroppedConnectionIsRejoined()
 	{
 		using (BattlePeer peer = new BattlePeer("Peer"))
 		using (GameRun game = InBattle(peer))
@@ -419,7 +419,7 @@ public class BattleTests
 	// My in-battle gold comes back when I rejoin after the app was closed (the battle scene
 	// starts with the base gold; the server sends what I had: 2063).
 	[Fact]
-	public void J30_RejoiningRestoresMyMaterials()
+	public void RejoiningRestoresMyMaterials()
 	{
 		using (GameRun game = InBattle())
 		{
@@ -436,7 +436,7 @@ public class BattleTests
 	// My account logs into this battle from elsewhere: the server closes my connection with
 	// _MSG_AccountClose and I am shown the "closed" popup; no rejoin is kept.
 	[Fact]
-	public void J31_LoggingInElsewhereClosesTheBattle()
+	public void LoggingInElsewhereClosesTheBattle()
 	{
 		using (BattlePeer other = new BattlePeer("Peer"))
 		using (GameRun game = InBattle())
@@ -453,7 +453,7 @@ public class BattleTests
 	// The web side: a new login elsewhere makes the war reward come back with error 7, which
 	// closes the battle the same way.
 	[Fact]
-	public void J31_ALoginElsewhereSeenAtTheRewardClosesTheBattle()
+	public void ALoginElsewhereSeenAtTheRewardClosesTheBattle()
 	{
 		using (GameRun game = InBattle(war: 3))
 		{

@@ -83,7 +83,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J13_MeleeHitsTheEnemyInFrontAndSwingsAtNothingOtherwise()
+	public void MeleeHitsTheEnemyInFrontAndSwingsAtNothingOtherwise()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
@@ -109,7 +109,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J14_AnArrowLetGoAfterAimingHitsTheEnemyAndAnEarlyReleaseShootsNone()
+	public void AnArrowLetGoAfterAimingHitsTheEnemyAndAnEarlyReleaseShootsNone()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
@@ -156,7 +156,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J15_SwappingWeaponsShowsTheOtherWeaponHereAndToTheOthers()
+	public void SwappingWeaponsShowsTheOtherWeaponHereAndToTheOthers()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
@@ -199,7 +199,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J17_AKillIsReportedOnceAndGivesExperienceALevelAndTheDeadTheRevivePage()
+	public void AKillIsReportedOnceAndGivesExperienceALevelAndTheDeadTheRevivePage()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
@@ -271,7 +271,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J18_TheDeadReviveForGoldTheyHaveOrFreeWhenTheCountdownEnds()
+	public void TheDeadReviveForGoldTheyHaveOrFreeWhenTheCountdownEnds()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival, a => a.Data.nCoin = 15))
@@ -334,7 +334,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J19_ACardDraggedOntoTheFieldSummonsItsMonsterGivenMPAndMaterialsUpToFive()
+	public void ACardDraggedOntoTheFieldSummonsItsMonsterGivenMPAndMaterialsUpToFive()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival, a => Cards(a, 20031, 20034), mode: 3))
@@ -383,7 +383,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J20_RecallTakesThePlayerHomeUnlessAHitBreaksItAndThenCoolsDown()
+	public void RecallTakesThePlayerHomeUnlessAHitBreaksItAndThenCoolsDown()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
@@ -424,7 +424,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J22_AQuickMessageGoesToTheRoomAndOnlyTeamMatesMessagesAreShown()
+	public void AQuickMessageGoesToTheRoomAndOnlyTeamMatesMessagesAreShown()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
@@ -457,7 +457,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J21_StandingByATowerNoOneHoldsTheUserCapturesItForTheTeamInEightSeconds()
+	public void StandingByATowerNoOneHoldsTheUserCapturesItForTheTeamInEightSeconds()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
@@ -513,7 +513,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J23_TheHumanWithTheShortestPingRunsTheAIAndAPausedAppGivesItUp()
+	public void TheHumanWithTheShortestPingRunsTheAIAndAPausedAppGivesItUp()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival, rivalPing: 400))
@@ -538,7 +538,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J24_TheAIHostFillsTheRoomWithBotsAndDrivesThem()
+	public void TheAIHostFillsTheRoomWithBotsAndDrivesThem()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival, rivalPing: 400))
@@ -563,7 +563,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void J25_AnotherClientsAIStatesMoveItsBotsOnThisScreen()
+	public void AnotherClientsAIStatesMoveItsBotsOnThisScreen()
 	{
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))

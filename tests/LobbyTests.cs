@@ -61,7 +61,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J01_EnteringShowsTheGradeAndBoxesAStaleSessionTheClosedPopupAndMaintenanceTheNotice()
+	public void EnteringShowsTheGradeAndBoxesAStaleSessionTheClosedPopupAndMaintenanceTheNotice()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -88,7 +88,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J02_TabsSwitchPagesAndCloseAHint()
+	public void TabsSwitchPagesAndCloseAHint()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -107,7 +107,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J03_AnInterruptedBattleIsOfferedUntilItsWaitEnds()
+	public void AnInterruptedBattleIsOfferedUntilItsWaitEnds()
 	{
 		long now = DateTime.Now.Ticks / 10000000L;
 		using (GameRun game = InLobby(a => { Attended(a); PlayerPrefs.SetString("bs", "127.0.0.1"); PlayerPrefs.SetString("wt", (now + 60).ToString()); }))
@@ -125,7 +125,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J04_DraggingTheCharacterTurnsIt()
+	public void DraggingTheCharacterTurnsIt()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -136,7 +136,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J05_AServerNoticeScrollsByAndAnEndedOneDoesNot()
+	public void AServerNoticeScrollsByAndAnEndedOneDoesNot()
 	{
 		using (GameRun game = InLobby(a =>
 		{
@@ -155,7 +155,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J06_ARunningEventShowsItsBadgesAndAFinishedOneNone()
+	public void ARunningEventShowsItsBadgesAndAFinishedOneNone()
 	{
 		using (GameRun game = InLobby(a =>
 		{
@@ -177,7 +177,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J07_TheReviewPromptAfterABattleAndNotAgainForAWeek()
+	public void TheReviewPromptAfterABattleAndNotAgainForAWeek()
 	{
 		using (GameRun game = InLobby(a => { Attended(a); a.Data.nLevel = 2; a.Achievement.AchievementList[6].Count = 2; }))
 		{
@@ -197,7 +197,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J08_AGradeUpShowsItsPopupOnce()
+	public void AGradeUpShowsItsPopupOnce()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -212,7 +212,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J09_AttendanceStampsTheDayOnceADay()
+	public void AttendanceStampsTheDayOnceADay()
 	{
 		using (GameRun game = InLobby())
 		{
@@ -233,7 +233,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J10_ThePremiumBoostBoxOnceADay()
+	public void ThePremiumBoostBoxOnceADay()
 	{
 		using (GameRun game = InLobby(a => { Attended(a); a.Data.PrimiumBoostExpireTime = StandInServers.Now().AddDays(10); }))
 		{
@@ -254,7 +254,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J11_TheServersNoticeAndMailComeAndTheMailIsTakenOnceAndAnExpiredOneNever()
+	public void TheServersNoticeAndMailComeAndTheMailIsTakenOnceAndAnExpiredOneNever()
 	{
 		using (GameRun game = InLobby(a =>
 		{
@@ -283,7 +283,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J12_TheLaunchEventIsOverSoItsPopupClosesAndClaimsAreRefused()
+	public void TheLaunchEventIsOverSoItsPopupClosesAndClaimsAreRefused()
 	{
 		using (GameRun game = InLobby(a => { a.Data.nBestLevel = 4; }))
 		{
@@ -303,7 +303,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J13_AWatchedAdGivesTheGradesFreeCoinsThenNotBeforeTheCooldown()
+	public void AWatchedAdGivesTheGradesFreeCoinsThenNotBeforeTheCooldown()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -324,7 +324,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J14_TheFreeBoxOpensThenWaitsFourHours()
+	public void TheFreeBoxOpensThenWaitsFourHours()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -346,7 +346,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J15_TheCrownBoxNeedsTwentyMissionPoints()
+	public void TheCrownBoxNeedsTwentyMissionPoints()
 	{
 		using (GameRun game = InLobby(a => { Attended(a); a.Data.MissionPoint = 20; }))
 		{
@@ -378,7 +378,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J16_AWarBoxSlotShowsItsBoxTimeAndPrice()
+	public void AWarBoxSlotShowsItsBoxTimeAndPrice()
 	{
 		using (GameRun game = InLobby(WarBox(4, 10, TimeSpan.Zero)))
 		{
@@ -396,7 +396,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J17_AWarBoxUnlocksOneAtATimeAndIsCollectedWhenReady()
+	public void AWarBoxUnlocksOneAtATimeAndIsCollectedWhenReady()
 	{
 		using (GameRun game = InLobby(WarBox(3, 100, TimeSpan.Zero)))
 		{
@@ -424,7 +424,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J18_AWarBoxOpensNowForDiamondsIfThePlayerHasThem()
+	public void AWarBoxOpensNowForDiamondsIfThePlayerHasThem()
 	{
 		using (GameRun game = InLobby(WarBox(3, 10, TimeSpan.Zero)))
 		{
@@ -445,7 +445,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J19_AWatchedAdOpensAWarBoxNow()
+	public void AWatchedAdOpensAWarBoxNow()
 	{
 		using (GameRun game = InLobby(WarBox(3, 100, TimeSpan.Zero)))
 		{
@@ -460,7 +460,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J20_TheLegacyOpenButtonStartsTheSlotsBoxAndAnEmptySlotNothing()
+	public void TheLegacyOpenButtonStartsTheSlotsBoxAndAnEmptySlotNothing()
 	{
 		using (GameRun game = InLobby(WarBox(3, 100, TimeSpan.Zero)))
 		{
@@ -475,7 +475,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J21_TheRewardSceneRevealsGoldThenEachCardThenCloses()
+	public void TheRewardSceneRevealsGoldThenEachCardThenCloses()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -498,7 +498,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J22_TheShopOpensWithTheDaysOffersAndItsTabs()
+	public void TheShopOpensWithTheDaysOffersAndItsTabs()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -526,7 +526,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J23_ARefreshOfTheOffersCostsDiamonds()
+	public void ARefreshOfTheOffersCostsDiamonds()
 	{
 		using (GameRun game = InLobby(a => { Attended(a); a.Data.nDiamond = 20; }))
 		{
@@ -557,7 +557,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J24_BuyingOneCopyOfAnOfferCostsGold()
+	public void BuyingOneCopyOfAnOfferCostsGold()
 	{
 		using (GameRun game = InLobby(a => { Attended(a); a.Data.nCoin = 10; }))
 		{
@@ -573,7 +573,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J24_BuyingOneCopyAddsItAndRaisesTheNextPrice()
+	public void BuyingOneCopyAddsItAndRaisesTheNextPrice()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -593,7 +593,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J25_BuyingAllCopiesSellsTheOfferOut()
+	public void BuyingAllCopiesSellsTheOfferOut()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -621,7 +621,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J26_ABoxBoughtWithDiamondsIsRevealed()
+	public void ABoxBoughtWithDiamondsIsRevealed()
 	{
 		using (GameRun game = InLobby(a => { Attended(a); a.Data.nDiamond = 30; }))
 		{
@@ -643,7 +643,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J27_GoldIsBoughtWithDiamondsAtTheTablesPrice()
+	public void GoldIsBoughtWithDiamondsAtTheTablesPrice()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -665,7 +665,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J28_DiamondsFromTheStoreAreCreditedOnlyWhenPaid()
+	public void DiamondsFromTheStoreAreCreditedOnlyWhenPaid()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -681,7 +681,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J29_APaidPremiumBoostRunsFifteenDaysAndOffersItsBox()
+	public void APaidPremiumBoostRunsFifteenDaysAndOffersItsBox()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -701,7 +701,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J30_TheLimitedOfferIsShownWithTheShopAndBoughtOnce()
+	public void TheLimitedOfferIsShownWithTheShopAndBoughtOnce()
 	{
 		using (GameRun game = InLobby(Attended))
 		{
@@ -728,7 +728,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J31_TheShopsTestButtonsChangeOnlyTheScreensFigures()
+	public void TheShopsTestButtonsChangeOnlyTheScreensFigures()
 	{
 		using (GameRun game = InLobby(Attended))
 		{

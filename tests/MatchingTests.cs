@@ -43,7 +43,7 @@ public class MatchingTests
 
 	// The mode button picks the open mode-3 zone (map 1; map 7 is locked) and connects.
 	[Fact]
-	public void J1_ModeButtonPicksAnOpenZoneAndConnects()
+	public void ModeButtonPicksAnOpenZoneAndConnects()
 	{
 		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
@@ -60,7 +60,7 @@ public class MatchingTests
 	[Theory]
 	[InlineData("coins")]
 	[InlineData("maintenance")]
-	public void J1_ModeButtonRefuses(string why)
+	public void ModeButtonRefuses(string why)
 	{
 		using (GameRun game = LobbyTests.InLobbyForBattle(a => a.Data.nCoin = why == "coins" ? 9 : a.Data.nCoin))
 		{
@@ -78,7 +78,7 @@ public class MatchingTests
 
 	// The client logs in with its account and takes the session the server gives.
 	[Fact]
-	public void J2_LogsInWithTheSessionTheServerGives()
+	public void LogsInWithTheSessionTheServerGives()
 	{
 		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
@@ -92,7 +92,7 @@ public class MatchingTests
 	// Alone the player waits in a new room; a second player of the same map and level joins it,
 	// on the other team, and both see both.
 	[Fact]
-	public void J3_MatchesIntoARoomAloneThenWithASecondPlayer()
+	public void MatchesIntoARoomAloneThenWithASecondPlayer()
 	{
 		using (GameRun game = InRoom())
 		{
@@ -120,7 +120,7 @@ public class MatchingTests
 	// The room's start timer runs out; the server starts the room, the client leaves the
 	// matching server and loads the game scene.
 	[Fact]
-	public void J4_TheRoomStartsAndTheGameSceneLoads()
+	public void TheRoomStartsAndTheGameSceneLoads()
 	{
 		using (GameRun game = InRoom())
 		{
@@ -136,7 +136,7 @@ public class MatchingTests
 	[Theory]
 	[InlineData("cancel")]
 	[InlineData("room error")]
-	public void J5_CancelOrARoomErrorGoesBackToTheLobby(string how)
+	public void CancelOrARoomErrorGoesBackToTheLobby(string how)
 	{
 		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
@@ -157,7 +157,7 @@ public class MatchingTests
 	[InlineData("version", "m_VerstionPopup")]
 	[InlineData("full", "m_PopUpServerFull")]
 	[InlineData("same account", "m_PopupCloseUser")]
-	public void J5_ErrorsShowTheirPopup(string error, string popup)
+	public void ErrorsShowTheirPopup(string error, string popup)
 	{
 		using (GameRun game = LobbyTests.InLobbyForBattle())
 		using (BattlePeer other = new BattlePeer("Other"))
@@ -185,7 +185,7 @@ public class MatchingTests
 	// The server list hides the player's own group; picking another group saves it on
 	// the server, and the list then hides that one.
 	[Fact]
-	public void J6_ChangingTheServerGroupSavesIt()
+	public void ChangingTheServerGroupSavesIt()
 	{
 		using (GameRun game = LobbyTests.InLobbyForBattle())
 		{
