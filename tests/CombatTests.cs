@@ -88,6 +88,8 @@ public class CombatTests
 		using (BattlePeer rival = new BattlePeer("Rival"))
 		using (GameRun game = InBattle(rival))
 		{
+			// The attack the equipment screen shows: base 20, the sword's 25 and the gloves' 2.
+			Assert.Equal(47, Me.m_ScoreAtk);
 			Teleport(game, rival, Ahead(1.5f));
 			Attack(game);
 			MSG_Attack hit = rival.Wait<MSG_Attack>(game, MESSAGETYPE._MSG_Attack);
