@@ -3727,25 +3727,16 @@ public class UIManager : MonoBehaviour
             {
                 PlayerPrefs.SetString("bs", string.Empty);
             }
-
-            if (GD.MyPlayer != null)
-            {
-                PlayerPrefs.SetInt("ublv", GD.MyPlayer.m_BattleLevel);
-                PlayerPrefs.SetInt("ubex", GD.MyPlayer.m_BattleExp);
-                PlayerPrefs.SetInt("umat", m_Materials);
-                PlayerPrefs.SetFloat("ump", m_CurrnetMP);
-            }
-            PlayerPrefs.Save();
         }
-        else
+        if (GD.MyPlayer != null)
         {
-            if (GD.MyPlayer != null)
-            {
-                PlayerPrefs.SetInt("ublv", GD.MyPlayer.m_BattleLevel);
-                PlayerPrefs.SetInt("ubex", GD.MyPlayer.m_BattleExp);
-                PlayerPrefs.SetInt("umat", m_Materials);
-                PlayerPrefs.SetFloat("ump", m_CurrnetMP);
-            }
+            PlayerPrefs.SetInt("ublv", GD.MyPlayer.m_BattleLevel);
+            PlayerPrefs.SetInt("ubex", GD.MyPlayer.m_BattleExp);
+            PlayerPrefs.SetInt("umat", m_Materials);
+            PlayerPrefs.SetFloat("ump", m_CurrnetMP);
         }
+        // Written to disk when going to the background, as the app may be killed there.
+        if (pauseStatus)
+            PlayerPrefs.Save();
     }
 }
