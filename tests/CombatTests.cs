@@ -561,6 +561,26 @@ public class CombatTests
 			Vector3[] at = driven.Select(bot => bot.GetTransFormLocalPos()).ToArray();
 			game.Until(() => MyAiStates(rival).Any(a => a.Session >= FN.MAX_USER));
 			game.Until(() => driven.Where((bot, n) => Vector3.Distance(at[n], bot.GetTransFormLocalPos()) > 2f).Any());
+
+			// Between the half-second lists, the bots' own list goes out at most every quarter second.
+			Func<int> userLists = () => rival.All<MSG_AIStateUserList>(MESSAGETYPE._MSG_AIStateUserList).Count(m => m.head.ID == GD.m_MyMob);
+			// A bot handed over on its way with no tower to go to tells so at each list that holds it.
+			driven[0].GetComponent<AIUserProc>().UpdateAIData((ushort)AI_MODE.eTowerMoveing, 0, 0, 0, 0, 0, 0);
+			int sent = userLists();
+			game.Run(2f);
+			Assert.InRange(userLists() - sent, 0, 12);
+
+			// A bot that the player hits while it attacks a tower steps aside, one step away.
+			Player bot = driven[1];
+			AIUserProc ai = bot.GetComponent<AIUserProc>();
+			ai.UpdateAIData((int)AI_MODE.eAttack, 0f, GD.m_TowerPlayer[1].m_Mob);
+			ai.SetDamage(Me, 1, Vector3.zero);
+
+			STRUCT_AISTATE state = new STRUCT_AISTATE();
+			Assert.True(ai.GetAIState(ref state));
+			Assert.Equal((short)AI_MODE.eGetOutMyTarget, state.Event);
+			Vector3 from = bot.GetTransFormBodyPos();
+			Assert.InRange(Vector2.Distance(new Vector2(from.x, from.z), new Vector2(state.Pos.x, state.Pos.z)), bot.m_MoveSpeed - 0.1f, bot.m_MoveSpeed + 0.1f);
 		}
 	}
 

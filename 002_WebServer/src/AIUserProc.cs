@@ -2134,7 +2134,7 @@ public class AIUserProc : MonoBehaviour
 			m_DamageGetOutAngle = m_gAngle.y + anglebs/2;
 			
 			Vector3 movepos = FN.GetAngle360ToDiraion(m_DamageGetOutAngle, m_Player.m_MoveSpeed);
-			if ( WorldGeneraterManager.Inst().IsMoveGround(movepos) )
+			if ( WorldGeneraterManager.Inst().IsMoveGround(movepos + m_Player.GetTransFormBodyPos()) )
 			{
 				Vector3 mplayer = m_Player.GetTransFormBodyPos();
 

@@ -146,12 +146,12 @@ public class GPSManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Slot names look like "SaveData_3" for slot 3, which differs from the "UserData" title that
-    /// ActionGameSaveLoaded accepts.
+    /// The game saves one snapshot, titled "UserData", the title that ActionGameSaveLoaded accepts;
+    /// every slot loads that one.
     /// </summary>
     public void LoadSavedGames( int nSlot)
     {
-        GooglePlaySavedGamesManager.Instance.LoadSpanshotByName("SaveData_" + nSlot);
+        GooglePlaySavedGamesManager.Instance.LoadSpanshotByName(m_SaveDataName);
     }
        
     private void OnConnectionResult(GooglePlayConnectionResult result) {

@@ -4731,7 +4731,6 @@ public class GameManager : MonoBehaviour
     void AI_EVENT_USER()
     {
 
-        m_AiEventUser_Time = 0;
         if (m_AiEventUser_Time > Time.fixedTime)
         {
             return;
