@@ -357,11 +357,12 @@ public class CombatTests
 			Assert.Empty(summoned());
 			Assert.Equal("10", Label("UserStateMaterialLabel").text);
 
+			// The MP is paid as the card is used, before the server's answer (MP comes back meanwhile).
 			Summon(game, 0);
+			Assert.True(MP < 3f);
 			MSG_CreateMob goblin = rival.Wait<MSG_CreateMob>(game, MESSAGETYPE._MSG_CreateMob);
 			Assert.Equal(20031, goblin.MobId);
 			Assert.Equal(GD.m_MyMob, goblin.Owner);
-			Assert.True(MP < 3f);
 			game.Until(() => GameManager.Inst().FindMob(goblin.head.ID) != null && Label("m_SummonCountLabel").text == "1/5");
 
 			// Four more (each after the card's 3 s cooldown); a sixth is refused.
